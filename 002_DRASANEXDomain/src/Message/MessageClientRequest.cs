@@ -1,0 +1,23 @@
+using System;
+
+namespace DRASANEX.Domain.Message
+{
+    [Serializable]
+    public class MessageClientRequest
+    {
+        public MessageClientRequest()
+        {
+            this.IpAddress = string.Empty;
+            this.Port = 58082;
+            this.HostReconnectIntervalMilliseconds = 5000;
+        }
+
+        public string IpAddress { get; set; }
+        public int Port { get; set; }
+
+        /// <summary>
+        /// 1000 = 1 second
+        /// </summary>
+        public int HostReconnectIntervalMilliseconds { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.ComponentModel;
+
+using DRASANEX.Domain.ViewModels.Enums;
+
+namespace DRASANEX.Domain.Parameters
+{
+    public class SystemMaintenance : BaseParameter
+    {
+        [DefaultValue(SystemMaintenanceActionList.UpdateXif)]
+        public SystemMaintenanceActionList Task { get; set; }
+        public bool TaskChanged { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+namespace DRASANEX.Domain.ViewModels.DataPoints
+{
+	using System;
+
+	/// <summary>
+	/// Class DataPointDouble.
+	/// </summary>
+	[Serializable]
+	public class DataPointDouble
+	{
+		/// <summary>
+		/// Gets the value.
+		/// </summary>
+		/// <value>The value.</value>
+		public double Value { get; private set; }
+
+		/// <summary>
+		/// Gets a value indicating whether [value changed].
+		/// </summary>
+		/// <value><c>true</c> if [value changed]; otherwise, <c>false</c>.</value>
+		public bool ValueChanged { get; private set; }
+
+		/// <summary>
+		/// Changes the value.
+		/// </summary>
+		/// <param name="value">The value.</param>
+		public void ChangeValue(double value)
+		{
+			this.Value = value;
+			this.ValueChanged = true;
+		}
+
+		/// <summary>
+		/// Resets the changed to false.
+		/// </summary>
+		public void ResetChangedToFalse()
+		{
+			this.ValueChanged = false;
+		}
+
+		/// <summary>
+		/// Changes the value.
+		/// </summary>
+		/// <param name="value">The value.</param>
+		public void ChangeValue(string value)
+		{
+			double theValue = 0;
+			double.TryParse(value, out theValue);
+			this.Value = theValue;
+			this.ValueChanged = true;
+		}
+
+	}
+}

@@ -1,0 +1,9 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum BandTimeRuleType
+    {
+        NotSet,
+        Warn,
+        Strict
+    }
+}

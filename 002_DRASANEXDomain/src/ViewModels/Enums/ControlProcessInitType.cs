@@ -1,0 +1,7 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum ControlProcessInitType
+    {
+        User, TaskSchedule
+    }
+}

@@ -1,0 +1,7 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum DurationType
+    {
+        NotSet, Duration, TurnOffAt, SunEvent
+    }
+}

@@ -1,0 +1,8 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum PortKnownAsType
+    {
+        Switch, Purge, Diverter, Pump
+    }
+
+}

@@ -1,0 +1,10 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum ScheduleEndType
+    {
+        NoEndDate = 0,
+        EndAfterNumberOccurences = 1,
+        EndOnThisDate = 2,
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum SunEventDurationType
+    {
+        NotSet,
+        Before,
+        After
+    }
+}

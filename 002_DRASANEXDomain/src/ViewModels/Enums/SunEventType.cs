@@ -1,0 +1,10 @@
+namespace DRASANEX.Domain.ViewModels.Enums
+{
+    public enum SunEventType
+    {
+        NotSet,
+        Sunrise,
+        SolarNoon,
+        Sunset
+    }
+}

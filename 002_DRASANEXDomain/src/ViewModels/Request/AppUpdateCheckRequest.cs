@@ -1,0 +1,20 @@
+using System;
+
+namespace DRASANEX.Domain.ViewModels.Request
+{
+    /// <summary>
+    /// Data Being Sent Into Method/Class, normally this is EA methods with synchronus  Methods being called
+    /// </summary>
+    [Serializable]
+    public class AppUpdateCheckRequest : BaseRequest
+    {
+
+        
+
+//this one is mostly for test purpose
+        public string FileDownLoaded { get; set; }
+
+
+
+    }
+}

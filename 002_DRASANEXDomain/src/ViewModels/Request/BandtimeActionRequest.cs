@@ -1,0 +1,19 @@
+using System;
+using DRASANEX.Domain.ViewModels.Web.DTO;
+
+namespace DRASANEX.Domain.ViewModels.Request
+{
+    /// <summary>
+    /// Data Being Sent Into Method/Class, normally this is EA methods with synchronous  Methods being called
+    /// </summary>
+    [Serializable]
+    public class BandtimeActionRequest : BaseRequest
+    {
+        public BandtimeActionRequest()
+        {
+        }
+
+        public DTOBandTime Item { get; set; }
+
+    }
+}

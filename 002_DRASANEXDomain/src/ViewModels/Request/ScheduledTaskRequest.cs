@@ -1,0 +1,18 @@
+using System;
+
+namespace DRASANEX.Domain.ViewModels.Request
+{
+    /// <summary>
+    /// Data Being Sent Into Method/Class, normally this is EA methods with synchronus  Methods being called
+    /// </summary>
+    [Serializable]
+    public class ScheduledTaskRequest : BaseRequest
+    {
+        public ScheduledTaskRequest()
+        {
+        
+        }
+
+
+    }
+}

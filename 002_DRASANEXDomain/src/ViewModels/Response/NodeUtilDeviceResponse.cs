@@ -1,0 +1,11 @@
+using DRASANEX.Domain.ViewModels.OpenLNS;
+
+namespace DRASANEX.Domain.ViewModels.Response
+{
+    public class NodeUtilDeviceResponse
+    {
+        public NodeUtilDeviceResponse()
+        {
+        }
+    }
+}

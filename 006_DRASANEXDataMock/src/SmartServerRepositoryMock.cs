@@ -1,0 +1,255 @@
+/*
+ * Answers switch-controller calls from stored switch records rather than a live connection. Get
+ * loads one switch's record by neuron ID through the file repository, turns it into a device with
+ * the factory, and copies each port's applied settings into two new port objects. GetAll, GetPort
+ * and DeviceList are all built on Get, so each of them rereads the stored data on every call.
+ * ReadOutDataPoints pairs a random current with the stored remaining value for one port. The
+ * write, reset, network and connection calls either do nothing or only log, and the availability
+ * checks always report true.
+ */
+using EA.CrossCutter.Logging;
+using DRASANEX.Data.Mock.Conversion;
+using DRASANEX.Domain;
+using DRASANEX.Domain.Factories;
+using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.DBTables;
+using DRASANEX.Domain.ViewModels.Enums;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace DRASANEX.Data.Mock
+{
+    /// <summary>
+    /// Mock implementation of Repository connection.
+    /// </summary>
+    public class SmartServerRepositoryMock : ISmartServerRepository
+    {
+        private LogService _log;
+        /// <summary>
+        /// Source of the stored switch records, read on every call; this class keeps no cache of
+        /// its own.
+        /// </summary>
+        private FileDataSwitchRepositoryMock _fileMockRepository;
+        private DBTableEasySwitchFactory _easySwitchFactory;
+        public SmartServerRepositoryMock()
+        {
+            _log = new LogService(GetType());
+            _fileMockRepository = new FileDataSwitchRepositoryMock();
+            _easySwitchFactory = new DBTableEasySwitchFactory();
+        }
+
+        /// <summary>
+        /// Writes are accepted and dropped, so later reads still return the stored settings rather
+        /// than the values passed in here.
+        /// </summary>
+        public void Write(List<EasySwitchPortApplied> values)
+        {
+        }
+
+        public void Write(EasySwitchPortApplied value)
+        {
+        }
+
+        /// <summary>
+        /// Always returns a two-item list with Port1's entry first, each filled from that port's
+        /// applied settings on the device built from the stored record.
+        /// </summary>
+        public List<EasySwitchPortApplied> Get(string neuronId)
+        {
+            var dbEasySwitchData = _fileMockRepository.Get(neuronId);
+            var device = _easySwitchFactory.GetDevice(dbEasySwitchData);
+
+            var easySwitchPorts = new List<EasySwitchPortApplied>();
+            var easySwitchPort = new EasySwitchPortApplied(PortSelectionList.Port1);
+            var anotherEasySwitchPort = new EasySwitchPortApplied(PortSelectionList.Port2);
+            easySwitchPorts.Add(easySwitchPort);
+            easySwitchPorts.Add(anotherEasySwitchPort);
+
+
+            var port = device.GetPort(PortSelectionList.Port1);
+            var settings = port.Applied;
+            easySwitchPort.NeuronID = neuronId;
+            easySwitchPort.Activate = settings.Activate;
+            easySwitchPort.Dimming = settings.Dimming;
+            easySwitchPort.RunTime = settings.RunTime;
+            easySwitchPort.Voltage = settings.Voltage;
+            easySwitchPort.Cycling = settings.Cycling;
+            easySwitchPort.CycleOnFor = settings.CycleOnFor;
+            easySwitchPort.CycleOffFor = settings.CycleOffFor;
+            // Alarm is updated through ChangeStateValue rather than assigned, so the port object
+            // keeps its own Alarm instance.
+            easySwitchPort.Alarm.ChangeStateValue(settings.Alarm.Value, settings.Alarm.State);
+            easySwitchPort.Current = settings.Current;
+            easySwitchPort.Remaining = settings.Remaining;
+            easySwitchPort.Status = "Active";
+
+            var port2 = device.GetPort(PortSelectionList.Port2);
+            var settings2 = port2.Applied;
+            anotherEasySwitchPort.NeuronID = neuronId;
+            anotherEasySwitchPort.Activate = settings2.Activate;
+            anotherEasySwitchPort.Dimming = settings2.Dimming;
+            anotherEasySwitchPort.RunTime = settings2.RunTime;
+            anotherEasySwitchPort.Voltage = settings2.Voltage;
+            anotherEasySwitchPort.Cycling = settings2.Cycling;
+            anotherEasySwitchPort.CycleOnFor = settings2.CycleOnFor;
+            anotherEasySwitchPort.CycleOffFor = settings2.CycleOffFor;
+            anotherEasySwitchPort.Alarm.ChangeStateValue(settings2.Alarm.Value, settings2.Alarm.State);
+            anotherEasySwitchPort.Current = settings2.Current;
+            anotherEasySwitchPort.Remaining = settings2.Remaining;
+            anotherEasySwitchPort.Status = "Active";
+
+            return easySwitchPorts;
+        }
+
+        /// <summary>
+        /// Concatenates Get for every stored switch in the order GetEasySwitches returns them,
+        /// giving two entries per switch; with no stored switches the list is empty.
+        /// </summary>
+        public List<EasySwitchPortApplied> GetAll()
+        {
+            var dbEasySwitches = _fileMockRepository.GetEasySwitches();
+            var easySwitchPorts = new List<EasySwitchPortApplied>();
+            foreach(var easySwitch in dbEasySwitches)
+            {
+                easySwitchPorts.AddRange(Get(easySwitch.NeuronID));
+            }
+
+            return easySwitchPorts;
+        }
+
+        /// <summary>
+        /// Rebuilds the whole switch through Get and returns the first entry whose Port equals
+        /// thisPort, or null when none matches.
+        /// </summary>
+        public EasySwitchPortApplied GetPort(string neuronId, PortSelectionList thisPort)
+        {
+            var easySwitches = Get(neuronId);
+            foreach (var easySwitch in easySwitches)
+            {
+                if (easySwitch.Port == thisPort)
+                {
+                    return easySwitch;
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// Only logs; the stored record stays in place, so the switch still appears in GetAll and
+        /// DeviceList.
+        /// </summary>
+        public void Delete(string neuronId)
+        {
+            _log.Debug("Switch deleted from smart server, NeuronID: {0}", neuronId);
+        }
+
+        public void Add(string neuronId, string imageAPB, string templateXIF)
+        {
+        }
+
+
+        /// <summary>
+        /// portId 0 selects Port1 and 1 selects Port2; any other value leaves Port at whatever the
+        /// parameterless constructor gave it, and that value is then used for the stored lookup
+        /// below.
+        /// </summary>
+        public EasySwitchPortApplied ReadOutDataPoints(string neuronId, int portId)
+        {
+            var reportValues = new EasySwitchPortApplied();
+            reportValues.NeuronID = neuronId;
+            if (portId == 0)
+            {
+                reportValues.Port = PortSelectionList.Port1;
+            }
+            else if (portId == 1)
+            {
+                reportValues.Port = PortSelectionList.Port2;
+            }
+
+            // Amps - 0 - 200
+            Random rnd = new Random();
+            reportValues.Current = rnd.Next(0, 201);
+
+            // Hours remaining dimming
+            var dbEasySwitchData = _fileMockRepository.Get(neuronId);
+            // Current varies on every call, while Remaining comes from the stored record, so it
+            // stays the same until the stored data changes.
+            var device = _easySwitchFactory.GetDevice(dbEasySwitchData);
+            reportValues.Remaining = device.GetPort(reportValues.Port).Applied.Remaining; // Real Info
+
+            return reportValues;
+        }
+
+        public void Connect()
+        {
+            _log.Debug("Connected to mock repository.");
+        }
+
+        /// <summary>
+        /// Always true, so a connection check against this mock never fails; IsAvailable behaves
+        /// the same.
+        /// </summary>
+        public bool Connected()
+        {
+            return true;
+        }
+
+
+
+        public void CheckIfConnected()
+        {
+        }
+
+        public void ChangeIpAddress(string value)
+        {
+        }
+
+        public void Dispose()
+        {
+        }
+
+        public bool IsAvailable()
+        {
+            return true;
+        }
+
+        public void UpdateXif()
+        {
+            _log.Info("Updating XIF on swithes....");
+        }
+
+        public void Reset(string neuronId)
+        {
+            _log.Info("Reset neuronID: {0}", neuronId);
+        }
+
+        public void SetSytemLogging(EventLog systemLog)
+        {
+        }
+
+        /// <summary>
+        /// Takes the NeuronID of every port entry from GetAll, so each switch's ID appears twice,
+        /// once per port.
+        /// </summary>
+        public List<string> DeviceList()
+        {
+            List<string> listDevices = new List<string>();
+            var all = GetAll();
+            foreach(var item in all)
+            {
+                listDevices.Add(item.NeuronID);
+            }
+            return listDevices;
+        }
+
+        public void RemoveNetwork()
+        {
+        }
+
+        public void RebootServer()
+        {
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Drasanex.Libra {
+	[Serializable]
+	public class LibraRequestException : EaException {
+		private readonly Guid exceptionId;
+		private readonly LibraRequestErrorType errorType;
+		private readonly string detail;
+
+		public
+		LibraRequestException(Guid exceptionId, string message, string detail)
+		: base(message) {
+			this.exceptionId = exceptionId;
+			this.errorType = LibraRequestUtil.GetErrorType(exceptionId);
+			this.detail = detail;
+		}
+
+		protected
+		LibraRequestException(SerializationInfo info, StreamingContext context)
+		: base(info, context) {
+		}
+
+		public Guid ExceptionId {
+			get {
+				return this.exceptionId;
+			}
+		}
+
+		public LibraRequestErrorType ErrorType {
+			get {
+				return this.errorType;
+			}
+		}
+
+		public string Detail {
+			get {
+				return this.detail;
+			}
+		}
+	}
+}
