@@ -188,138 +188,138 @@ namespace DRASANEX.App
 
             switch (messageRequest.MethodToCall)
             {
-                case EAAppMethodType.EasySwitch_GetAll:
+                case EAAppMethodType.GetAllEasySwitches:
                     runThis = new GetAllEasySwitchesCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_CalcalateSunriseSet:
+                case EAAppMethodType.CalcalateSunriseSet:
                     runThis = new CalcalateSunriseSetCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_AppUpdateInfo:
+                case EAAppMethodType.AppUpdateInformation:
                     runThis = new AppUpdateInformationCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_AppUpdateCheck:
+                case EAAppMethodType.AppUpdateCheck:
                     runThis = new AppUpdateCheckCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GroupList:
+                case EAAppMethodType.GroupList:
                     runThis = new GroupListCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GroupSave:
+                case EAAppMethodType.GroupSave:
                     runThis = new GroupSaveCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GroupUpdate:
+                case EAAppMethodType.GroupUpdate:
                     runThis = new GroupUpdateCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GroupDelete:
+                case EAAppMethodType.GroupDelete:
                     runThis = new GroupDeleteCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GroupPortSelectionList:
+                case EAAppMethodType.GroupPortSelectionList:
                     runThis = new GroupPortSelectionListCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_ActivateEasySwitch:
+                case EAAppMethodType.ActivateEasySwitch:
                     runThis = new ActivateEasySwitchCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_RefreshSwitchData:
+                case EAAppMethodType.RefreshSwitchData:
                     runThis = new RefreshSwitchDataCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_UpdateSwitchData:
+                case EAAppMethodType.UpdateSwitchData:
                     runThis = new UpdateSwitchDataCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SyncServerSwitchesToLocalCache:
+                case EAAppMethodType.SyncServerSwitchesToLocalCache:
                     runThis = new SyncServerSwitchesToLocalCacheCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_UpdateEasySwitch:
+                case EAAppMethodType.UpdateEasySwitch:
                     runThis = new UpdateEasySwitchCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_PumpDiverter:
+                case EAAppMethodType.PumpDiverter:
                     runThis = new PumpDiverterCode(this._eaWebsiteApp);
                     break;
          
-                case EAAppMethodType.EasySwitch_SaveGridSettings:
+                case EAAppMethodType.SaveGridSettings:
                     runThis = new SaveGridSettingsCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_BackupGridSettings:
+                case EAAppMethodType.BackupGridSettings:
                     runThis = new BackupGridSettingsCode(this._eaWebsiteApp);
                     break;
    
-                case EAAppMethodType.EasySwitch_LoadGridSettings:
+                case EAAppMethodType.LoadGridSettings:
                     runThis = new LoadGridSettingsCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_EmergencyShutDownAllPorts:
+                case EAAppMethodType.EmergencyShutDownAllSwitches:
                     runThis = new EmergencyShutDownAllSwitchesCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_RemoveAllSchedules:
+                case EAAppMethodType.RemoveAllSchedules:
                     runThis = new RemoveAllSchedulesCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_ActivityLogFile:
+                case EAAppMethodType.ActivityLogFile:
                     runThis = new ActivityLogFileCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SystemSettingSave:
+                case EAAppMethodType.SystemSettingSave:
                     runThis = new SystemSettingSaveCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SystemSettingGet:
+                case EAAppMethodType.SystemSettingGet:
                     runThis = new SystemSettingGetCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_AddDeleteSwitch:
+                case EAAppMethodType.AddDeleteSwitch:
                     runThis = new AddDeleteSwitchCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_GetLocalStorageFileData:
+                case EAAppMethodType.GetLocalStorageFileData:
                     runThis = new GetLocalStorageFileDataCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_RemoveOldSchedules:
+                case EAAppMethodType.RemoveOldSchedules:
                     runThis = new RemoveOldSchedulesCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_BandtimeList:
+                case EAAppMethodType.BandtimeList:
                     runThis = new BandtimeListCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_BandtimeAction:
+                case EAAppMethodType.BandtimeAction:
                     runThis = new BandtimeActionCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_NeuronSelectionList:
+                case EAAppMethodType.NeuronSelectionList:
                     runThis = new NeuronSelectionListCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_ScheduleSave:
+                case EAAppMethodType.ScheduleSave:
                     runThis = new ScheduleSaveCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SchedulePortSelectionList:
+                case EAAppMethodType.SchedulePortSelectionList:
                     runThis = new SchedulePortSelectionListCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_UpdateSchedule:
+                case EAAppMethodType.UpdateSchedule:
                     runThis = new UpdateScheduleCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SchedulePortAction:
+                case EAAppMethodType.SchedulePortAction:
                     runThis = new SchedulePortActionCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_SchedulePortSelectionByDate:
+                case EAAppMethodType.SchedulePortSelectionByDate:
                     runThis = new SchedulePortSelectionByDateCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_CheckDemoMode:
+                case EAAppMethodType.CheckDemoMode:
                     runThis = new CheckDemoModeCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_UpdateFirmware:
+                case EAAppMethodType.DeviceFirmwareUpdate:
                     runThis = new UpdateFirmwareCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_DeviceReload:
+                case EAAppMethodType.DeviceReloadFromFiles:
                     runThis = new DeviceReloadCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_DeviceExistingList:
+                case EAAppMethodType.DeviceSystemList:
                     runThis = new DeviceExistingList(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_DeviceRemove:
+                case EAAppMethodType.DeviceRemoval:
                     runThis = new DeviceRemoveCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_DeviceInstall:
+                case EAAppMethodType.DeviceInstallation:
                     runThis = new DeviceInstallCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_FirmwareAvailable:
+                case EAAppMethodType.FirmwareAvailable:
                     runThis = new FirmwareAvailableCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_DeviceDiscovery:
+                case EAAppMethodType.DeviceDiscovery:
                     runThis = new DeviceDiscoveryCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_CheckScheduleNextOn:
+                case EAAppMethodType.ScheduleCheckAllOns:
                     runThis = new CheckScheduleNextOnCode(this._eaWebsiteApp);
                     break;
-                case EAAppMethodType.EasySwitch_ScheduleTaskList:
+                case EAAppMethodType.ScheduleTaskList:
                     runThis = new ScheduleTaskListCode(this._eaWebsiteApp);
                     break;
             }

@@ -5,9 +5,9 @@ using DRASANEX.Domain.Events;
 using DRASANEX.Domain.ViewModels.Request;
 using DRASANEX.Domain.ViewModels.Response;
 using SimplSockets;
-using EA.CrossCutter.Logging;
-using EA.CrossCutter;
-using EA.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Logging;
+using DRASANEX.CrossCutter;
+using DRASANEX.CrossCutter.Helper;
 using DRASANEX.Domain.ViewModels.Enums;
 
 namespace DRASANEX.Message
@@ -32,7 +32,7 @@ namespace DRASANEX.Message
         public MessageClientService()
         {
             _log = new LogService(GetType());
-            _client = new MessageClient(null, 58090, EAAppSettings.CommunicationTimeoutClient);
+            _client = new MessageClient(EAAppSettings.ServiceAddress, EAAppSettings.ServicePort, EAAppSettings.CommunicationTimeoutClient);
             _client.MessageReceived += _client_MessageReceived;
         }
 
@@ -137,7 +137,7 @@ namespace DRASANEX.Message
         /// <returns>see response object that has system and deployment information</returns>
         public BaseResponse CommandLine(CommandLineArgRequest request)
         {
-            var reply = new MessageRequest(EAAppType.EAScheduler, EAAppMethodType.CommandLine);
+            var reply = new MessageRequest(EAAppType.EAConsoleApplication, EAAppMethodType.NotSet);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -155,7 +155,7 @@ namespace DRASANEX.Message
         /// <returns>a response of all the switches by neuron</returns>
         public SwitchDataGetResponse GetAllEasySwitches()
         {
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SwitchData);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.GetAllEasySwitches);
             reply.Request = new SwitchDataGetRequest();
             logMessage(reply);
             var serializedBytes =
@@ -176,7 +176,7 @@ namespace DRASANEX.Message
         public SunRiseCalResponse CalcalateSunriseSet(SunRiseCalRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SunRise);            
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.CalcalateSunriseSet);            
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -195,7 +195,7 @@ namespace DRASANEX.Message
         public AppUpdateResponse AppUpdateInformation()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.AppUpdateInfo);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.AppUpdateInformation);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -212,7 +212,7 @@ namespace DRASANEX.Message
         public AppUpdateResponse AppUpdateCheck(AppUpdateCheckRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.AppUpdateCheck);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.AppUpdateCheck);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -236,7 +236,7 @@ namespace DRASANEX.Message
         public GroupListResponse GroupList(GroupListRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GroupList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.GroupList);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -258,7 +258,7 @@ namespace DRASANEX.Message
         public GroupNewResponse GroupAction(GroupNewRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.CommandLine);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.NotSet);
             // based on action
             if (request.Item.Action == CrudType.Update)
             {
@@ -268,9 +268,9 @@ namespace DRASANEX.Message
             {
                 reply.MethodToCall = EAAppMethodType.GroupDelete;
             }
-            else if (request.Item.Action == CrudType.Insert)
+            else if (request.Item.Action == CrudType.Create)
             {
-                reply.MethodToCall = EAAppMethodType.GroupCreate;
+                reply.MethodToCall = EAAppMethodType.GroupSave;
             }
             else
             {   // we don't know what this type of request is!!
@@ -295,7 +295,7 @@ namespace DRASANEX.Message
         public GroupPortSelectionResponse GroupPortSelectionList(GroupPortSelectionRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GroupPortSelectionList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.GroupPortSelectionList);
             // keep the same type
             reply.Request = request;
             logMessage(reply);
@@ -318,7 +318,7 @@ namespace DRASANEX.Message
         public TurnSwitchResponse ActivateEasySwitch(TurnSwitchRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.TurnOnSwitch, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ActivateEasySwitch, false);
             reply.Request = request;
             logMessage(reply);
             this._client.SendMessage(reply.Serialize());
@@ -333,7 +333,7 @@ namespace DRASANEX.Message
         public AjaxRefreshSwitchDataResponse RefreshDataPoints(AjaxRefreshSwitchDataRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.RefreshData, true);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.RefreshSwitchData, true);
             reply.Request = request;
             logMessage(reply);
 
@@ -354,7 +354,7 @@ namespace DRASANEX.Message
         public SwitchDataResponse UpdateSwitchData(SwitchDataRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SwitchDataUpdated);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.UpdateSwitchData);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -371,7 +371,7 @@ namespace DRASANEX.Message
         public BaseResponse SyncServerSwitchesToLocalCache()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SwitchDataSyncCache);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SyncServerSwitchesToLocalCache);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -386,7 +386,7 @@ namespace DRASANEX.Message
         public SwitchDataUpdateResponse UpdateEasySwitch(SwitchDataUpdateRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.EasySwitchUpdate);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.UpdateEasySwitch);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -406,7 +406,7 @@ namespace DRASANEX.Message
         public PumpDiverterResponse PumpDiverter()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GridPumpDataSetup);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.PumpDiverter);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -425,7 +425,7 @@ namespace DRASANEX.Message
         public void SaveGridSettings(GridSettingRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GridSettingUpdate, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SaveGridSettings, false);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!
@@ -440,7 +440,7 @@ namespace DRASANEX.Message
         public void BackupGridSettings(GridSettingRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GridSettingBackup, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.BackupGridSettings, false);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!
@@ -455,7 +455,7 @@ namespace DRASANEX.Message
         public GridSettingResponse LoadGridSettings()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GridSettingsLoad);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.LoadGridSettings);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
             logMessage(reply);
@@ -474,7 +474,7 @@ namespace DRASANEX.Message
         public void EmergencyShutDownAllSwitches()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemShutOffAll);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.EmergencyShutDownAllSwitches);
             logMessage(reply);
             var serializedBytes =
             _client.SendReceiveMessage(reply.Serialize());
@@ -484,7 +484,7 @@ namespace DRASANEX.Message
         /// </summary>
         public void RemoveAllSchedules()
         {
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.TestingRemoveSchedules, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.RemoveAllSchedules, false);
             logMessage(reply);
             this._client.SendMessage(reply.Serialize());
         }
@@ -501,7 +501,7 @@ namespace DRASANEX.Message
         public ActivityLogResponse ActivityLogFile(ActivityLogRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ActivityLogFile);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ActivityLogFile);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -517,7 +517,7 @@ namespace DRASANEX.Message
         public SystemSettingResponse SettingsGet()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SettingsGet);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SystemSettingGet);
             logMessage(reply);
             var serializedBytes =
             _client.SendReceiveMessage(reply.Serialize());
@@ -532,7 +532,7 @@ namespace DRASANEX.Message
         public void SettingsSave(SystemSettingRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SettingsSave, true);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SystemSettingSave, true);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!
@@ -547,7 +547,7 @@ namespace DRASANEX.Message
         /// <returns>the result of the switch maintenance</returns>
         public SwitchMaintenanceResponse AddDeleteSwitch(SwitchMaintenanceRequest request)
         {
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SwitchMaintenance);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.AddDeleteSwitch);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -568,7 +568,7 @@ namespace DRASANEX.Message
         public LocalStorageResponse GetLocalStorageFileData(LocalStorageRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.LocalStorageGet);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.GetLocalStorageFileData);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -587,7 +587,7 @@ namespace DRASANEX.Message
         public SchedulerRemoveOldTasksResponse RemoveOldSchedules(SchedulerRemoveOldTasksRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SchedulerDeleteHistory);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.RemoveOldSchedules);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -607,7 +607,7 @@ namespace DRASANEX.Message
         public BandtimeResponse BandtimeList(BandtimeRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.Bandtimes);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.BandtimeList);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -627,7 +627,7 @@ namespace DRASANEX.Message
         public BandtimeActionResponse BandtimeAction(BandtimeActionRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.BandtimeAction);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.BandtimeAction);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -644,7 +644,7 @@ namespace DRASANEX.Message
         public SelectionListResponse NeuronSelectionList()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleNeuronSelectionList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.NeuronSelectionList);
             logMessage(reply);
             var serializedBytes =
             _client.SendReceiveMessage(reply.Serialize());
@@ -664,7 +664,7 @@ namespace DRASANEX.Message
         public ScheduleNewResponse ScheduleSave(ScheduleNewRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleSave);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ScheduleSave);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -685,7 +685,7 @@ namespace DRASANEX.Message
         public PortSelectionResponse SchedulePortSelectionList(PortSelectionRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleSwitchSelectionList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SchedulePortSelectionList);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -703,7 +703,7 @@ namespace DRASANEX.Message
         public ScheduleNewResponse UpdateSchedule(ScheduleNewRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleUpdate);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.UpdateSchedule);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -721,7 +721,7 @@ namespace DRASANEX.Message
         public PortSelectionActionResponse SchedulePortAction(PortSelectionActionRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleSwitchSelectionAction);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SchedulePortAction);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -738,7 +738,7 @@ namespace DRASANEX.Message
         public PortSelectionByDateResponse SchedulePortSelectionByDate(PortSelectionByDateRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleSwitchSelectionListByDate);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SchedulePortSelectionByDate);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -755,7 +755,7 @@ namespace DRASANEX.Message
         public CheckDemoModeResponse DemoModeCheck(CheckDemoModeRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduleSwitchDemoModeCheck);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.CheckDemoMode);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -775,7 +775,7 @@ namespace DRASANEX.Message
         public void DeviceFirmwareUpdate()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceFirmwareUpdate,false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceFirmwareUpdate,false);
             logMessage(reply);
             this._client.SendMessage(reply.Serialize());
         }
@@ -787,7 +787,7 @@ namespace DRASANEX.Message
         /// </summary>
         public void DeviceReloadFromFiles()
         {
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceReload,false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceReloadFromFiles,false);
             logMessage(reply);
             this._client.SendMessage(reply.Serialize());
         }
@@ -799,7 +799,7 @@ namespace DRASANEX.Message
         public DeviceExistingResponse SystemDeviceList()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceSystemList);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -814,7 +814,7 @@ namespace DRASANEX.Message
         public void DeviceRemoval(DeviceRemoveRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceRemove,false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceRemoval,false);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!  ( I think this is fast enough )
@@ -827,7 +827,7 @@ namespace DRASANEX.Message
         public void DeviceStartDiscovery()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceStartDiscovery, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceDiscovery, false);
             logMessage(reply);
             this._client.SendMessage(reply.Serialize());
         }
@@ -838,7 +838,7 @@ namespace DRASANEX.Message
         public FirmwareAvailableResponse FirmwareAvailable()
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceFirmwareList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.FirmwareAvailable);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -856,7 +856,7 @@ namespace DRASANEX.Message
         public ScheduleCheckOnsResponse ScheduleCheckOns(ScheduleCheckOnsRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.GetScheduleMaintenence);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ScheduleCheckAllOns);
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
@@ -872,7 +872,7 @@ namespace DRASANEX.Message
         public ScheduledTaskResponse ScheduledTaskList(ScheduledTaskRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.ScheduledTaskList);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ScheduleTaskList);
             reply.Request = request;
             logMessage(reply);
             var serializedBytes =
@@ -892,7 +892,7 @@ namespace DRASANEX.Message
         public void DeviceInstallation(DeviceInstallRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EasyAudio, EAAppMethodType.SystemDeviceInstall, false);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.DeviceInstallation, false);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!

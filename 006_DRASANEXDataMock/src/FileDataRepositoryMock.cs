@@ -1,5 +1,5 @@
-using EA.CrossCutter.Errors;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Errors;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Domain;
 using DRASANEX.Domain.ViewModels.DBTables;

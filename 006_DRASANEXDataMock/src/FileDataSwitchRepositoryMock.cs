@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Data.Mock.Properties;
 using DRASANEX.Domain;

@@ -1,4 +1,4 @@
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Data.Mock.Properties;
 using DRASANEX.Domain;

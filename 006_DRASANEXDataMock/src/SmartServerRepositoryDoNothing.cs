@@ -1,4 +1,4 @@
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Domain;
 using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.Enums;

@@ -7,7 +7,7 @@
  * write, reset, network and connection calls either do nothing or only log, and the availability
  * checks always report true.
  */
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Conversion;
 using DRASANEX.Domain;
 using DRASANEX.Domain.Factories;

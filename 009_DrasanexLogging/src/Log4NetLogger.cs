@@ -1,8 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.Reflection;
-using Ea.Authorization;
-using Ea.Concurrent;
+using Drasanex.Authorization;
+using Drasanex.Concurrent;
 using log4net.Core;
 using log4net.Util;
 

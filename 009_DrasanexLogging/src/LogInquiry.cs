@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Serialization;
-using Ea.Data;
-using Ea.Expressive;
+using Drasanex.Data;
+using Drasanex.Expressive;
 
 namespace Drasanex.Logging
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Threading;
-using Ea.Data;
+using Drasanex.Data;
 using log4net.Appender;
 using log4net.Core;
 using log4net.Util;
@@ -83,7 +83,7 @@ namespace Drasanex.Logging
             }
             catch (Exception ex)
             {
-                Ea.Log.SetAppenderError(ex);
+                Drasanex.Log.SetAppenderError(ex);
             }
             finally
             {

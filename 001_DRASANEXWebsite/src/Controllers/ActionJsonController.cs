@@ -1,5 +1,5 @@
-using EA.CrossCutter.Helper;
-using EA.CrossCutter.Validation;
+using DRASANEX.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Validation;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.Domain.ViewModels.Enums;
 using DRASANEX.Domain.ViewModels.Request;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DRASANEX.Domain.Engine;
 using DRASANEX.Domain.Managers;
-using DRASANEX.Domain.Repositories;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.CrossCutter.Helper;
 using DRASANEX.Domain.ViewModels.Enums;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Domain.Factories;
 using DRASANEX.Domain.ViewModels.DBTables;
 

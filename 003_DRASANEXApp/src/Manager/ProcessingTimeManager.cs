@@ -24,12 +24,12 @@ namespace DRASANEX.App.Manager
         }
 
         #region Public Methods
-        public bool UpdateDiverterRunningTime(bool turnOn, SwitchIdentification diverter, SwitchIdentification caller, out bool outputAction, bool isAdjustment)
+        public bool UpdateDiverterRunningTime(bool turnOn, SwitchIdentification diverter, SwitchIdentification caller, out bool outputAction, bool isAdjustment = false)
         {
             return updateRunningTime(turnOn, "Diverter", diverter, caller, out outputAction, isAdjustment);
         }
 
-        public bool UpdatePumpRunningTime(bool turnOn, SwitchIdentification pump, SwitchIdentification caller, out bool outputAction, bool isAdjustment)
+        public bool UpdatePumpRunningTime(bool turnOn, SwitchIdentification pump, SwitchIdentification caller, out bool outputAction, bool isAdjustment = false)
         {
             return updateRunningTime(turnOn, "Pump", pump, caller, out outputAction, isAdjustment);
         }

@@ -13,17 +13,17 @@ using DRASANEX.Data;
 
 using DRASANEX.Domain.Factories;
 
-using EA.CrossCutter.Helper;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Domain;
-using EA.CrossCutter.Resources;
+using DRASANEX.CrossCutter.Resources;
 
 using DRASANEX.Domain.Responsibility;
 using DRASANEX.Domain.Events;
 using DRASANEX.Domain.Message;
 using DRASANEX.Domain.ViewModels.DataPoints;
-using EA.CrossCutter.Noaa;
-using EA.CrossCutter;
+using DRASANEX.CrossCutter.Noaa;
+using DRASANEX.CrossCutter;
 
 namespace DRASANEX.App.Manager
 {

@@ -1,5 +1,5 @@
 using DRASANEX.App.Website;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Domain.Message;
 
 namespace DRASANEX.App.Process
@@ -10,7 +10,7 @@ namespace DRASANEX.App.Process
         internal EAWebsiteApplication _eaWebsiteApp;
         internal EAConsoleApplication _eaConsoleApp;
         internal LogService _log;
-        public RunThisBase(EAWebsiteApplication eaWebsiteApp, EAConsoleApplication eaConsoleApp)
+        public RunThisBase(EAWebsiteApplication eaWebsiteApp, EAConsoleApplication eaConsoleApp = null)
         {
             _eaWebsiteApp = eaWebsiteApp;
             _eaConsoleApp = eaConsoleApp;

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Net;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 
 namespace DRASANEX.App.Services
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Linq;
-using EA.CrossCutter.Helper;
-using EA.CrossCutter.Logging;
-using EA.CrossCutter.Noaa;
+using DRASANEX.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Noaa;
 using DRASANEX.Domain.Factories;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.Domain.ViewModels.Enums;

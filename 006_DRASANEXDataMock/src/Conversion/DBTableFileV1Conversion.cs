@@ -7,7 +7,7 @@
  */
 namespace DRASANEX.Data.Mock.Conversion
 {
-    using EA.CrossCutter.Logging;
+    using DRASANEX.CrossCutter.Logging;
     using DRASANEX.Domain.Factories;
     using DRASANEX.Domain.ViewModels.DBTables;
     using System;

@@ -5,7 +5,7 @@
  * name. Every operation repoints the shared DataAccessFactory at that folder and file before using
  * it, so calls on one instance must not overlap.
  */
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Domain;
 using DRASANEX.Domain.ViewModels.DBTables;

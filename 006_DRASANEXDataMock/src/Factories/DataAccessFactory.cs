@@ -8,7 +8,7 @@ using System.IO;
 namespace DRASANEX.Data.Mock.Factories
 {
     using System.Web.Script.Serialization;
-    using EA.CrossCutter.Helper;
+    using DRASANEX.CrossCutter.Helper;
 
     public class DataAccessFactory<T> where T : new()
     {

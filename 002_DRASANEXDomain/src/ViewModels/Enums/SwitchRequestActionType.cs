@@ -13,6 +13,7 @@ namespace DRASANEX.Domain.ViewModels.Enums
         IsDeleted,
         RemoveSwitch,
         UpdateRunTime,
-        UpdateDimmingType
+        UpdateDimmingType,
+        TimeDelayAdjustment
     }
 }

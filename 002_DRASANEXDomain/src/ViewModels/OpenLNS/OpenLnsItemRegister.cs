@@ -1,4 +1,4 @@
-using EA.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Helper;
 
 namespace DRASANEX.Domain.ViewModels.OpenLNS
 {

@@ -1,5 +1,5 @@
 using System;
-using EA.CrossCutter.Noaa;
+using DRASANEX.CrossCutter.Noaa;
 
 
 namespace DRASANEX.Domain.ViewModels.Response

@@ -8,7 +8,7 @@ using DRASANEX.Domain.ViewModels.Request;
 using DRASANEX.Domain.ViewModels.Response;
 
 using DRASANEX.App.Website;
-using EA.CrossCutter.Noaa;
+using DRASANEX.CrossCutter.Noaa;
 
 namespace DRASANEX.App.Process.RunThis
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Factories;
 using DRASANEX.Data.Properties;
 using DRASANEX.Domain;

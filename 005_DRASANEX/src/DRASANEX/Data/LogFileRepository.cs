@@ -1,5 +1,5 @@
 using System;
-using EA.CrossCutter;
+using DRASANEX.CrossCutter;
 using System.IO;
 using DRASANEX.Domain;
 using DRASANEX.Domain.ViewModels.DBTables;

@@ -7,9 +7,9 @@
  * optional event log, set through SetSytemLogging, is handed to the server as well and records
  * each start and stop made here.
  */
-using EA.CrossCutter.Exceptions;
-using EA.CrossCutter.Logging;
-using EA.CrossCutter.Validation;
+using DRASANEX.CrossCutter.Exceptions;
+using DRASANEX.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Validation;
 using DRASANEX.Domain;
 using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.Enums;

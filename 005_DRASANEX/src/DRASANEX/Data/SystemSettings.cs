@@ -2,7 +2,7 @@
  * Loads the system settings file once and caches it in a static field for the rest of the process,
  * copying its LonInterface into the shared application settings whenever one is present.
  */
-using EA.CrossCutter;
+using DRASANEX.CrossCutter;
 using DRASANEX.Data.Factories;
 using DRASANEX.Domain.ViewModels.DBTables;
 using System.IO;

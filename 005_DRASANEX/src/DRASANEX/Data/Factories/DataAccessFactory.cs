@@ -1,5 +1,5 @@
 namespace DRASANEX.Data.Factories {
-	using EA.CrossCutter.Helper;
+	using DRASANEX.CrossCutter.Helper;
 	using System;
 	using System.IO;
 	using System.Web.Script.Serialization;

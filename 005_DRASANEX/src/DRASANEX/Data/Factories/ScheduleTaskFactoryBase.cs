@@ -1,7 +1,7 @@
 namespace DRASANEX.Data.Factories {
-    using EA.CrossCutter.Enumerations;
-    using EA.CrossCutter.Helper;
-    using EA.CrossCutter.Logging;
+    using DRASANEX.CrossCutter.Enumerations;
+    using DRASANEX.CrossCutter.Helper;
+    using DRASANEX.CrossCutter.Logging;
     using DRASANEX.Domain.Managers;
     using DRASANEX.Domain.Parameters;
     using DRASANEX.Domain.ViewModels.DBTables;

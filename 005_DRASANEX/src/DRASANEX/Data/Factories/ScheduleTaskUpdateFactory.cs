@@ -1,5 +1,5 @@
 using System;
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using Microsoft.Win32.TaskScheduler;
 using Task = Microsoft.Win32.TaskScheduler.Task;
 

@@ -1,4 +1,4 @@
-using EA.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Helper;
 using DRASANEX.Domain.Engine;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.Domain.ViewModels.Enums;

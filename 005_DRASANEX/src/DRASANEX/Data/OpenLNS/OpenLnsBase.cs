@@ -3,7 +3,7 @@
  * helpers that write each message to that logger and also to an event log once one is set. It also
  * keeps a static busy flag.
  */
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using Echelon.LNS.Interop;
 using System.Diagnostics;
 

@@ -3,7 +3,7 @@
  * change and network variable update events. Each handler only writes every argument it receives
  * as a separate debug line, in parameter order, and changes no state.
  */
-using EA.CrossCutter.Logging;
+using DRASANEX.CrossCutter.Logging;
 using Echelon.LNS.Interop;
 
 namespace DRASANEX.Data.OpenLNS

@@ -1,0 +1,65 @@
+namespace Drasanex.Gprs.Properties {
+    /// <summary>
+    ///   A strongly-typed resource class, for looking up localized strings, etc.
+    /// </summary>
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources {
+        private static global::System.Resources.ResourceManager resourceMan;
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+        /// <summary>
+        ///   Returns the cached ResourceManager instance used by this class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Drasanex.Gprs.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        /// <summary>
+        ///   Overrides the current thread's CurrentUICulture property for all
+        ///   resource lookups using this strongly typed resource class.
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        /// <summary>
+        ///   Looks up a localized string similar to The text of one message part must not be longer than {0} characters..
+        /// </summary>
+        internal static string Ex_Ea_Gprs_PduBuilder_SetUd_ValueLength {
+            get {
+                return ResourceManager.GetString("Ex_Ea_Gprs_PduBuilder_SetUd_ValueLength", resourceCulture);
+            }
+        }
+        /// <summary>
+        ///   Looks up a localized string similar to The modem answered the AT command with an error: {0}.
+        /// </summary>
+        internal static string Ex_Ea_Gprs_SerialPortAccessObject_SendCmd_Error {
+            get {
+                return ResourceManager.GetString("Ex_Ea_Gprs_SerialPortAccessObject_SendCmd_Error", resourceCulture);
+            }
+        }
+        /// <summary>
+        ///   Looks up a localized string similar to The modem did not answer the AT command with OK or a prompt: {0}.
+        /// </summary>
+        internal static string Ex_Ea_Gprs_SerialPortAccessObject_SendCmd_UnexpectedResponse {
+            get {
+                return ResourceManager.GetString("Ex_Ea_Gprs_SerialPortAccessObject_SendCmd_UnexpectedResponse", resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Stands in for Windows' Task Scheduler (the Microsoft.Win32.TaskScheduler wrapper), written from the project's callers.
+// Registered tasks are kept as XML files in the folder named by the appSettings key "TaskSchedulerFolder"
+// (default: "TaskScheduler" under the program's base directory); task folders are its sub-directories.
+using System;
+using System.Configuration;
+using System.IO;
+
+namespace Microsoft.Win32.TaskScheduler
+{
+    /// <summary>
+    /// The scheduler: its root folder and new task definitions.
+    /// </summary>
+    public sealed class TaskService : IDisposable
+    {
+        public TaskFolder RootFolder
+        {
+            get
+            {
+                var folder = ConfigurationManager.AppSettings["TaskSchedulerFolder"];
+                var path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.IsNullOrWhiteSpace(folder) ? "TaskScheduler" : folder);
+                Directory.CreateDirectory(path);
+                return new TaskFolder("\\", path);
+            }
+        }
+
+        public TaskDefinition NewTask()
+        {
+            return new TaskDefinition();
+        }
+
+        public void Dispose()
+        {
+        }
+
+        /// <summary>
+        /// Maps a program path of a task to the program on this machine through the appSettings key
+        /// "TaskSchedulerProgramMap": "taskPath=localPath" pairs separated by ';' (a relative local path is
+        /// taken from the program's base directory). An unmapped path is returned as it is.
+        /// </summary>
+        internal static string MapProgram(string path)
+        {
+            var map = ConfigurationManager.AppSettings["TaskSchedulerProgramMap"] ?? string.Empty;
+            foreach (var pair in map.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var parts = pair.Split(new[] { '=' }, 2);
+                if (parts.Length == 2 && parts[0].Trim().Equals(path, StringComparison.OrdinalIgnoreCase))
+                {
+                    return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, parts[1].Trim()));
+                }
+            }
+            return path;
+        }
+    }
+}
