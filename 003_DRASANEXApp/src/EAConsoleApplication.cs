@@ -15,6 +15,7 @@ using DRASANEX.Domain;
 using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Domain.ViewModels.Response;
 using DRASANEX.CrossCutter.Resources;
+using DRASANEX.Domain.ViewModels.OpenLNS;
 
 using static DRASANEX.Domain.ViewModels.Enums.ControlStatusSelectionList;
 using static DRASANEX.Domain.ViewModels.Enums.OutputDisplaySelectionList;
@@ -306,7 +307,9 @@ namespace DRASANEX.App
         }
         private void processSystemMaintance(SystemMaintenance sysMain)
         {
-            _repository.OpenLnsServer.UpdateXif();
+            OpenLnsSettings settings = new OpenLnsSettings();
+            settings.ResetFactoryDefaults();
+            _repository.OpenLnsServer.UpdateXif(settings);
         }
         private void activateEasySwitch(EasySwitchControl consoleControl)
         {
@@ -464,16 +467,16 @@ namespace DRASANEX.App
             _log.Schedule("Connecting to switch, passing instructions for activation.");
             _repository.OpenLnsServer.Write(easySwitch.Applied);
             _log.Schedule(factSwitch.GetSwitchGenericDescription(easySwitch));
-            if (consoleControl.Port == Port0)
+            if (consoleControl.Port == A)
             {
                 string message = "1";
-                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, Port0, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
+                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, A, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
                 _repository.FileDataSwitch.Save(dataTableEasySwitch);
             }
-            if (consoleControl.Port == Port1)
+            if (consoleControl.Port == B)
             {
                 string message = "1";
-                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, Port1, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
+                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, B, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
                 _repository.FileDataSwitch.Save(dataTableEasySwitch);
             }
 
@@ -488,7 +491,7 @@ namespace DRASANEX.App
                     List<DBTableScheduleTask> schedules = new List<DBTableScheduleTask>();
                     DBTableScheduleTask schedule = _repository.ScheduleStore.Get(consoleControl.ScheduleKey);
                     schedules.Add(schedule);
-                    new DBTableScheduleTaskFactory().Map(portSelectResponse, _repository.SunRiseSetRequest, ScheduleDisplayOccurence.Separate, schedules, switches);
+                    new DBTableScheduleTaskFactory().Map(portSelectResponse, _repository.SunRiseSetRequest, ScheduleDisplayOccurence.Multiple, schedules, switches);
                     if (portSelectResponse.ScheduleDayList.Count > 0)
                     {
                         DBTableScheduleTaskData data = schedule.ScheduleTaskData;

@@ -102,7 +102,7 @@ namespace DRASANEX.App
             if (!OpenLnsServer.Connected())
             {
                 OpenLnsServer.SetSytemLogging(_systemLog);
-                OpenLnsServer.Connect();
+                OpenLnsServer.Connect(null);
             }
             //Check if in Operation Mode
             OpenLnsServer.IsAvailable();
@@ -203,7 +203,7 @@ namespace DRASANEX.App
                 {
                     OpenLnsServer = new OpenLnsServerRepository();
                     OpenLnsServer.SetSytemLogging(_systemLog);
-                    OpenLnsServer.Connect();
+                    OpenLnsServer.Connect(null);
                 }
 
                 FileDataStore = new FileDataRepository();
@@ -261,7 +261,7 @@ namespace DRASANEX.App
                 )
                 {
                     SwitchIdentification switchId = new SwitchIdentification();
-                    switchId.SetNeuronPortId(activeEasySwitchDB.NeuronID, (int)PortSelectionList.PortA);
+                    switchId.SetNeuronPortId(activeEasySwitchDB.NeuronID, (int)PortSelectionList.A);
                     initaliseGroup(switchId, activeEasySwitchDB);
                 }
             }
@@ -280,10 +280,10 @@ namespace DRASANEX.App
             RunTimeCalculator rtc = new RunTimeCalculator(this);
             DateTime startingDateTime = DateTime.UtcNow;
 
-            if (functionality != GroupFunctionalityType.Parallel)
+            if (functionality != GroupFunctionalityType.ActTogetherAsSingleGroup)
             {
                 rtc.Calculate(_switchId, group, startingDateTime);
-                _activeEasySwitchDB.PortA.Duration_Type = DurationType.Hours.ToString();
+                _activeEasySwitchDB.PortA.Duration_Type = DurationType.Duration.ToString();
                 _activeEasySwitchDB.PortA.Duration = DateTimeHelper.ConvertToSmartServerTime(rtc.TotalRunTime);
                 FileDataSwitch.Save(_activeEasySwitchDB);
             }
@@ -335,7 +335,7 @@ namespace DRASANEX.App
                     }
                     else if (
                         activeEasySwitchDB.Group.Functionality != "-1" &&
-                        activeEasySwitchDB.Group.FunctionalityEnum != GroupFunctionalityType.Single)
+                        activeEasySwitchDB.Group.FunctionalityEnum != GroupFunctionalityType.NotSet)
                     {
                         hasGroups = true;
                     }
@@ -346,10 +346,10 @@ namespace DRASANEX.App
                     if (ConversionHelpers.IsSwitchActive(activeEasySwitchDB.PortA.Applied.RunTimeTurnOff))
                     {
                         var tempOld = activeEasySwitchDB.PortA.Applied.Status;
-                        activeEasySwitchDB.PortA.Applied.Status = SwitchState.Off.ToString();
-                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.PortA);
+                        activeEasySwitchDB.PortA.Applied.Status = SwitchState.EA_Activity_Off.ToString();
+                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.A);
                         factory.UpdateDuration(port.Applied, request);
-                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.PortA, false, tempOld);
+                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.A, false, tempOld);
                         this.FileDataSwitch.Save(activeEasySwitchDB);
                     }
 
@@ -399,10 +399,10 @@ namespace DRASANEX.App
                         isOneActive = true;
 
                         var tempOld = activeEasySwitchDB.PortA.Applied.Status;
-                        activeEasySwitchDB.PortA.Applied.Status = SwitchState.Off.ToString();
-                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.PortA);
+                        activeEasySwitchDB.PortA.Applied.Status = SwitchState.EA_Activity_Off.ToString();
+                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.A);
                         factory.UpdateDuration(port.Applied, request);
-                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.PortA, false, tempOld);
+                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.A, false, tempOld);
 
                         _log.Info("File data updated - NeuronID: {0} / PortA - turned off", port.NeuronID);
                     }
@@ -412,10 +412,10 @@ namespace DRASANEX.App
                         isOneActive = true;
 
                         var tempOld = activeEasySwitchDB.PortB.Applied.Status;
-                        activeEasySwitchDB.PortB.Applied.Status = SwitchState.Off.ToString();
-                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.PortB);
+                        activeEasySwitchDB.PortB.Applied.Status = SwitchState.EA_Activity_Off.ToString();
+                        EasySwitchPort port = factory.GetPort(activeEasySwitchDB, PortSelectionList.B);
                         factory.UpdateDuration(port.Applied, request);
-                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.PortB, false, tempOld);
+                        factory.UpdateRunTime(activeEasySwitchDB, port.Applied, PortSelectionList.B, false, tempOld);
 
                         _log.Info("File data updated - NeuronID: {0} / PortB - turned off", port.NeuronID);
                     }
@@ -499,7 +499,7 @@ namespace DRASANEX.App
             string tempVoltage = null;
             string tempDim = "100";
 
-            if (switchId.PortType == PortSelectionList.PortA)
+            if (switchId.PortType == PortSelectionList.A)
             {
                 portDataToChange = switchOnDisk.PortA.Applied;
                 tempVoltage = switchOnDisk.PortA.Voltage;
@@ -514,7 +514,7 @@ namespace DRASANEX.App
                     portDataToBeApplied = dataToBeApplied.PortA;
                 }
             }
-            else if (switchId.PortType == PortSelectionList.PortB)
+            else if (switchId.PortType == PortSelectionList.B)
             {
                 portDataToChange = switchOnDisk.PortB.Applied;
                 tempVoltage = switchOnDisk.PortB.Voltage;
@@ -535,12 +535,12 @@ namespace DRASANEX.App
             portDataToChange.Description = switchOnDisk.Description;
 
             // Enforcing Changing of destination Dual operation -only
-            if ((switchId.PortType == PortSelectionList.PortB &&
+            if ((switchId.PortType == PortSelectionList.B &&
                 dataToBeApplied != null &&
                 dataToBeApplied.Group.HasGroups))
             {
                 GroupFunctionalityType f = ConversionHelpers.ParseEnum<GroupFunctionalityType>(dataToBeApplied.Group.Functionality);
-                if (f == GroupFunctionalityType.Parallel || f == GroupFunctionalityType.GroupParallel)
+                if (f == GroupFunctionalityType.ActTogetherAsSingleGroup)
                 {
                     portDataToChange = switchOnDisk.PortB.Applied;
                     portDataToBeApplied = dataToBeApplied.PortA;
@@ -638,16 +638,16 @@ namespace DRASANEX.App
             portDataToChange.Voltage = tempVoltage;
             portDataToChange.Dimming = tempDim;
 
-            if (portDataToBeApplied.PortUse == PortUseType.Gate)
+            if (portDataToBeApplied.PortUse == PortUseType.TwelveVoltDcRelay)
             {
                 portDataToChange.Dimming = "100";
-                portDataToChange.Dimming_Type = DimmingType.Simple.ToString();
+                portDataToChange.Dimming_Type = DimmingType.EA_Dim_A.ToString();
             }
 
-            if (portDataToBeApplied.PortUse == PortUseType.Pump00TO10VControl)
+            if (portDataToBeApplied.PortUse == PortUseType.Pump)
             {
                 portDataToChange.Dimming = "100";
-                portDataToChange.Dimming_Type = DimmingType.Simple.ToString();
+                portDataToChange.Dimming_Type = DimmingType.EA_Dim_A.ToString();
             }
 
             FileDataSwitch.Save(switchOnDisk);
@@ -669,7 +669,7 @@ namespace DRASANEX.App
                     SwitchIdentification groupSwitchId = group.GetId();
                     DBTableEasySwitch groupSwichInfo = FileDataSwitch.Get(groupSwitchId.NeuronId);
 
-                    DBTableEasyPort groupPortInfo = groupSwitchId.PortType == PortSelectionList.PortB ? groupSwichInfo.PortB : groupSwichInfo.PortA;
+                    DBTableEasyPort groupPortInfo = groupSwitchId.PortType == PortSelectionList.B ? groupSwichInfo.PortB : groupSwichInfo.PortA;
 
                     applyPortList(toSetList, groupSwitchId, dataToBeApplied);
                     applyPortList(toSetList, new SwitchIdentification(groupPortInfo.PumpID), dataToBeApplied);
@@ -678,7 +678,7 @@ namespace DRASANEX.App
             }
             else
             {
-                DBTableEasyPort portInfo = switchId.PortType == PortSelectionList.PortB ? switchInfo.PortB : switchInfo.PortA;
+                DBTableEasyPort portInfo = switchId.PortType == PortSelectionList.B ? switchInfo.PortB : switchInfo.PortA;
 
                 applyPortList(toSetList, switchId, dataToBeApplied);
                 applyPortList(toSetList, new SwitchIdentification(portInfo.PumpID), dataToBeApplied);
@@ -790,7 +790,7 @@ namespace DRASANEX.App
                 throw new ArgumentNullException("setting");
             }
 
-            setting.MethodToCall = HubMethodType.SettingsReloadFirmware;
+            setting.MethodToCall = HubMethodType.FirmwareUpgrade;
             setting.OpenLnsEvent += Settings_ReloadDeviceEvent;
 
             try
@@ -802,7 +802,7 @@ namespace DRASANEX.App
             {
                 SendMessageToClientFirmwareUpgrade("Firmware upgrade - comleted");
                 setting.OpenLnsEvent -= Settings_ReloadDeviceEvent;
-                setting.MethodToCall = HubMethodType.None;
+                setting.MethodToCall = HubMethodType.NotSet;
             }
         }
 
@@ -828,7 +828,7 @@ namespace DRASANEX.App
                     throw new Exception("Device settings not found and installation process has been stopped.");
                 }
 
-                setting.MethodToCall = HubMethodType.SettingsInstallDevice;
+                setting.MethodToCall = HubMethodType.DeviceInstallation;
                 setting.OpenLnsEvent += Settings_ReloadDeviceEvent;
                 OpenLnsServer.Add(deviceToInstall);
             }
@@ -837,7 +837,7 @@ namespace DRASANEX.App
                 if (setting != null)
                 {
                     setting.OpenLnsEvent -= Settings_ReloadDeviceEvent;
-                    setting.MethodToCall = HubMethodType.None;
+                    setting.MethodToCall = HubMethodType.NotSet;
                 }
             }
         }
@@ -849,7 +849,7 @@ namespace DRASANEX.App
                 throw new ArgumentNullException("setting");
             }
 
-            setting.MethodToCall = HubMethodType.SettingsReaddDevice;
+            setting.MethodToCall = HubMethodType.DeviceReadd;
             setting.OpenLnsEvent += Settings_ReloadDeviceEvent;
             try
             {
@@ -887,7 +887,7 @@ namespace DRASANEX.App
             {
                 OpenLnsServer.Reconnect();
                 setting.OpenLnsEvent -= Settings_ReloadDeviceEvent;
-                setting.MethodToCall = HubMethodType.None;
+                setting.MethodToCall = HubMethodType.NotSet;
             }
         }
 
@@ -909,19 +909,19 @@ namespace DRASANEX.App
 
         public void SendMessageToClientHub(HubMethodType hubMethod, BaseResponse response)
         {
-            SendMessageToClient(HubClassType.Hub, hubMethod, response);
+            SendMessageToClient(HubClassType.EasySwitchHub, hubMethod, response);
         }
 
         public void SendMessageToClientDeviceReadd(string message)
         {
             _log.Schedule(message);
-            SendMessageToClient(HubClassType.Hub, HubMethodType.SettingsReaddDevice, message);
+            SendMessageToClient(HubClassType.EasySwitchHub, HubMethodType.DeviceReadd, message);
         }
 
         public void SendMessageToClientFirmwareUpgrade(string message)
         {
             _log.Schedule(message);
-            SendMessageToClient(HubClassType.Hub, HubMethodType.SettingsReloadFirmware, message);
+            SendMessageToClient(HubClassType.EasySwitchHub, HubMethodType.FirmwareUpgrade, message);
         }
 
         void Settings_ReloadDeviceEvent(object sender, MessageResponseArgs e)
@@ -931,21 +931,21 @@ namespace DRASANEX.App
 
         public void DiscoverDevices()
         {
-            SendMessageToClientHub(HubMethodType.OnDiscoverDevices,
-                new DeviceCommonProcessResponse(DeviceStepStatusType.Working));
+            SendMessageToClientHub(HubMethodType.DeviceDiscovery,
+                new DeviceCommonProcessResponse(DeviceStepStatusType.Discovering));
             try
             {
                 OpenLnsSettings setting = new OpenLnsSettings();
                 setting.ResetUnitTestDefaults();
-                setting.MethodToCall = HubMethodType.OnDiscoverDevices;
+                setting.MethodToCall = HubMethodType.DeviceDiscovery;
                 setting.OpenLnsEvent += Settings_ReloadDeviceEvent;
                 OpenLnsServer.DiscoverDevices(setting);
             }
             catch { throw; }
             finally
             {
-                SendMessageToClientHub(HubMethodType.OnDiscoverDevices,
-                    new DeviceCommonProcessResponse(DeviceStepStatusType.Etc));
+                SendMessageToClientHub(HubMethodType.DeviceDiscovery,
+                    new DeviceCommonProcessResponse(DeviceStepStatusType.Discovered));
             }
         }
 

@@ -1,4 +1,3 @@
-using DRASANEX.CrossCutter.Errors;
 using DRASANEX.CrossCutter.Logging;
 using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Domain;

@@ -26,6 +26,22 @@ namespace DRASANEX.CrossCutter
         }
 
         /// <summary>
+        /// Address of the service's socket server (appSettings "ServiceAddress", default 127.0.0.1).
+        /// </summary>
+        public static string ServiceAddress
+        {
+            get { return Read("ServiceAddress", "127.0.0.1"); }
+        }
+
+        /// <summary>
+        /// Port of the service's socket server (appSettings "ServicePort", default 58090).
+        /// </summary>
+        public static int ServicePort
+        {
+            get { return ReadInt("ServicePort", 58090); }
+        }
+
+        /// <summary>
         /// Name of the LonWorks network interface (appSettings "LonInterface", default "LON1"); the
         /// system settings on disk replace it when they name one.
         /// </summary>

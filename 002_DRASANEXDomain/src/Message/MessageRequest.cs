@@ -14,7 +14,7 @@ namespace DRASANEX.Domain.Message
             MethodToCall = EAAppMethodType.NotSet;
         }
 
-        public MessageRequest(EAAppType appType, EAAppMethodType methodToCall, bool sendImmediateResponse)
+        public MessageRequest(EAAppType appType, EAAppMethodType methodToCall, bool sendImmediateResponse = false)
         {
             ApplicationType = appType;
             MethodToCall = methodToCall;

@@ -41,7 +41,7 @@ namespace DRASANEX.App.Manager
             bool success = true;
             DBTableEasySwitch sw = this._repository.FileDataSwitch.Get(easySwitchId.NeuronId);
             DBTableEasyPort port;
-            if (easySwitchId.PortType == PortSelectionList.PortAOnly)
+            if (easySwitchId.PortType == PortSelectionList.A)
             {
                 port = sw.PortA;
             }
@@ -53,7 +53,7 @@ namespace DRASANEX.App.Manager
             // check pattern of caller
             DBTableEasySwitch callerSwitch = this._repository.FileDataSwitch.Get(callerId.NeuronId);
             DBTableEasyPort callerPort;
-            if (callerId.PortType == PortSelectionList.PortAOnly)
+            if (callerId.PortType == PortSelectionList.A)
             {
                 callerPort = callerSwitch.PortA;
             }
@@ -89,9 +89,9 @@ namespace DRASANEX.App.Manager
                 }
                 else if (longestTurnOff > turnOffThreshold)
                 {
-                    port.Duration_Type = DurationType.TimeBased.ToString();
+                    port.Duration_Type = DurationType.Duration.ToString();
                     port.Duration = DateTimeHelper.ConvertToSmartServerTime(new TimeSpan(longestTurnOff - DateTime.UtcNow.Ticks));
-                    port.Cycle = SwitchState.Off.ToString();
+                    port.Cycle = SwitchState.EA_Activity_Off.ToString();
                     this._repository.ApplySettingDataToPort(easySwitchId, sw);
                     outputAction = true;
                 }
@@ -104,9 +104,9 @@ namespace DRASANEX.App.Manager
                     long turnOffThreshold = DateTime.UtcNow.AddSeconds(2).Ticks;
                     if (callerRunTime > priorRunTime && callerRunTime > turnOffThreshold)
                     {
-                        port.Duration_Type = DurationType.TimeBased.ToString();
+                        port.Duration_Type = DurationType.Duration.ToString();
                         port.Duration = DateTimeHelper.ConvertToSmartServerTime(new TimeSpan(callerRunTime - DateTime.UtcNow.Ticks));
-                        port.Cycle = SwitchState.Off.ToString();
+                        port.Cycle = SwitchState.EA_Activity_Off.ToString();
                         this._repository.ApplySettingDataToPort(easySwitchId, sw);
                     }
                     else
@@ -127,9 +127,9 @@ namespace DRASANEX.App.Manager
                     }
                     else if (longestTurnOff > turnOffThreshold)
                     {
-                        port.Duration_Type = DurationType.TimeBased.ToString();
+                        port.Duration_Type = DurationType.Duration.ToString();
                         port.Duration = DateTimeHelper.ConvertToSmartServerTime(new TimeSpan(longestTurnOff - DateTime.UtcNow.Ticks));
-                        port.Cycle = SwitchState.Off.ToString();
+                        port.Cycle = SwitchState.EA_Activity_Off.ToString();
                         this._repository.ApplySettingDataToPort(easySwitchId, sw);
                         outputAction = true;
                     }

@@ -52,15 +52,15 @@ namespace DRASANEX.App.Manager
             {
                 _groupTypeCalculated = _group.Functionality.ParseEnum<GroupFunctionalityType>();
 
-                if (_groupTypeCalculated == GroupFunctionalityType.SERIES)
+                if (_groupTypeCalculated == GroupFunctionalityType.SeriesOfSequentialSteps)
                 {
                     calGroupSeries(startingAt);
                 }
-                else if (_groupTypeCalculated == GroupFunctionalityType.TOGETHER)
+                else if (_groupTypeCalculated == GroupFunctionalityType.SingleGroupUseDefaultValues)
                 {
                     calGroup(startingAt);
                 }
-                else if (_groupTypeCalculated == GroupFunctionalityType.DIFFERENT)
+                else if (_groupTypeCalculated == GroupFunctionalityType.ActTogetherAsSingleGroup)
                 {
                     calGroupDefined(startingAt);
                 }
@@ -121,15 +121,15 @@ namespace DRASANEX.App.Manager
         }
         public double TotalDuration()
         {
-            if (_groupTypeCalculated == GroupFunctionalityType.DIFFERENT)
+            if (_groupTypeCalculated == GroupFunctionalityType.ActTogetherAsSingleGroup)
             {
                 return calTotalDurationActTogether();
             }
-            else if (_groupTypeCalculated == GroupFunctionalityType.SERIES)
+            else if (_groupTypeCalculated == GroupFunctionalityType.SeriesOfSequentialSteps)
             {
                 return calTotalDurationSeries();
             }
-            else if (_groupTypeCalculated == GroupFunctionalityType.TOGETHER)
+            else if (_groupTypeCalculated == GroupFunctionalityType.SingleGroupUseDefaultValues)
             {
                 return calTotalDurationActTogether();
             }
@@ -149,7 +149,7 @@ namespace DRASANEX.App.Manager
             GroupFunctionalityType groupFunctionality = grp.Functionality.ParseEnum<GroupFunctionalityType>();
 
             long maxSecond = 0;
-            if (groupFunctionality != GroupFunctionalityType.DIFFERENT)
+            if (groupFunctionality != GroupFunctionalityType.ActTogetherAsSingleGroup)
             {
                 var groupItems = grp.Groups.OrderBy(o => o.Sequence).ToList();
                 List<DBTableEasySwitch> switchesInGroup = new List<DBTableEasySwitch>();
@@ -169,7 +169,7 @@ namespace DRASANEX.App.Manager
                             if (gItem.NeuronID == sw.NeuronID)
                             {
                                 DBTableEasyPort prt;
-                                if (gItem.PortId == ((int)PortSelectionList.ONE).ToString())
+                                if (gItem.PortId == ((int)PortSelectionList.A).ToString())
                                 {
                                     prt = sw.PortA;
                                 }
@@ -206,7 +206,7 @@ namespace DRASANEX.App.Manager
                 }
                 var factory = new DBTableEasySwitchFactory();
                 bool isSeries;
-                if (groupFunctionality == GroupFunctionalityType.SERIES)
+                if (groupFunctionality == GroupFunctionalityType.SeriesOfSequentialSteps)
                     isSeries = true;
                 else
                     isSeries = false;
@@ -235,9 +235,9 @@ namespace DRASANEX.App.Manager
                             }
                             else
                             {
-                                if (itm.Duration_Type == DurationType.SetDuration.ToString())
+                                if (itm.Duration_Type == DurationType.Duration.ToString())
                                 {
-                                    duration.DurationSetting = DurationType.SetDuration;
+                                    duration.DurationSetting = DurationType.Duration;
                                     try
                                     {
                                         duration.Duration = DateTimeHelper.ConvertToTimeSpan(itm.Duration).TotalSeconds;
@@ -287,11 +287,11 @@ namespace DRASANEX.App.Manager
                                 if (orderNbr > 0)
                                 {
                                     var groupSeriesStart = (GroupSeriesStartType)itm.SeriesStartType;
-                                    if (groupSeriesStart == GroupSeriesStartType.OVERLAP)
+                                    if (groupSeriesStart == GroupSeriesStartType.Before)
                                     {
                                         durationInSeconds -= itm.SeriesStartSeconds;
                                     }
-                                    else if (groupSeriesStart == GroupSeriesStartType.DELAY)
+                                    else if (groupSeriesStart == GroupSeriesStartType.After)
                                     {
                                         durationInSeconds += itm.SeriesStartSeconds;
                                     }
@@ -313,10 +313,10 @@ namespace DRASANEX.App.Manager
                 }
                 var durationTimeSpan = DateTimeHelper.ConvertToSmartServerTime(TimeSpan.FromSeconds(maxSecond));
                 groupSwitch.PortA.Duration = durationTimeSpan;
-                groupSwitch.PortA.Duration_Type = DurationType.SetDuration.ToString();
+                groupSwitch.PortA.Duration_Type = DurationType.Duration.ToString();
                 groupSwitch.Group.Groups = groupItems;
                 groupSwitch.PortA.Applied.Duration = durationTimeSpan;
-                groupSwitch.PortA.Applied.Duration_Type = DurationType.SetDuration.ToString();
+                groupSwitch.PortA.Applied.Duration_Type = DurationType.Duration.ToString();
                 if (updateGroupDuration)
                 {
                     this._sharedRepository.FileDataSwitch.Save(groupSwitch);
@@ -349,11 +349,11 @@ namespace DRASANEX.App.Manager
                 else
                 {
                     var groupSeriesStart = (GroupSeriesStartType)default_gi.SeriesStartType;
-                    if (groupSeriesStart == GroupSeriesStartType.OVERLAP)
+                    if (groupSeriesStart == GroupSeriesStartType.Before)
                     {
                         scheduleNow = scheduleNow.AddSeconds(-default_gi.SeriesStartSeconds);
                     }
-                    else if (groupSeriesStart == GroupSeriesStartType.DELAY)
+                    else if (groupSeriesStart == GroupSeriesStartType.After)
                     {
                         scheduleNow = scheduleNow.AddSeconds(default_gi.SeriesStartSeconds);
                     }

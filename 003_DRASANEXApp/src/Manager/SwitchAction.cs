@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using DRASANEX.Domain.Notification;
 using DRASANEX.Domain.Managers;
 using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.DBTables;
@@ -182,7 +181,7 @@ namespace DRASANEX.App.Manager
             lock (activeLock)
             {
                 EasySwitchPortApplied easySwitchOrgCommand = new EasySwitchPortApplied();
-                easySwitchOrgCommand.RequestAction = SwitchRequestActionType.Application;
+                easySwitchOrgCommand.RequestAction = SwitchRequestActionType.TimeDelayAdjustment;
                 easySwitchOrgCommand.NeuronID = _switchId.NeuronId;
                 easySwitchOrgCommand.Port = _switchId.PortId == 0 ? PortSelectionList.A : PortSelectionList.B;
                 easySwitchOrgCommand.TimeAdjustment = adjustmentType;
@@ -350,8 +349,8 @@ namespace DRASANEX.App.Manager
                     _turnSwitchResponse.RowId = -1;
                     response.Response = _turnSwitchResponse;
                    
-                    response.MethodToCall = HubMethodType.UpdateSwitch;
-                    response.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+                    response.MethodToCall = HubMethodType.SwitchActivated;
+                    response.ClassToCall = HubClassType.EasySwitchHub;
                     _repository.BroadcastMessageToClients(response);
 
                     applied.Status = (turnOn ? "0" : "1");
@@ -403,8 +402,8 @@ namespace DRASANEX.App.Manager
 
             MessageResponse mr = new MessageResponse();
             mr.Response = _turnSwitchResponse;
-            mr.MethodToCall = HubMethodType.UpdateSwitch;
-            mr.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+            mr.MethodToCall = HubMethodType.SwitchActivated;
+            mr.ClassToCall = HubClassType.EasySwitchHub;
             _repository.BroadcastMessageToClients(mr);
 
             _log.Debug("Active Switch: Finished.");
@@ -500,13 +499,13 @@ namespace DRASANEX.App.Manager
                     {
                         easySwitch.PortA.Duration_Type = DurationType.Duration.ToString();
                         easySwitch.PortA.Duration = DateTimeHelper.ConvertToSmartServerTime(switchRuntime.Diverter.GetTimeSpan());
-                        easySwitch.PortA.Cycle = SwitchState.Off.ToString();
+                        easySwitch.PortA.Cycle = SwitchState.EA_Activity_Off.ToString();
                     }
                     else
                     {
                         easySwitch.PortB.Duration_Type = DurationType.Duration.ToString();
                         easySwitch.PortB.Duration = DateTimeHelper.ConvertToSmartServerTime(switchRuntime.Diverter.GetTimeSpan());
-                        easySwitch.PortB.Cycle = SwitchState.Off.ToString();
+                        easySwitch.PortB.Cycle = SwitchState.EA_Activity_Off.ToString();
                     }
 
                     _repository.ApplySettingDataToPort(port, easySwitch);
@@ -525,13 +524,13 @@ namespace DRASANEX.App.Manager
                     {
                         easySwitch.PortA.Duration_Type = DurationType.Duration.ToString();
                         easySwitch.PortA.Duration = DateTimeHelper.ConvertToSmartServerTime(switchRuntime.Pump.GetTimeSpan());
-                        easySwitch.PortA.Cycle = SwitchState.Off.ToString();
+                        easySwitch.PortA.Cycle = SwitchState.EA_Activity_Off.ToString();
                     }
                     else
                     {
                         easySwitch.PortB.Duration_Type = DurationType.Duration.ToString();
                         easySwitch.PortB.Duration = DateTimeHelper.ConvertToSmartServerTime(switchRuntime.Pump.GetTimeSpan());
-                        easySwitch.PortB.Cycle = SwitchState.Off.ToString();
+                        easySwitch.PortB.Cycle = SwitchState.EA_Activity_Off.ToString();
                     }
 
                     _repository.ApplySettingDataToPort(port, easySwitch);
@@ -655,10 +654,10 @@ namespace DRASANEX.App.Manager
                     try
                     {
                         EasySwitchPortApplied easySwitchOrgCommand = new EasySwitchPortApplied();
-                        easySwitchOrgCommand.RequestAction = SwitchRequestActionType.Application;
+                        easySwitchOrgCommand.RequestAction = SwitchRequestActionType.TimeDelayAdjustment;
                         easySwitchOrgCommand.NeuronID = sw.NeuronId;
                         easySwitchOrgCommand.Port = sw.PortType;
-                        easySwitchOrgCommand.TimeAdjustment = TimeAdjustmentType.Increase;
+                        easySwitchOrgCommand.TimeAdjustment = TimeAdjustmentType.EA_TimeAdj_Add;
                         easySwitchOrgCommand.RunTime = newRunTimeInSeconds;
 
                         _log.Debug("Port - add on this runtime: {0}", easySwitchOrgCommand.RunTime);
@@ -672,8 +671,8 @@ namespace DRASANEX.App.Manager
 
                         MessageResponse mr = new MessageResponse();
                         mr.Response = response;
-                        mr.MethodToCall = HubMethodType.UpdateSwitch;
-                        mr.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+                        mr.MethodToCall = HubMethodType.SwitchActivated;
+                        mr.ClassToCall = HubClassType.EasySwitchHub;
                         _repository.BroadcastMessageToClients(mr);
                     }
                     catch (Exception ex)
@@ -687,8 +686,8 @@ namespace DRASANEX.App.Manager
                         response.RowId = -1;
                         response1.Response = response;
 
-                        response1.MethodToCall = HubMethodType.UpdateSwitch;
-                        response1.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+                        response1.MethodToCall = HubMethodType.SwitchActivated;
+                        response1.ClassToCall = HubClassType.EasySwitchHub;
                         _repository.BroadcastMessageToClients(response1);
                         return;
                     }
@@ -756,10 +755,10 @@ namespace DRASANEX.App.Manager
                         double adjustBy = easySwitchPortApplied.RunTimeToGoInSeconds - runtimeToGo;
 
                         EasySwitchPortApplied easySwitchOrgCommand = new EasySwitchPortApplied();
-                        easySwitchOrgCommand.RequestAction = SwitchRequestActionType.Application;
+                        easySwitchOrgCommand.RequestAction = SwitchRequestActionType.TimeDelayAdjustment;
                         easySwitchOrgCommand.NeuronID = sw.NeuronId;
                         easySwitchOrgCommand.Port = sw.PortType;
-                        easySwitchOrgCommand.TimeAdjustment = TimeAdjustmentType.Decrease;
+                        easySwitchOrgCommand.TimeAdjustment = TimeAdjustmentType.EA_TimeAdj_Subtract;
                         easySwitchOrgCommand.RunTime = adjustBy;
 
                         _log.Debug("Port - subtract off this runtime: {0}", easySwitchOrgCommand.RunTime);
@@ -774,8 +773,8 @@ namespace DRASANEX.App.Manager
 
                         MessageResponse mr = new MessageResponse();
                         mr.Response = response;
-                        mr.MethodToCall = HubMethodType.UpdateSwitch;
-                        mr.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+                        mr.MethodToCall = HubMethodType.SwitchActivated;
+                        mr.ClassToCall = HubClassType.EasySwitchHub;
                         _repository.BroadcastMessageToClients(mr);
                     }
                     catch (Exception ex)
@@ -789,8 +788,8 @@ namespace DRASANEX.App.Manager
                         response.RowId = -1;
                         response1.Response = response;
 
-                        response1.MethodToCall = HubMethodType.UpdateSwitch;
-                        response1.ClassToCall = HubClassType.ControlUpdatesEasySwitch;
+                        response1.MethodToCall = HubMethodType.SwitchActivated;
+                        response1.ClassToCall = HubClassType.EasySwitchHub;
                         _repository.BroadcastMessageToClients(response1);
                         return;
                     }

@@ -161,7 +161,7 @@ namespace DRASANEX.App.Manager
             {
                 DBTableEasyPortApplied portApplied;
                 // Any port type other than PortA reads port B's record.
-                if (switchId.PortType == PortSelectionList.PortA)
+                if (switchId.PortType == PortSelectionList.A)
                     portApplied = _activeEasySwitchDB.PortA.Applied;
                 else
                     portApplied = _activeEasySwitchDB.PortB.Applied;
@@ -175,7 +175,7 @@ namespace DRASANEX.App.Manager
             {
                 // A grouped switch acts only through port A. A port B call on it builds no action
                 // here and can only gain one from the series block below.
-                if (switchId.PortType == PortSelectionList.PortA)
+                if (switchId.PortType == PortSelectionList.A)
                 {
                     // Members are queued and their schedules built first; the triggering port
                     // itself is then applied and appended after them.
@@ -406,7 +406,7 @@ namespace DRASANEX.App.Manager
 
             // Every member is switched using the triggering switch's whole settings record, and
             // port A's duration on the triggering switch is left as it is.
-            if (functionality == GroupFunctionalityType.GroupSingle)
+            if (functionality == GroupFunctionalityType.ActTogetherAsSingleGroup)
             {
                 // [15k] - Schedule's a simple setting onto the data store
                 _switchId.ProcessExecuted = "Group Single";
@@ -435,7 +435,7 @@ namespace DRASANEX.App.Manager
                 }
 
             }
-            else if (functionality == GroupFunctionalityType.GroupDefault)
+            else if (functionality == GroupFunctionalityType.SingleGroupUseDefaultValues)
             {
                 // [33] - There is no point tracking each active so we need to spend some time sorting this out to reduce the schedule's
                 _switchId.ProcessExecuted = "Group Default";
@@ -464,7 +464,7 @@ namespace DRASANEX.App.Manager
                             // A new record with default values is built, so only the port that
                             // matches the member's PortType carries the group's end rule.
                             DBTableEasySwitch dbTableEasySwitch = new DBTableEasySwitch();
-                            if (switchId.PortType == PortSelectionList.PortA)
+                            if (switchId.PortType == PortSelectionList.A)
                             {
                                 dbTableEasyPort = dbTableEasySwitch.PortA;
                             }
@@ -516,7 +516,7 @@ namespace DRASANEX.App.Manager
                     _actionActionList.Add(new SwitchAction(_repository, switchId));
                 }
             }
-            else if (functionality == GroupFunctionalityType.GroupSeries)
+            else if (functionality == GroupFunctionalityType.SeriesOfSequentialSteps)
             {
                 // Create a temporary list of switches
                 Dictionary<SwitchIdentification, DBTableEasySwitch> switches = new Dictionary<SwitchIdentification, DBTableEasySwitch>();
@@ -548,7 +548,7 @@ namespace DRASANEX.App.Manager
                             // Apply the setting manually to the switch
                             DBTableEasyPort dbTableEasyPort;
                             DBTableEasySwitch dbTableEasySwitch = new DBTableEasySwitch();
-                            if (switchId.PortType == PortSelectionList.PortA)
+                            if (switchId.PortType == PortSelectionList.A)
                             {
                                 dbTableEasyPort = dbTableEasySwitch.PortA;
                             }
@@ -642,7 +642,7 @@ namespace DRASANEX.App.Manager
                                 if (switchSetting != null)
                                 {
                                     DBTableEasyPort port;
-                                    if (runtimeItem.SwitchRuntimeResult.Identification.PortType == PortSelectionList.PortA)
+                                    if (runtimeItem.SwitchRuntimeResult.Identification.PortType == PortSelectionList.A)
                                     {
                                         port = switchSetting.PortA;
                                     }
@@ -656,7 +656,7 @@ namespace DRASANEX.App.Manager
                                     // cycle flag below likewise falls back to false.
                                     if (!Enum.TryParse<DimmingType>(port.Dimming_Type, out dimmingType))
                                     {
-                                        dimmingType = DimmingType.NotSet;
+                                        dimmingType = DimmingType.EA_Dim_Nil;
                                     }
 
                                     scheduleNew.BrightnessType = (int)dimmingType;
@@ -676,17 +676,17 @@ namespace DRASANEX.App.Manager
                                     // stores the enum numbers.
                                     if (dbTableGroupItem.Duration_Type == DurationType.Duration.ToString())
                                     {
-                                        scheduleNew.EndCalculation = (int)EndCalculationType.Duration;
+                                        scheduleNew.EndCalculation = (int)DurationType.Duration;
                                         scheduleNew.Duration = dbTableGroupItem.Duration;
                                     }
                                     else if (dbTableGroupItem.Duration_Type == DurationType.TurnOffAt.ToString())
                                     {
-                                        scheduleNew.EndCalculation = (int)EndCalculationType.SpecificTime;
+                                        scheduleNew.EndCalculation = (int)DurationType.TurnOffAt;
                                         scheduleNew.TurnOffAt = dbTableGroupItem.Duration_TurnOffAt;
                                     }
                                     else if (dbTableGroupItem.Duration_Type == DurationType.SunEvent.ToString())
                                     {
-                                        scheduleNew.EndCalculation = (int)EndCalculationType.SunEvent;
+                                        scheduleNew.EndCalculation = (int)DurationType.SunEvent;
                                         // Unlike the TryParse used when the port was built,
                                         // Enum.Parse throws ArgumentException on an unknown sun
                                         // event name here.
@@ -725,13 +725,13 @@ namespace DRASANEX.App.Manager
 
             // [31] - Update port A duration from the calculated schedule - need to adjust for other items
             // [13a] - we now switch between them at the appropriate time.
-            if (functionality != GroupFunctionalityType.GroupSeries)
+            if (functionality != GroupFunctionalityType.SeriesOfSequentialSteps)
                 runtimeCalc.Calculate(_switchId, dbGroup, _seriesStartsAt);
 
             // Every functionality except GroupSingle makes port A of the triggering switch run for
             // the total calculated time, converted to the smart server format. GroupSingle keeps
             // its own port A duration.
-            if (functionality != GroupFunctionalityType.GroupSingle)
+            if (functionality != GroupFunctionalityType.ActTogetherAsSingleGroup)
             {
                 _activeEasySwitchDB.PortA.Duration_Type = DurationType.Duration.ToString();
                 _activeEasySwitchDB.PortA.Duration = DateTimeHelper.ConvertToSmartServerTime(runtimeCalc.TotalRunTime);
@@ -766,15 +766,15 @@ namespace DRASANEX.App.Manager
             ConversionHelpers.ParseEnum<GroupFunctionalityType>(dbGroup.Functionality);
             // Functionality is set to GroupSeries only for the calculation and restored before
             // saving, so the stored group keeps its own type.
-            dbGroup.Functionality = GroupFunctionalityType.GroupSeries.ToString();
+            dbGroup.Functionality = GroupFunctionalityType.SeriesOfSequentialSteps.ToString();
 
             // [13] - Information needs to be passed back to calling device
             RunTimeCalculator runtimeCalc = new RunTimeCalculator(_repository);
             runtimeCalc.Calculate(_switchId, dbGroup, _seriesStartsAt);
 
             // [14] - Time needs to be applied to switch
-            _activeEasySwitchDB.PortB.Use = Convert.ToString(((int)PortUseType.ConfigGroupSwitch));
-            _activeEasySwitchDB.PortB.UseValue = PortUseType.ConfigGroupSwitch.ToString();
+            _activeEasySwitchDB.PortB.Use = Convert.ToString(((int)PortUseType.Group));
+            _activeEasySwitchDB.PortB.UseValue = PortUseType.Group.ToString();
             _activeEasySwitchDB.PortB.Duration_Type = DurationType.Duration.ToString();
             // Port B's duration is written as a DataPointElapsedTime string, unlike port A's smart
             // server format in initaliseGroup.

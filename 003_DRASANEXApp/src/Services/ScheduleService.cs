@@ -67,7 +67,7 @@ namespace DRASANEX.App.Services
         /// <param name="scheduleTask"></param>
         internal void CheckNextOn(DBTableScheduleTask scheduleTask)
         {
-            if (scheduleTask.ScheduleTaskData.StartCalculation == (int)StartCalculationType.SunriseSunset)
+            if (scheduleTask.ScheduleTaskData.StartCalculation == (int)ScheduleStartType.SunEvent)
             {
                 var scheduleName = scheduleTask.TaskNameDisplay();
 
@@ -123,7 +123,7 @@ namespace DRASANEX.App.Services
             var dbo = scheduleTask.ScheduleTaskData;
             scheduleTask.NextScheduleRunDate = scheduleTask.NextRunTime;
 
-            if (dbo.StartCalculation == (int)StartCalculationType.SunriseSunset)
+            if (dbo.StartCalculation == (int)ScheduleStartType.SunEvent)
             {
                 var calcDate = _repository.SunRiseSetRequest.Clone();
                 calcDate.SetActivationDayAndSetDay();

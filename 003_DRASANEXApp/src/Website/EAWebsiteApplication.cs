@@ -426,7 +426,7 @@ namespace DRASANEX.App.Website
 			
 			GroupFunctionalityType function = ConversionHelpers.ParseEnum<GroupFunctionalityType>(group.Functionality);
 
-			if (function != GroupFunctionalityType.FollowMeAGroupTurnsOn) // not required.
+			if (function != GroupFunctionalityType.ActTogetherAsSingleGroup) // not required.
 			{
                 List<DBTableGroupItem> portList = group.Groups.OrderBy(o => o.Sequence).ToList();
                 List<DBTableEasySwitch> switches = new List<DBTableEasySwitch>();
@@ -463,7 +463,7 @@ namespace DRASANEX.App.Website
 
                 long maxDurationLength = 0;
 
-                bool isLinear = function == GroupFunctionalityType.SequentialSingleExclusiveSwitchesMustFollowFirstSwitch;
+                bool isLinear = function == GroupFunctionalityType.SeriesOfSequentialSteps;
                 int seriesCount = 0;
                 string lastMsg = "";
                 foreach (var port in portList)
@@ -474,12 +474,12 @@ namespace DRASANEX.App.Website
                     { // time adj is >1
                         GroupSeriesStartType seriesStart = (GroupSeriesStartType)port.SeriesStartType;
 
-						if (seriesStart == GroupSeriesStartType.FromTheBeginning)
+						if (seriesStart == GroupSeriesStartType.Before)
 						{   // shift duration back seriesStartSeconds
 							currTime = currTime.AddSeconds(-port.SeriesStartSeconds);
 							maxDurationLength -= port.SeriesStartSeconds;
 						}
-                        else if(seriesStart == GroupSeriesStartType.FromTheEnd)
+                        else if(seriesStart == GroupSeriesStartType.After)
 						{   // shift duration forward seriesStartSeconds
 							currTime = currTime.AddSeconds(port.SeriesStartSeconds);
 							maxDurationLength += port.SeriesStartSeconds;
@@ -521,9 +521,9 @@ namespace DRASANEX.App.Website
 								swtchPortCalValues.Duration = swtchPort.Duration;
 								lastMsg = port.DefaultDuration;
 							}
-							else if (port.Duration_Type == DurationType.Period.ToString())
+							else if (port.Duration_Type == DurationType.Duration.ToString())
 							{   // use override
-								swtchPortCalValues.DurationSetting = DurationType.Period;
+								swtchPortCalValues.DurationSetting = DurationType.Duration;
 								double duration = 0;
 								try
 								{
@@ -537,9 +537,9 @@ namespace DRASANEX.App.Website
 								}
 								swtchPortCalValues.Duration = duration;
 							}
-							else if (port.Duration_Type == DurationType.TurnOff.ToString())
+							else if (port.Duration_Type == DurationType.TurnOffAt.ToString())
 							{   // use time
-								swtchPortCalValues.DurationSetting = DurationType.TurnOff;
+								swtchPortCalValues.DurationSetting = DurationType.TurnOffAt;
 								DateTime duration;
 								try
 								{
@@ -608,7 +608,7 @@ namespace DRASANEX.App.Website
 
                 string groupDurationTimeSpan = DateTimeHelper.ConvertToSmartServerTime(TimeSpan.FromSeconds(maxDurationLength));
                 groupSwitch.PortA.Duration = groupDurationTimeSpan;     // x-day x-hours x-minutes format.
-                groupSwitch.PortA.Duration_Type = DurationType.Period.ToString();
+                groupSwitch.PortA.Duration_Type = DurationType.Duration.ToString();
                 groupSwitch.Group.Groups = portList;
                 _repository.FileDataSwitch.Save(groupSwitch);
             }
@@ -660,7 +660,7 @@ namespace DRASANEX.App.Website
 			if (request.DimmingChanged)
 			{
 				EasySwitchPortApplied port = new EasySwitchPortApplied();
-				port.RequestAction = SwitchRequestActionType.Dimming;
+				port.RequestAction = SwitchRequestActionType.UpdateDimming;
 				port.NeuronID = request.NeuronId;
 				port.Port = request.PortId == 0 ? PortSelectionList.A : PortSelectionList.B;
 				port.Dimming = request.Dimming;
@@ -681,7 +681,7 @@ namespace DRASANEX.App.Website
 			if (request.DimmingTypeChanged)
 			{
 				EasySwitchPortApplied port = new EasySwitchPortApplied();
-				port.RequestAction = SwitchRequestActionType.DimmingType;
+				port.RequestAction = SwitchRequestActionType.UpdateDimmingType;
 				port.NeuronID = request.NeuronId;
 				port.Port = request.PortId == 0 ? PortSelectionList.A : PortSelectionList.B;
 				port.DimmingPosition = ConversionHelpers.ParseEnum<DimmingType>(request.DimmingType);
@@ -751,14 +751,14 @@ namespace DRASANEX.App.Website
 				}
 
 				SwitchIdentification swPortId = new SwitchIdentification(request.NeuronId, request.PortId);
-				TimeAdjustmentType adjuster = TimeAdjustmentType.Undefined;
+				TimeAdjustmentType adjuster = TimeAdjustmentType.EA_TimeAdj_Nil;
 				if (request.DurationAdjAdder == "add")
 				{
-					adjuster = TimeAdjustmentType.Add;
+					adjuster = TimeAdjustmentType.EA_TimeAdj_Add;
 				}
 				else if (request.DurationAdjAdder == "subtract")
 				{
-					adjuster = TimeAdjustmentType.Substract;
+					adjuster = TimeAdjustmentType.EA_TimeAdj_Subtract;
 				}
 				TimeSpan timeAdj = DateTimeHelper.ConvertToTimeSpan(request.DurationAdjTime);
 
@@ -893,14 +893,14 @@ namespace DRASANEX.App.Website
 			if (Int32.TryParse(easyPortOnDisk.UseValue, out hasUse))
 			{
 				PortUseType usage = (PortUseType)hasUse;
-				if (usage == PortUseType.General ||
-					usage == PortUseType.GeneralDimming ||
+				if (usage == PortUseType.Irrigation ||
+					usage == PortUseType.Lighting ||
 					usage == PortUseType.Pump ||
-					usage == PortUseType.GroupSeriesContainer ||
-					usage == PortUseType.PurgeValve)
+					usage == PortUseType.Group ||
+					usage == PortUseType.Purge)
 				{
 
-					bool isGroupPort = usage == PortUseType.GroupSeriesContainer;
+					bool isGroupPort = usage == PortUseType.Group;
 					if (isGroupPort && portId > 0)
 					{
 						// possible corruption issue - data on axon switch file.
@@ -913,7 +913,7 @@ namespace DRASANEX.App.Website
 						PortDimming = easyPortOnDisk.Dimming,
 						PortDimmingType = Convert.ToString((int)ConversionHelpers.ParseEnum<DimmingType>(easyPortOnDisk.Dimming_Type)),
 						PortDuration = easyPortOnDisk.Duration,
-                        CyclingIsOn = ConversionHelpers.ParseEnum<SwitchState>(easyPortOnDisk.Cycle) == SwitchState.On,
+                        CyclingIsOn = ConversionHelpers.ParseEnum<SwitchState>(easyPortOnDisk.Cycle) == SwitchState.EA_Activity_On,
                         CyclingOn = easyPortOnDisk.Cycle_ON,
 						CyclingOff = easyPortOnDisk.Cycle_OFF,
 						DurationType = easyPortOnDisk.Duration_Type
@@ -962,7 +962,7 @@ namespace DRASANEX.App.Website
             if (scheduleTask.ScheduleTaskData != null)
             {
                 DBTableScheduleTaskData taskData = scheduleTask.ScheduleTaskData;
-                if (taskData.StartCalculation == (int)CalculationType.Auto)
+                if (taskData.StartCalculation == (int)ScheduleStartType.SunEvent)
                 {   // using sun to start this task.
                     SunRiseSetRequest clonedSunRiseSetRequest = _repository.SunRiseSetRequest.Clone();
                     clonedSunRiseSetRequest.SetActivationDayAndSetDay();
@@ -1045,7 +1045,7 @@ namespace DRASANEX.App.Website
 				var scheduleTasks = _repository.ScheduleStore.GetAll();
                 var easySwitches = _repository.FileDataSwitch.GetEasySwitches();
                 var factory = new DBTableScheduleTaskFactory();
-                factory.Map(response, _repository.SunRiseSetRequest, ScheduleDisplayOccurence.AllPlusNextPlusLast, scheduleTasks, easySwitches);
+                factory.Map(response, _repository.SunRiseSetRequest, ScheduleDisplayOccurence.Combined, scheduleTasks, easySwitches);
 
                 int showNextOnsNumberOfDays = _repository.FileDataStore.Get().Schedule_AllPorts_Days;
                 if (showNextOnsNumberOfDays > 0)
@@ -1072,22 +1072,22 @@ namespace DRASANEX.App.Website
         /// <param name="response">The response.</param>
         public void SchedulePortAction(PortSelectionActionRequest request, PortSelectionActionResponse response)
 		{
-			if (request.Action == PortSelectionActionType.None)
+			if (request.Action == PortSelectionActionType.NoAction)
 			{
 				return;
 			}
 			_repository.SunRiseSetRequest.SetActivationDayAndSetDay();
-			if (request.Action == PortSelectionActionType.Save)
+			if (request.Action == PortSelectionActionType.SaveSingle)
 			{
 				saveSingle(request, response);
 			}
 
-			if (request.Action == PortSelectionActionType.Edit)
+			if (request.Action == PortSelectionActionType.Update)
 			{
                 saveSingle(request, response);
             }
 
-            if (request.Action == PortSelectionActionType.Delete)
+            if (request.Action == PortSelectionActionType.DeleteSingle)
 			{   
                 deleteSingle(request, response);
             }
@@ -1096,7 +1096,7 @@ namespace DRASANEX.App.Website
                 deleteFuture(request, response);
 			}
 
-            if (request.Action == PortSelectionActionType.DeleteAllTask)
+            if (request.Action == PortSelectionActionType.DeletePortAll)
 			{
                 deleteAllPortSchedules(request, response);
 			}
@@ -1154,7 +1154,7 @@ namespace DRASANEX.App.Website
 			List<DBTableScheduleTask> scheduleTasks = new List<DBTableScheduleTask>();
 			scheduleTasks.Add(scheduleTask);
 
-            var previousDates = new DBTableScheduleTaskFactory().Map(_repository.SunRiseSetRequest, ScheduleDisplayOccurence.AllPlusNextPlusLast, scheduleTasks, null);
+            var previousDates = new DBTableScheduleTaskFactory().Map(_repository.SunRiseSetRequest, ScheduleDisplayOccurence.Combined, scheduleTasks, null);
             DTOScheduleDay previousOne = previousDates.Where(w => w.ScheduledDateTime.Date < selectedDate).OrderByDescending(o => o.ScheduledDateTime).FirstOrDefault();
             DTOScheduleDay followingOne = previousDates.Where(w => w.ScheduledDateTime.Date > selectedDate).FirstOrDefault();
             ScheduleEndType endTypeOld = (ScheduleEndType)scheduleTask.ScheduleTaskData.EndDateSelected;
@@ -1170,12 +1170,12 @@ namespace DRASANEX.App.Website
 			{
 				// split series - middle delete - need to split the task. trim earlier, create new for later
 				DateTime endOnNow = scheduleTask.ScheduleTaskData.EndOnThisDate;
-				if (endTypeOld == ScheduleEndType.NeverEnds || endTypeOld == ScheduleEndType.NumberOfDaysToRun)
+				if (endTypeOld == ScheduleEndType.NoEndDate || endTypeOld == ScheduleEndType.EndAfterNumberOccurences)
 				{
 					endOnNow = previousDates[previousDates.Count - 1].ScheduledDateTime;
 				}
 
-                scheduleTask.ScheduleTaskData.EndDateSelected = (int)ScheduleEndType.OnAnOccurence;
+                scheduleTask.ScheduleTaskData.EndDateSelected = (int)ScheduleEndType.EndOnThisDate;
 				scheduleTask.ScheduleTaskData.EndOnThisDate = previousOne.ScheduledDateTime;
 				_repository.ScheduleStore.Save(scheduleTask, response);
 
@@ -1189,7 +1189,7 @@ namespace DRASANEX.App.Website
 			else if (taskData.StartOn.Date.CompareTo(selectedDate) < 0 && taskData.EndOnThisDate.Date.CompareTo(selectedDate) == 0)
 			{
 				// delete to end of last occurance
-				taskData.EndDateSelected = (int)ScheduleEndType.OnAnOccurence;
+				taskData.EndDateSelected = (int)ScheduleEndType.EndOnThisDate;
 				taskData.EndOnThisDate = previousOne.ScheduledDateTime;
 				_repository.ScheduleStore.Save(scheduleTask, response);
 			}
@@ -1219,14 +1219,14 @@ namespace DRASANEX.App.Website
 			if (startSelectedDateCompare <= 0 && endSelectedDateCompare > 0)
 			{
 				taskData.EndOnThisDate = request.SelectedDate;
-				taskData.EndDateSelected = (int)ScheduleEndType.OnAnOccurence;
+				taskData.EndDateSelected = (int)ScheduleEndType.EndOnThisDate;
 				_repository.ScheduleStore.Save(scheduleTask, response);
 				return;
 			}
 			if (startSelectedDateCompare < 0 && endSelectedDateCompare == 0)
 			{
 				taskData.EndOnThisDate = request.SelectedDate;
-				taskData.EndDateSelected = (int)ScheduleEndType.OnAnOccurence;
+				taskData.EndDateSelected = (int)ScheduleEndType.EndOnThisDate;
 				_repository.ScheduleStore.Save(scheduleTask, response);
 				return;
 			}
@@ -1266,7 +1266,7 @@ namespace DRASANEX.App.Website
 
             var easySwitches = _repository.FileDataSwitch.GetEasySwitches();
             var factory = new DBTableScheduleTaskFactory();
-            var responseFormated = factory.Map(_repository.SunRiseSetRequest, ScheduleDisplayOccurence.AllPlusNextPlusLast, scheduleTasks, easySwitches);
+            var responseFormated = factory.Map(_repository.SunRiseSetRequest, ScheduleDisplayOccurence.Combined, scheduleTasks, easySwitches);
             if (responseFormated.Count < 1)
             {
                 return;
@@ -1521,7 +1521,7 @@ namespace DRASANEX.App.Website
 		/// <param name="response">The response.</param>
         public void GroupSave(GroupNewRequest request, GroupNewResponse response)
 		{
-			PortUseType usage = PortUseType.GroupSeriesContainer;
+			PortUseType usage = PortUseType.Group;
 			var groupItem = request.Item;
 			var fileData = new DBTableEasySwitch();
 			fileData.Description = string.Format("{0} - {1}", groupItem.FunctionalityBriefDisplay, groupItem.RestrictionDisplay);
@@ -1587,14 +1587,14 @@ namespace DRASANEX.App.Website
                 if (!swtch.IsDeleted)
                 {
                     PortUseType usage = (PortUseType)swtch.PortUseValue;
-                    GroupFunctionalityType functionality = GroupFunctionalityType.Undefined;
-                    bool canBeInGroup = usage == PortUseType.GroupSeriesContainer && swtch.PortId == port;
+                    GroupFunctionalityType functionality = GroupFunctionalityType.NotSet;
+                    bool canBeInGroup = usage == PortUseType.Group && swtch.PortId == port;
                     bool isGroupThatHasGroups = false;
                     if (canBeInGroup)
                     {
                         try
                         {
-                            if (Enum.TryParse(swtch.GroupFunctionality, out functionality) && functionality == GroupFunctionalityType.SequentialSingleExclusiveSwitchesMustFollowFirstSwitch)
+                            if (Enum.TryParse(swtch.GroupFunctionality, out functionality) && functionality == GroupFunctionalityType.SeriesOfSequentialSteps)
                             {
                                 isGroupThatHasGroups = true;
                             }
@@ -1605,7 +1605,7 @@ namespace DRASANEX.App.Website
                         }
                     }
                     // We should be able to create a group series in a catalogue group series
-                    if ((usage == PortUseType.General || usage == PortUseType.GeneralDimming || (canBeInGroup && !isGroupThatHasGroups)))
+                    if ((usage == PortUseType.Irrigation || usage == PortUseType.Lighting || (canBeInGroup && !isGroupThatHasGroups)))
                     {   // dont allow goups within groups.  - previousGroupId setting removes the current group from the list
                         DBTableGroupItem portItem = new DBTableGroupItem();
                         portItem.NeuronID = swtch.NeuronID;
@@ -1835,7 +1835,7 @@ namespace DRASANEX.App.Website
 		/// <param name="response">The response.</param>
 		public void DeviceInstallProcess(DeviceInstallRequest request, DeviceInstallResponse response)
 		{
-            _repository.SendMessageToClientHub(HubMethodType.DeviceInstallProcessDetail, new DeviceCommonProcessResponse(DeviceStepStatusType.Processing));
+            _repository.SendMessageToClientHub(HubMethodType.DeviceInstallation, new DeviceCommonProcessResponse(DeviceStepStatusType.Starting));
             DeviceRemovalResponse deviceResponse = new DeviceRemovalResponse();
             try
 			{
@@ -1851,8 +1851,8 @@ namespace DRASANEX.App.Website
 						// found by scan
 						string NeuronID = item.NeuronID.ToUpper();
 						deviceResponse.NeuronID = NeuronID;
-						deviceResponse.ProcessStatus = DeviceStepStatusType.Processing;
-						_repository.SendMessageToClientHub(HubMethodType.DeviceInstallProcessDetail, deviceResponse);
+						deviceResponse.ProcessStatus = DeviceStepStatusType.Starting;
+						_repository.SendMessageToClientHub(HubMethodType.DeviceInstallation, deviceResponse);
 
 
 						var factory = new DBTableEasySwitchFactory();
@@ -1877,15 +1877,15 @@ namespace DRASANEX.App.Website
 						{
 							_log.Error("Error found when installing device from OpenLNS Server. NeuronID: {0}, Error: {1}", item.NeuronID, e.Message);
 							deviceResponse.AddError("Error installing device, message: {0}", e.Message);
-							deviceResponse.ProcessStatus = DeviceStepStatusType.Done;
-							_repository.SendMessageToClientHub(HubMethodType.DeviceInstallProcessDetail, deviceResponse);
+							deviceResponse.ProcessStatus = DeviceStepStatusType.Completed;
+							_repository.SendMessageToClientHub(HubMethodType.DeviceInstallation, deviceResponse);
 						}
 					}
 				}
 			}
 			finally
 			{
-				_repository.SendMessageToClientHub(HubMethodType.DeviceInstallProcessDetail, new DeviceCommonProcessResponse(DeviceStepStatusType.Finished));
+				_repository.SendMessageToClientHub(HubMethodType.DeviceInstallation, new DeviceCommonProcessResponse(DeviceStepStatusType.Completed));
             }
 		}
 
@@ -1897,8 +1897,8 @@ namespace DRASANEX.App.Website
 		/// <param name="response">The response.</param>
 		public void DeviceRemoveProcess(DeviceRemoveRequest request, DeviceRemoveResponse response)
 		{
-			_repository.SendMessageToClientHub(HubMethodType.DeviceRemoveProcessDetail, new DeviceCommonProcessResponse(DeviceStepStatusType.Processing));
-            DeviceCommonProcessResponse dRes = new DeviceCommonProcessResponse(DeviceStepStatusType.Finished);
+			_repository.SendMessageToClientHub(HubMethodType.DeviceRemoval, new DeviceCommonProcessResponse(DeviceStepStatusType.Starting));
+            DeviceCommonProcessResponse dRes = new DeviceCommonProcessResponse(DeviceStepStatusType.Completed);
             try
             {
                 if (request.Crud == CrudType.Delete && request.HasRemovalNeuronIdList)
@@ -1908,8 +1908,8 @@ namespace DRASANEX.App.Website
                     {
                         DeviceRemovalResponse deviceResponse = new DeviceRemovalResponse();
                         deviceResponse.NeuronID = item.NeuronID;
-                        deviceResponse.ProcessStatus = DeviceStepStatusType.Processing;
-                        _repository.SendMessageToClientHub(HubMethodType.DeviceRemoveProcessDetail, deviceResponse);
+                        deviceResponse.ProcessStatus = DeviceStepStatusType.Starting;
+                        _repository.SendMessageToClientHub(HubMethodType.DeviceRemoval, deviceResponse);
        
                         string validateMsg = "";
                         if (!DeviceRemoveValidate(item.NeuronID, ref validateMsg))
@@ -1923,7 +1923,7 @@ namespace DRASANEX.App.Website
                             try
                             {
                                 deviceResponse.ProcessStatus = DeviceStepStatusType.Removing;
-                                _repository.SendMessageToClientHub(HubMethodType.DeviceRemoveProcessDetail, deviceResponse);
+                                _repository.SendMessageToClientHub(HubMethodType.DeviceRemoval, deviceResponse);
                                 _repository.OpenLnsServer.Delete(item.NeuronID);
                             }
                             catch (Exception e)
@@ -1943,8 +1943,8 @@ namespace DRASANEX.App.Website
                                 dRes.AddError("Device file not found for NeuronID: {0}", deviceResponse.NeuronID);
                             }
                         }
-                        deviceResponse.ProcessStatus = DeviceStepStatusType.Finished;
-                        _repository.SendMessageToClientHub(HubMethodType.DeviceRemoveProcessDetail, deviceResponse);
+                        deviceResponse.ProcessStatus = DeviceStepStatusType.Completed;
+                        _repository.SendMessageToClientHub(HubMethodType.DeviceRemoval, deviceResponse);
                     }
                 }
 
@@ -1952,7 +1952,7 @@ namespace DRASANEX.App.Website
             }
             finally
             {
-                _repository.SendMessageToClientHub(HubMethodType.DeviceRemoveProcessDetail, dRes);
+                _repository.SendMessageToClientHub(HubMethodType.DeviceRemoval, dRes);
             }
 		}
 

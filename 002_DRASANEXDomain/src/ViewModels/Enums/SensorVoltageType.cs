@@ -7,5 +7,6 @@ namespace DRASANEX.Domain.ViewModels.Enums
         EA_VDC_12 = 2,
         EA_VDC_24 = 3,
         EA_VDC_Nil = -1,
+        EA_VDC_Both = 4,
     }
 }

@@ -1,7 +1,6 @@
 namespace DRASANEX.App.Process.RunThis
 {
     using DRASANEX.App.Manager;
-    using DRASANEX.App.Process.Framework;
     using DRASANEX.App.Services;
     using DRASANEX.App.Website;
     using DRASANEX.CrossCutter.Logging;
@@ -249,7 +248,7 @@ namespace DRASANEX.App.Process.RunThis
 
         private void runTest()
         {
-            List<DTODataTableRow_EasySwitch> allSwitchList = this._eaWebsiteApp.GetAllEasySwitches();
+            List<DTODataTableRow_EasySwitch> allSwitchList = this._eaWebsiteApp.GetAllEasySwitches().ToList();
 
             IEnumerable<DTODataTableRow_EasySwitch> find = allSwitchList.Where(w => w.Status.Equals("active")
                                                                              && w.NeuronID.Equals("0503B6947400"));
@@ -440,8 +439,8 @@ namespace DRASANEX.App.Process.RunThis
 
                 // apply new voltage
                 EasySwitchPortApplied appliedData = new EasySwitchPortApplied();
-                appliedData.Voltage = VoltageType.Voltage_12V;
-                appliedData.Activate = SwitchState.Applied_ON;
+                appliedData.Voltage = VoltageType.EA_Voltage_12;
+                appliedData.Activate = SwitchState.EA_Activity_On;
                 appliedData.RunTime = 10;
                 appliedData.Dimming = 100;
                 activeTestingSwitch(openLnsNetwork, dbSwitchList, appliedData);
@@ -453,7 +452,7 @@ namespace DRASANEX.App.Process.RunThis
 
                 _log.Debug("=======================================================");
                 _log.Info("Changes switch data overt ot 24v on both ports (A/B).");
-                appliedData.Voltage = VoltageType.Voltage_24V;
+                appliedData.Voltage = VoltageType.EA_Voltage_24;
 
                 _log.Debug("=======================================================");
                 _log.Info("24V testing on both ports (A/B).");
@@ -483,7 +482,7 @@ namespace DRASANEX.App.Process.RunThis
             {
                 try
                 {
-                    EasySwitchPort port = factory.GetPort(device, PortSelectionList.PortA);
+                    EasySwitchPort port = factory.GetPort(device, PortSelectionList.A);
 
                     port.Applied = appliedData;
 
@@ -503,7 +502,7 @@ namespace DRASANEX.App.Process.RunThis
             {
                 try
                 {
-                    EasySwitchPort port = factory.GetPort(device, PortSelectionList.PortB);
+                    EasySwitchPort port = factory.GetPort(device, PortSelectionList.B);
 
                     port.Applied = appliedData;
 
@@ -563,8 +562,8 @@ namespace DRASANEX.App.Process.RunThis
                 }
 
                 EasySwitchPortApplied appliedData = new EasySwitchPortApplied();
-                appliedData.Voltage = VoltageType.Voltage_12V;
-                appliedData.Activate = SwitchState.Applied_ON;
+                appliedData.Voltage = VoltageType.EA_Voltage_12;
+                appliedData.Activate = SwitchState.EA_Activity_On;
                 appliedData.RunTime = 10;
                 appliedData.Dimming = 100;
 
@@ -579,7 +578,7 @@ namespace DRASANEX.App.Process.RunThis
 
                 _log.Debug("=======================================================");
                 _log.Info("Changes switch data overt ot 24v on both ports (A/B).");
-                appliedData.Voltage = VoltageType.Voltage_24V;
+                appliedData.Voltage = VoltageType.EA_Voltage_24;
 
                 _log.Debug("=======================================================");
                 _log.Info("24V testing on both ports (A/B).");
@@ -646,19 +645,19 @@ namespace DRASANEX.App.Process.RunThis
                 }
 
                 EasySwitchPortApplied appliedData = new EasySwitchPortApplied();
-                appliedData.Voltage = VoltageType.Voltage_12V;
-                appliedData.Activate = SwitchState.Applied_ON;
+                appliedData.Voltage = VoltageType.EA_Voltage_12;
+                appliedData.Activate = SwitchState.EA_Activity_On;
                 appliedData.RunTime = 1800;
                 appliedData.Dimming = 100;
-                appliedData.Cycling = SwitchState.Applied_ON;
+                appliedData.Cycling = SwitchState.EA_Activity_On;
                 appliedData.CycleOnFor = 10;
                 appliedData.CycleOffFor = 5;
 
                 _log.Debug("=======================================================");
                 _log.Info("Changes switch data overt ot 24v on both ports (A/B).");
 
-                appliedData.Voltage = VoltageType.Voltage_24V;
-                appliedData.Cycling = SwitchState.Applied_ON;
+                appliedData.Voltage = VoltageType.EA_Voltage_24;
+                appliedData.Cycling = SwitchState.EA_Activity_On;
 
                 _log.Debug("=======================================================");
                 _log.Info("24V testing on both ports (A/B).");
@@ -796,8 +795,8 @@ namespace DRASANEX.App.Process.RunThis
                 _log.Info("12V testing on both ports (A/B).");
                 // apply new voltage
                 EasySwitchPortApplied appliedData = new EasySwitchPortApplied();
-                appliedData.Voltage = VoltageType.Voltage_12V;
-                appliedData.Activate = SwitchState.Applied_ON;
+                appliedData.Voltage = VoltageType.EA_Voltage_12;
+                appliedData.Activate = SwitchState.EA_Activity_On;
                 appliedData.RunTime = 10;
                 appliedData.Dimming = 100;
                 activeTestingSwitch(openLnsNetwork, dbSwitchList, appliedData);
@@ -809,7 +808,7 @@ namespace DRASANEX.App.Process.RunThis
 
                 _log.Debug("=======================================================");
                 _log.Info("Changes switch data overt ot 24v on both ports (A/B).");
-                appliedData.Voltage = VoltageType.Voltage_24V;
+                appliedData.Voltage = VoltageType.EA_Voltage_24;
 
                 _log.Debug("=======================================================");
                 _log.Info("24V testing on both ports (A/B).");
@@ -1035,12 +1034,12 @@ namespace DRASANEX.App.Process.RunThis
 
                 EasySensorDevice sensorDevice211 = new EasySensorDevice();
 
-                sensorDevice211.Config.VoltageRequired = SensorVoltageType.Voltage_BOTH;
-                sensorDevice211.Config.Activate = SwitchState.Applied_ON;
+                sensorDevice211.Config.VoltageRequired = SensorVoltageType.EA_VDC_Both;
+                sensorDevice211.Config.Activate = SwitchState.EA_Activity_On;
                 activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice211);
 
-                sensorDevice211.Config.VoltageRequired = SensorVoltageType.Unknown;
-                sensorDevice211.Config.Activate = SwitchState.Applied_OFF;
+                sensorDevice211.Config.VoltageRequired = SensorVoltageType.EA_VDC_Nil;
+                sensorDevice211.Config.Activate = SwitchState.EA_Activity_Off;
                 activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice211);
 
                 _log.Debug("================== TEST COMPLETED =====================");
@@ -1099,12 +1098,12 @@ namespace DRASANEX.App.Process.RunThis
 
                 EasySensorDevice sensorDevice = new EasySensorDevice();
 
-                sensorDevice.Config.VoltageRequired = SensorVoltageType.Voltage_BOTH;
-                sensorDevice.Config.Activate = SwitchState.Applied_ON;
+                sensorDevice.Config.VoltageRequired = SensorVoltageType.EA_VDC_Both;
+                sensorDevice.Config.Activate = SwitchState.EA_Activity_On;
                 activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice);
 
-                sensorDevice.Config.VoltageRequired = SensorVoltageType.Unknown;
-                sensorDevice.Config.Activate = SwitchState.Applied_OFF;
+                sensorDevice.Config.VoltageRequired = SensorVoltageType.EA_VDC_Nil;
+                sensorDevice.Config.Activate = SwitchState.EA_Activity_Off;
                 activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice);
             }
             catch (Exception ex)
@@ -1142,7 +1141,7 @@ namespace DRASANEX.App.Process.RunThis
                 return;
             }
 
-            if (sensorDevice.Config.Activate < SwitchState.Applied_OFF)
+            if (sensorDevice.Config.Activate < SwitchState.EA_Activity_Off)
             {
                 return;
             }
@@ -1156,8 +1155,8 @@ namespace DRASANEX.App.Process.RunThis
 
                 EasySensorDevice sensorDeviceOff = new EasySensorDevice();
 
-                sensorDeviceOff.Config.VoltageRequired = SensorVoltageType.Unknown;
-                sensorDeviceOff.Config.Activate = SwitchState.Applied_OFF;
+                sensorDeviceOff.Config.VoltageRequired = SensorVoltageType.EA_VDC_Nil;
+                sensorDeviceOff.Config.Activate = SwitchState.EA_Activity_Off;
 
                 foreach (DBTableEasySensor device in deviceFoundList)
                 {

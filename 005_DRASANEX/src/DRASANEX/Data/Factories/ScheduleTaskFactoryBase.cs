@@ -1,5 +1,4 @@
 namespace DRASANEX.Data.Factories {
-    using DRASANEX.CrossCutter.Enumerations;
     using DRASANEX.CrossCutter.Helper;
     using DRASANEX.CrossCutter.Logging;
     using DRASANEX.Domain.Managers;
