@@ -111,6 +111,11 @@ namespace SimplSockets
                 reply.TrySetResult(receivedMessage.Message);
                 return;
             }
+            if (receivedMessage.MessageId != 0)
+            {
+                // A reply that nobody waits for (to a Send, or after a timeout): only broadcasts carry id 0.
+                return;
+            }
             // Handlers run on a thread of their own, so one that sends and waits cannot block the
             // reading thread, and waiting callers cannot starve it of a pool thread.
             new Thread(() => MessageReceived?.Invoke(this, new MessageReceivedArgs(receivedMessage))) { IsBackground = true }.Start();

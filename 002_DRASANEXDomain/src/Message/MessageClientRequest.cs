@@ -1,4 +1,5 @@
 using System;
+using DRASANEX.CrossCutter;
 
 namespace DRASANEX.Domain.Message
 {
@@ -7,8 +8,8 @@ namespace DRASANEX.Domain.Message
     {
         public MessageClientRequest()
         {
-            this.IpAddress = string.Empty;
-            this.Port = 58082;
+            this.IpAddress = EAAppSettings.ServiceAddress;
+            this.Port = EAAppSettings.ServicePort;
             this.HostReconnectIntervalMilliseconds = 5000;
         }
 

@@ -1,0 +1,104 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceProcess;
+using DRASANEX.App;
+using DRASANEX.App.Services;
+using DRASANEX.CrossCutter;
+using DRASANEX.CrossCutter.Helper;
+using DRASANEX.CrossCutter.Logging;
+using DRASANEX.Domain.Events;
+using DRASANEX.Domain.Message;
+using SimplSockets;
+
+namespace DRASANEX.Service
+{
+    /// <summary>
+    /// The back end's service: takes each serialized MessageRequest from the socket, hands it to
+    /// EAWinServiceManager and replies with the serialized MessageResponse; SendToClient is broadcast to every client.
+    /// </summary>
+    public class EAService : ServiceBase
+    {
+        private const int MaxMessageSize = 10485760;
+
+        private LogService _log;
+        private SharedApplicationRepository _repository;
+        private EAWinServiceManager _manager;
+        private SimplSocketServer _server;
+
+        public EAService()
+        {
+            this.ServiceName = "DRASANEX";
+            _log = new LogService(this.GetType());
+        }
+
+        protected override void OnStart(string[] args)
+        {
+            this.Start(new IPEndPoint(IPAddress.Parse(EAAppSettings.ServiceAddress), EAAppSettings.ServicePort));
+        }
+
+        protected override void OnStop()
+        {
+            this.Stop();
+        }
+
+        /// <summary>
+        /// Creates the repositories (demo mode when the saved settings say so), the manager and the socket server.
+        /// </summary>
+        public void Start(IPEndPoint endPoint)
+        {
+            _log.Info("Service starting on {0}", endPoint);
+
+            _repository = new SharedApplicationRepository(new EventLog());
+            if (_repository.CheckForDemoMode)
+            {
+                _log.Info("Saved settings are in demo mode: using the mock repositories.");
+                _repository.ChangeToMockRepositories(true);
+            }
+
+            _manager = new EAWinServiceManager(_repository);
+            _manager.SendToClient += this.SendToClient;
+
+            _server = new SimplSocketServer(() => new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp),
+                65536, EAAppSettings.CommunicationTimeout, MaxMessageSize, false);
+            _server.MessageReceived += this.MessageReceived;
+            _server.Error += (sender, e) => _log.Debug("Socket: {0}", e.Exception.Message);
+            _server.Listen(endPoint);
+
+            new ScheduleService(_repository).CheckNextOnAllSchedules();
+
+            _log.Info("Service started on {0}", endPoint);
+        }
+
+        public new void Stop()
+        {
+            _log.Info("Service stopping");
+            _server?.Close();
+            _manager?.Dispose();
+            _log.Info("Service stopped");
+        }
+
+        private void MessageReceived(object sender, MessageReceivedArgs e)
+        {
+            var messageResponse = new MessageResponse();
+            try
+            {
+                var messageRequest = e.ReceivedMessage.Message.Deserialize<MessageRequest>();
+                _manager.ActionRequest(messageRequest, messageResponse);
+            }
+            catch (Exception ex)
+            {
+                _log.Error(ex);
+                messageResponse.Response.AddError(ex.Message);
+            }
+
+            _server.Reply(messageResponse.Serialize(), e.ReceivedMessage);
+        }
+
+        private void SendToClient(object sender, MessageResponseArgs e)
+        {
+            _server.Broadcast(e.ServerResponse.Serialize());
+        }
+    }
+}
