@@ -44,9 +44,10 @@ namespace ParseCommandLine
             {
                 property.SetValue(value, convert(property.PropertyType, argumentValue));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw new ArgumentException(string.Format("/{0}={1} is not a valid {2}.", property.Name, argumentValue, describeType(property.PropertyType)), ex);
+                // A value that does not convert is not applied: its flag stays unset, so the caller's rules report it.
+                return false;
             }
 
             PropertyInfo changed = value.GetType().GetProperty(property.Name + "Changed", BindingFlags.Public | BindingFlags.Instance);

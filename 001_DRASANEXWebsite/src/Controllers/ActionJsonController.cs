@@ -89,7 +89,7 @@ namespace DRASANEX.Website.Controllers
                     }
                 }
 
-                var all = data.OrderBy(requestModel.Columns.GetSortedColumnsExpression())
+                var all = data.AsQueryable().OrderBy(requestModel.Columns.GetSortedColumnsExpression())
                               .Skip(requestModel.Start)
                               .Take(requestModel.Length);
 
@@ -706,7 +706,7 @@ namespace DRASANEX.Website.Controllers
         {
             try
             {
-                if (request.Action == PortSelectionActionType.Save)
+                if (request.Action == PortSelectionActionType.SaveSingle)
                 {
                     var requestNew = new ScheduleNewRequest();
                     requestNew.dtoScheduleNew = request.SaveData;
@@ -885,7 +885,7 @@ namespace DRASANEX.Website.Controllers
                 var listRequest = new ScheduledTaskRequest();
                 var response = WebAppService.ScheduledTaskList(listRequest);
 
-                var all = response.TaskScheduleList.OrderBy(requestModel.Columns.GetSortedColumnsExpression())
+                var all = response.TaskScheduleList.AsQueryable().OrderBy(requestModel.Columns.GetSortedColumnsExpression())
                               .Skip(requestModel.Start)
                               .Take(requestModel.Length);
 

@@ -2,14 +2,9 @@ using System;
 using System.Linq;
 using System.Linq.Dynamic;
 using System.Web.Mvc;
-using DRASANEX.CrossCutter.Helpers;
 using DRASANEX.Domain.ViewModels.Request;
-using DRASANEX.Domain.Enums.Neuron;
 using DRASANEX.Website.DataTables;
-using DRASANEX.CrossCutter.Interfaces;
-using DRASANEX.Website.Models;
 
-using DRASANEX.Domain.Models;
 using DRASANEX.Domain.ViewModels.Web.DTO;
 
 namespace DRASANEX.Website.Controllers

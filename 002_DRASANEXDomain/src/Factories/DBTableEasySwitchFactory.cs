@@ -862,7 +862,7 @@ namespace DRASANEX.Domain.Factories
             port.Dimming_Type = DimmingType.EA_Dim_Nil.ToString();
             port.Duration_Type = DurationType.NotSet.ToString();
             port.Duration_TurnOffAt = string.Empty;
-            port.SunEvent_Duration = "00 00.00.00";
+            port.SunEvent_Duration = "00 00:00:00";
             port.SunEvent_DurationType = SunEventDurationType.NotSet.ToString();
             port.SunEvent_Type = SunEventType.NotSet.ToString();
 
@@ -889,7 +889,7 @@ namespace DRASANEX.Domain.Factories
             applied.Dimming_Type = DimmingType.EA_Dim_Nil.ToString();
             applied.Duration_Type = DurationType.NotSet.ToString();
             applied.Duration_TurnOffAt = string.Empty;
-            applied.SunEvent_Duration = "00 00.00.00";
+            applied.SunEvent_Duration = "00 00:00:00";
             applied.SunEvent_DurationType = SunEventDurationType.NotSet.ToString();
             applied.SunEvent_Type = SunEventType.NotSet.ToString();
         }

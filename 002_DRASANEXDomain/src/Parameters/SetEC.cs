@@ -12,7 +12,7 @@ namespace DRASANEX.Domain.Parameters
         public int RefreshRate { get; set; }
         public bool RefreshRateChanged { get; set; }
 
-        [DefaultValue("{-33.859592, 151.211658}")]
+        [DefaultValue("-33.859592, 151.211658")]
         public string GPS { get; set; }
         public bool GPSChanged { get; set; }
 

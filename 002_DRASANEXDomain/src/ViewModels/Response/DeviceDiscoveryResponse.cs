@@ -3,6 +3,7 @@
  */
 namespace DRASANEX.Domain.ViewModels.Response
 {
+    [System.Serializable]
     public class DeviceDiscoveryResponse : BaseResponse
     {
         public DeviceDiscoveryResponse()

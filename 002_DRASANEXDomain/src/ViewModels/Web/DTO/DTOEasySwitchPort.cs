@@ -58,7 +58,7 @@ namespace DRASANEX.Domain.ViewModels.Web.DTO
             DurationSetting = DRASANEX.Domain.ViewModels.Enums.DurationType.NotSet.ToString();
             DurationSetEndTime = string.Empty;
             // Duration-style text starts as this fixed pattern, not as an empty string.
-            SunEventDuration = "00 00.00.00";
+            SunEventDuration = "00 00:00:00";
             SunEventDurationAction = DRASANEX.Domain.ViewModels.Enums.SunEventDurationType.NotSet.ToString();
             SunEventSetting = DRASANEX.Domain.ViewModels.Enums.SunEventType.NotSet.ToString();
 

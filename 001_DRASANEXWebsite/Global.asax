@@ -1,0 +1,1 @@
+<%@ Application Inherits="DRASANEX.Website.MvcApplication" Language="C#" %>
