@@ -7,7 +7,6 @@ using DRASANEX.Data.Mock.Factories;
 using DRASANEX.Data.Mock.Properties;
 using DRASANEX.Domain;
 using DRASANEX.Domain.Factories;
-using DRASANEX.Domain.Utilities;
 using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.Domain.ViewModels.Enums;

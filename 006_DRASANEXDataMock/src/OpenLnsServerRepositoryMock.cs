@@ -128,12 +128,12 @@ namespace DRASANEX.Data.Mock
             var easyPortDevice = _easySwitchFactory.GetDevice(easyPortTable);
             List<EasySwitchPortApplied> resultList = new List<EasySwitchPortApplied>();
 
-            EasySwitchPortApplied portA = new EasySwitchPortApplied(PortSelectionList.PortA);
-            EasySwitchPortApplied portB = new EasySwitchPortApplied(PortSelectionList.PortB);
+            EasySwitchPortApplied portA = new EasySwitchPortApplied(PortSelectionList.A);
+            EasySwitchPortApplied portB = new EasySwitchPortApplied(PortSelectionList.B);
             resultList.Add(portA);
             resultList.Add(portB);
 
-            var easyPortA = easyPortDevice.GetPort(PortSelectionList.PortA).Applied;
+            var easyPortA = easyPortDevice.GetPort(PortSelectionList.A).Applied;
             portA.NeuronID = neuronId;
             portA.Activate = easyPortA.Activate;
             portA.Dimming = easyPortA.Dimming;
@@ -147,7 +147,7 @@ namespace DRASANEX.Data.Mock
             portA.Remaining = easyPortA.Remaining;
             portA.Status = "Active";
 
-            var easyPortB = easyPortDevice.GetPort(PortSelectionList.PortB).Applied;
+            var easyPortB = easyPortDevice.GetPort(PortSelectionList.B).Applied;
             portB.NeuronID = neuronId;
             portB.Activate = easyPortB.Activate;
             portB.Dimming = easyPortB.Dimming;
@@ -200,11 +200,11 @@ namespace DRASANEX.Data.Mock
 
             if (portId == 0)
             {
-                values.Port = PortSelectionList.PortA;
+                values.Port = PortSelectionList.A;
             }
             else if (portId == 1)
             {
-                values.Port = PortSelectionList.PortB;
+                values.Port = PortSelectionList.B;
             }
 
             Random rnd = new Random();
@@ -244,15 +244,15 @@ namespace DRASANEX.Data.Mock
 
         public void Write(EasySwitchPortApplied value)
         {
-            if (value.RequestAction == SwitchRequestActionType.WriteDimValue)
+            if (value.RequestAction == SwitchRequestActionType.UpdateDimming)
             {
                 _log.Info("Write data, DimValue: {0}", value.GetFormattedValue_DimUpdate());
             }
-            else if (value.RequestAction == SwitchRequestActionType.AdjustDimValue)
+            else if (value.RequestAction == SwitchRequestActionType.UpdateDimmingType)
             {
                 _log.Info("Write data, DimAdj: {0}", value.GetFormattedValue_DimAdj());
             }
-            else if (value.RequestAction == SwitchRequestActionType.AdjustTimValue)
+            else if (value.RequestAction == SwitchRequestActionType.TimeDelayAdjustment)
             {
                 _log.Info("Write data, TimAdj: {0}", value.GetFormattedValue_TimeAdj());
             }

@@ -61,13 +61,13 @@ namespace DRASANEX.Data.Mock
             var device = _easySwitchFactory.GetDevice(dbEasySwitchData);
 
             var easySwitchPorts = new List<EasySwitchPortApplied>();
-            var easySwitchPort = new EasySwitchPortApplied(PortSelectionList.Port1);
-            var anotherEasySwitchPort = new EasySwitchPortApplied(PortSelectionList.Port2);
+            var easySwitchPort = new EasySwitchPortApplied(PortSelectionList.A);
+            var anotherEasySwitchPort = new EasySwitchPortApplied(PortSelectionList.B);
             easySwitchPorts.Add(easySwitchPort);
             easySwitchPorts.Add(anotherEasySwitchPort);
 
 
-            var port = device.GetPort(PortSelectionList.Port1);
+            var port = device.GetPort(PortSelectionList.A);
             var settings = port.Applied;
             easySwitchPort.NeuronID = neuronId;
             easySwitchPort.Activate = settings.Activate;
@@ -84,7 +84,7 @@ namespace DRASANEX.Data.Mock
             easySwitchPort.Remaining = settings.Remaining;
             easySwitchPort.Status = "Active";
 
-            var port2 = device.GetPort(PortSelectionList.Port2);
+            var port2 = device.GetPort(PortSelectionList.B);
             var settings2 = port2.Applied;
             anotherEasySwitchPort.NeuronID = neuronId;
             anotherEasySwitchPort.Activate = settings2.Activate;
@@ -161,11 +161,11 @@ namespace DRASANEX.Data.Mock
             reportValues.NeuronID = neuronId;
             if (portId == 0)
             {
-                reportValues.Port = PortSelectionList.Port1;
+                reportValues.Port = PortSelectionList.A;
             }
             else if (portId == 1)
             {
-                reportValues.Port = PortSelectionList.Port2;
+                reportValues.Port = PortSelectionList.B;
             }
 
             // Amps - 0 - 200

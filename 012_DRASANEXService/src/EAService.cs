@@ -50,7 +50,7 @@ namespace DRASANEX.Service
         {
             _log.Info("Service starting on {0}", endPoint);
 
-            _repository = new SharedApplicationRepository(new EventLog());
+            _repository = new SharedApplicationRepository(this.EventLog);
             if (_repository.CheckForDemoMode)
             {
                 _log.Info("Saved settings are in demo mode: using the mock repositories.");

@@ -291,7 +291,9 @@ namespace Echelon.LNS.Interop
         /// <summary>
         /// Finds the devices on the network: every device installed in any registered network. Those
         /// installed in this system go to "Discovered.Installed"; the others are added to
-        /// "Discovered.Uninstalled" as found, named by their neuron ID.
+        /// "Discovered.Uninstalled" as found, named by their neuron ID. Discovery is over when this
+        /// returns, and covers every domain, so <paramref name="wait"/> and <paramref name="domain"/>
+        /// are not used.
         /// </summary>
         /// <returns>The number of devices found.</returns>
         public short DiscoverDevices(bool wait, string domain)

@@ -638,7 +638,7 @@ namespace DRASANEX.Data
 
             ILcaDataPoint lcaDataPoint = GetDevicePortData(neuronId, ftpMemberName);
 
-            return lcaDataPoint.FormattedValue;
+            return (string)lcaDataPoint.FormattedValue;
         }
 
         public List<string> CompleteNeuronIdList()

@@ -224,7 +224,7 @@ namespace DRASANEX.Data
 
         public void DiscoverDevices(OpenLnsSettings discoverySettings)
         {
-            var cancelResponse = new DeviceDiscoveredResponse(DeviceStepStatusType.Cancelled);
+            var cancelResponse = new DeviceDiscoveredResponse(DeviceStepStatusType.Error);
 
             try
             {
@@ -233,7 +233,7 @@ namespace DRASANEX.Data
 
                 discoverySettings.RaiseAnEvent(
                     new DeviceDiscoveredResponse(
-                        DeviceStepStatusType.PreNetworkRemove));
+                        DeviceStepStatusType.NetworkRemove));
 
                 LnsServer.Network.Close();
 
@@ -242,7 +242,7 @@ namespace DRASANEX.Data
 
                 discoverySettings.RaiseAnEvent(
                     new DeviceDiscoveredResponse(
-                        DeviceStepStatusType.DiscoveringDevices));
+                        DeviceStepStatusType.Discovering));
 
                 var expectedDevices = LnsServer.Network.DiscoverDevicesExisting();
 
@@ -257,7 +257,7 @@ namespace DRASANEX.Data
                     deviceListDiscovered = LnsServer.DiscoveredDeviceUninstalledList();
 
                     var inbetweenResponse = new DeviceDiscoveredResponse(
-                        DeviceStepStatusType.DiscoveringDevicesInProgress);
+                        DeviceStepStatusType.Discovering);
 
                     inbetweenResponse.DeviceFoundList.AddRange(deviceListDiscovered);
                     inbetweenResponse.DevicesFound = expectedDevices;
@@ -348,27 +348,27 @@ namespace DRASANEX.Data
             string ftpName = null;
             string formattedValue = null;
 
-            if (value.RequestAction == SwitchRequestActionType.DimUpdate)
+            if (value.RequestAction == SwitchRequestActionType.UpdateDimming)
             {
                 formattedValue = value.GetFormattedValue_DimUpdate();
 
-                ftpName = value.Port == PortSelectionList.Port1
+                ftpName = value.Port == PortSelectionList.A
                     ? EASYPORT_PORTA_DimAdj
                     : EASYPORT_PORTB_DimAdj;
             }
-            else if (value.RequestAction == SwitchRequestActionType.TypeDimmerSet)
+            else if (value.RequestAction == SwitchRequestActionType.UpdateDimmingType)
             {
                 formattedValue = value.GetFormattedValue_DimAdj();
 
-                ftpName = value.Port == PortSelectionList.Port1
+                ftpName = value.Port == PortSelectionList.A
                     ? EASYPORT_PORTA_DimType
                     : EASYPORT_PORTB_DimType;
             }
-            else if (value.RequestAction == SwitchRequestActionType.TimeAdjust)
+            else if (value.RequestAction == SwitchRequestActionType.TimeDelayAdjustment)
             {
                 formattedValue = value.GetFormattedValue_TimeAdj();
 
-                ftpName = value.Port == PortSelectionList.Port1
+                ftpName = value.Port == PortSelectionList.A
                     ? EASYPORT_PORTA_TimeAdj
                     : EASYPORT_PORTB_TimeAdj;
             }
@@ -377,7 +377,7 @@ namespace DRASANEX.Data
                 formattedValue = value.GetFormattedValue_EasyPort();
 
                 ftpName = EASYPORT_PORTA;
-                if (value.Port == PortSelectionList.Port2)
+                if (value.Port == PortSelectionList.B)
                     ftpName = EASYPORT_PORTB;
             }
 
@@ -399,8 +399,8 @@ namespace DRASANEX.Data
 
             var returnValues = new List<EasySwitchPortApplied>();
 
-            var portA = new EasySwitchPortApplied(PortSelectionList.Port1);
-            var portB = new EasySwitchPortApplied(PortSelectionList.Port2);
+            var portA = new EasySwitchPortApplied(PortSelectionList.A);
+            var portB = new EasySwitchPortApplied(PortSelectionList.B);
 
             returnValues.Add(portA);
             returnValues.Add(portB);
@@ -429,23 +429,23 @@ namespace DRASANEX.Data
 
         public EasySwitchPortApplied GetPort(string neuronId, PortSelectionList thisPort)
         {
-            if (thisPort == PortSelectionList.Port1)
+            if (thisPort == PortSelectionList.A)
             {
                 var data = this.LnsServer.Network.AppDeviceReadData(neuronId, EASYPORT_PORTA);
                 log.Debug("lnsServer.ReadData(neuronId[{0}], PortA) = {1}", neuronId, data);
 
-                var a = new EasySwitchPortApplied(PortSelectionList.Port1);
+                var a = new EasySwitchPortApplied(PortSelectionList.A);
                 a.SetFormattedData_EasyPort(data);
                 a.NeuronID = neuronId;
 
                 return a;
             }
-            else if (thisPort == PortSelectionList.Port2)
+            else if (thisPort == PortSelectionList.B)
             {
                 var data = this.LnsServer.Network.AppDeviceReadData(neuronId, EASYPORT_PORTB);
                 log.Debug("lnsServer.ReadData(neuronId[{0}], PortB) = {1}", neuronId, data);
 
-                var b = new EasySwitchPortApplied(PortSelectionList.Port2);
+                var b = new EasySwitchPortApplied(PortSelectionList.B);
                 b.SetFormattedData_EasyPort(data);
                 b.NeuronID = neuronId;
 
@@ -573,7 +573,7 @@ namespace DRASANEX.Data
 
                 if (found == null)
                 {
-                    device.ActionRequired = DeviceActionRequiredType.DeviceProgrammeNew;
+                    device.ActionRequired = DeviceActionRequiredType.AddToOpenLns | DeviceActionRequiredType.UploadApbFile | DeviceActionRequiredType.Commission;
                 }
                 else
                 {
@@ -587,16 +587,16 @@ namespace DRASANEX.Data
                     {
                         if (device.Commissioned)
                         {
-                            device.ActionRequired = DeviceActionRequiredType.DeviceExistsCommissioned;
+                            device.ActionRequired = DeviceActionRequiredType.DoNothing;
                         }
                         else
                         {
-                            device.ActionRequired = DeviceActionRequiredType.DeviceExistsUnCommissioned;
+                            device.ActionRequired = DeviceActionRequiredType.Commission;
                         }
                     }
                     else
                     {
-                        device.ActionRequired = DeviceActionRequiredType.DeviceProgrammeUpdate;
+                        device.ActionRequired = DeviceActionRequiredType.UploadApbFile | DeviceActionRequiredType.Commission;
                     }
                 }
             }

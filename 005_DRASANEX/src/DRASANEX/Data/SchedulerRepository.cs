@@ -69,7 +69,7 @@ namespace DRASANEX.Data
         private string getTaskName(string neuronId, string port)
         {
             var task = new DBTableScheduleTask();
-            task.Initalise(neuronId, port, DateTime.Now, ScheduleEndType.SetToNumberOfDays, 0, null);
+            task.Initalise(neuronId, port, DateTime.Now, ScheduleEndType.EndAfterNumberOccurences, 0, null);
 
             return task.TaskName();
         }

@@ -141,18 +141,18 @@ namespace DRASANEX.Data
             // any other action writes the port state to PortA or PortB. For example, a
             // TimeDelayAdjustment on PortB writes GetFormattedValue_TimeAdj's text to
             // PortBTimeAdj.
-            if (value.RequestAction == SwitchRequestActionType.DimmingAdjustment)
+            if (value.RequestAction == SwitchRequestActionType.UpdateDimming)
             {
                 formattedValue = value.GetFormattedValue_DimUpdate();
                 // Any port value other than PortA falls to the PortB member here.
-                ftpMemberName = value.Port == PortSelectionList.PortA 
+                ftpMemberName = value.Port == PortSelectionList.A 
                     ? EASYPORT_PORTA_DimAdj 
                     : EASYPORT_PORTB_DimAdj;
             }
             else if (value.RequestAction == SwitchRequestActionType.TimeDelayAdjustment)
             {
                 formattedValue = value.GetFormattedValue_TimeAdj();
-                ftpMemberName = value.Port == PortSelectionList.PortA 
+                ftpMemberName = value.Port == PortSelectionList.A 
                     ? EASYPORT_PORTA_TimeAdj 
                     : EASYPORT_PORTB_TimeAdj;
             }
@@ -160,7 +160,7 @@ namespace DRASANEX.Data
             {
                 formattedValue = value.GetFormattedValue_EasyPort();
                 ftpMemberName = EASYPORT_PORTA;
-                if (value.Port == PortSelectionList.PortB)
+                if (value.Port == PortSelectionList.B)
                 {
                     ftpMemberName = EASYPORT_PORTB;
                 }
@@ -183,8 +183,8 @@ namespace DRASANEX.Data
         {
             _log.Debug("Get(string neuronId[{0}])", neuronId);
             var list = new List<EasySwitchPortApplied>();
-            var portA = new EasySwitchPortApplied(PortSelectionList.PortA);
-            var portB = new EasySwitchPortApplied(PortSelectionList.PortB);
+            var portA = new EasySwitchPortApplied(PortSelectionList.A);
+            var portB = new EasySwitchPortApplied(PortSelectionList.B);
             list.Add(portA);
             list.Add(portB);
 
@@ -220,24 +220,24 @@ namespace DRASANEX.Data
         /// </summary>
         public EasySwitchPortApplied GetPort(string neuronId, PortSelectionList thisPort)
         {
-            if (thisPort == PortSelectionList.PortA)
+            if (thisPort == PortSelectionList.A)
             {
                 string rawData = _lnsServer.ReadData(neuronId, EASYPORT_PORTA);
                 _log.Debug("lnsServer.ReadData(neuronId[{0}], PortA) = {1}", neuronId, rawData);
 
-                var data = new EasySwitchPortApplied(PortSelectionList.PortA);
+                var data = new EasySwitchPortApplied(PortSelectionList.A);
                 data.SetFormattedData_EasyPort(rawData);
                 data.NeuronID = neuronId;
 
                 return data;
             }
 
-            if (thisPort == PortSelectionList.PortB)
+            if (thisPort == PortSelectionList.B)
             {
                 string rawData = _lnsServer.ReadData(neuronId, EASYPORT_PORTB);
                 _log.Debug("lnsServer.ReadData(neuronId[{0}], PortB) = {1}", neuronId, rawData);
 
-                var data = new EasySwitchPortApplied(PortSelectionList.PortB);
+                var data = new EasySwitchPortApplied(PortSelectionList.B);
                 data.SetFormattedData_EasyPort(rawData);
                 data.NeuronID = neuronId;
 

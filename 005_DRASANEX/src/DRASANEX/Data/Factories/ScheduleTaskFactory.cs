@@ -32,7 +32,7 @@ namespace DRASANEX.Data.Factories
 
             Trigger trigger = null;
 
-            if (startCalc == ScheduleStartType.DateAndTime)
+            if (startCalc == ScheduleStartType.SetStartTime)
             {
                 if (dbScheduleTask.OneTime)
                 {
@@ -60,11 +60,11 @@ namespace DRASANEX.Data.Factories
 
             var endType = ConversionHelpers.ParseEnum<ScheduleEndType>(dbScheduleTask.EndDateSelected.ToString());
 
-            if (endType == ScheduleEndType.AfterDate)
+            if (endType == ScheduleEndType.EndOnThisDate)
             {
                 trigger.EndBoundary = UnspecifiedDateTime(dbScheduleTask.EndOnThisDate);
             }
-            else if (endType == ScheduleEndType.AfterNumberOfOccurences && !dbScheduleTask.OneTime)
+            else if (endType == ScheduleEndType.EndAfterNumberOccurences && !dbScheduleTask.OneTime)
             {
                 var calc = new RecurrenceCalculator(dbScheduleTask.StartOn, true);
                 if (dbScheduleTask.Daily)
@@ -212,13 +212,13 @@ namespace DRASANEX.Data.Factories
                     {
                         deserialized.StartOn = trigger.StartBoundary;
                         deserialized.EndOnThisDate = trigger.EndBoundary;
-                        deserialized.EndDateSelected = (int)ScheduleEndType.AfterDate;
+                        deserialized.EndDateSelected = (int)ScheduleEndType.EndOnThisDate;
 
                         if (trigger.TriggerType == TaskTriggerType.Time)
                         {
                             deserialized.OneTime = true;
                             deserialized.EndAfterNumberOccurences = 1;
-                            deserialized.EndDateSelected = (int)ScheduleEndType.AfterNumberOfOccurences;
+                            deserialized.EndDateSelected = (int)ScheduleEndType.EndAfterNumberOccurences;
                         }
                         else if (trigger.TriggerType == TaskTriggerType.Daily)
                         {

@@ -45,7 +45,7 @@ namespace DRASANEX.Data.Factories
 
                 if (dbScheduleTask.Daily)
                 {
-                    if (endType == ScheduleEndType.AfterDate)
+                    if (endType == ScheduleEndType.EndOnThisDate)
                     {
                         calc.Daily(dbScheduleTask.EndOnThisDate, dbScheduleTask.RecurEveryNumberDays);
                     }
@@ -56,7 +56,7 @@ namespace DRASANEX.Data.Factories
                 }
                 else if (dbScheduleTask.Weekly)
                 {
-                    if (endType == ScheduleEndType.AfterDate)
+                    if (endType == ScheduleEndType.EndOnThisDate)
                     {
                         calc.Weekly(dbScheduleTask.EndOnThisDate, (DaysToRecurrceOn)dbScheduleTask.DaysToRecureOn, dbScheduleTask.RecurEveryNumberWeeks);
                     }

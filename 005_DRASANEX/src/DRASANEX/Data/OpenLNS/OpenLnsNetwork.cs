@@ -717,9 +717,9 @@ namespace DRASANEX.Data.OpenLNS
         public void AppDeviceAdd(string name, string neuronId, LcaDeviceTemplate deviceTemplate, bool reloadFirmware = false)
         {
             //Reload response
-            eventResponse = DeviceReloadResponse.Create(neuronId, DeviceStepStatusType.InProgress, DeviceLoadStatusType.New);
+            eventResponse = DeviceReloadResponse.Create(neuronId, DeviceStepStatusType.AddingDevices, DeviceLoadStatusType.Waiting);
 
-            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.InProgress;
+            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Loading;
             Settings.RaiseAnEvent(eventResponse);
 
 
@@ -760,7 +760,7 @@ namespace DRASANEX.Data.OpenLNS
             appDevice.AppImagePath = Settings.FullPathToAPB;
 
             //Add to confirm history
-            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.InProgress;
+            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Loading;
             Settings.RaiseAnEvent(eventResponse);
 
 
@@ -779,7 +779,7 @@ namespace DRASANEX.Data.OpenLNS
                 {
                     log.Error("OpenLnsNetwork.AppDeviceAdd - LoadEx failed - " + e.Message);
 
-                    eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Failed;
+                    eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Error;
                     Settings.RaiseAnEvent(eventResponse);
 
                     //direct removal  - avoiding the DeColissoning problems
@@ -793,7 +793,7 @@ namespace DRASANEX.Data.OpenLNS
 
 
 
-            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Successful;
+            eventResponse.ApbLoaded = DeviceStepLoadingStatusType.Completed;
             Settings.RaiseAnEvent(eventResponse);
 
             log.Debug("App Device - Application image loaded - time taken was '{0}' secs.", DateTime.Now.Subtract(now).TotalSeconds);
@@ -818,7 +818,7 @@ namespace DRASANEX.Data.OpenLNS
         public void AppDeviceCommission(LcaAppDevice appDevice)
 
         {
-            eventResponse.DeviceLoadStatus = DeviceLoadStatusType.Loading;
+            eventResponse.DeviceLoadStatus = DeviceLoadStatusType.LoadingAPB;
 
             try
             {
@@ -830,7 +830,7 @@ namespace DRASANEX.Data.OpenLNS
 
                 DateTime now = DateTime.Now;
 
-                eventResponse.Commissioned = DeviceStepLoadingStatusType.InProgress;
+                eventResponse.Commissioned = DeviceStepLoadingStatusType.Loading;
                 Settings.RaiseAnEvent(eventResponse);
 
                 appDevice.CommissionEx(lcaCommissionFlagPropagateUpdates);
@@ -851,9 +851,9 @@ namespace DRASANEX.Data.OpenLNS
                     appDevice.SubnetId,
                     appDevice.NodeId);
 
-                eventResponse.ProcessStatus = DeviceStepStatusType.Success;
+                eventResponse.ProcessStatus = DeviceStepStatusType.Completed;
                 eventResponse.DeviceLoadStatus = DeviceLoadStatusType.Online;
-                eventResponse.Commissioned = DeviceStepLoadingStatusType.Successful;
+                eventResponse.Commissioned = DeviceStepLoadingStatusType.Completed;
                 Settings.RaiseAnEvent(eventResponse);
 
             }
@@ -862,9 +862,9 @@ namespace DRASANEX.Data.OpenLNS
                 log.Debug("App Device - Commissioning Error: {0}.", e.Message);
                 ActiveSystem.CancelTransaction();
 
-                eventResponse.ProcessStatus = DeviceStepStatusType.Failed;
-                eventResponse.DeviceLoadStatus = DeviceLoadStatusType.OfflineUnconfigured;
-                eventResponse.Commissioned = DeviceStepLoadingStatusType.Failed;
+                eventResponse.ProcessStatus = DeviceStepStatusType.Error;
+                eventResponse.DeviceLoadStatus = DeviceLoadStatusType.Offline;
+                eventResponse.Commissioned = DeviceStepLoadingStatusType.Error;
                 Settings.RaiseAnEvent(eventResponse);
                 throw new OpenLnsException("App Device add stopped as Commission fail");
             }

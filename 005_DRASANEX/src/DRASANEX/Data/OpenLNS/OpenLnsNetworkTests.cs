@@ -31,13 +31,13 @@ namespace DRASANEX.Data.OpenLNS
         private EasySwitchPortApplied easySwitchPort_On_VoltsTwelve()
         {
             var port = new EasySwitchPortApplied();
-            port.Activate = SwitchState.ON;
+            port.Activate = SwitchState.EA_Activity_On;
 
-            port.Voltage = VoltageType.twelveVolts;
+            port.Voltage = VoltageType.EA_Voltage_12;
             port.Dimming = 100;
-            port.DimmingPosition = DimmingType.none;
+            port.DimmingPosition = DimmingType.EA_Dim_Nil;
             port.RunTime = 5000.0;
-            port.Cycling = SwitchState.NOT_USED;
+            port.Cycling = SwitchState.EA_Activity_Nil;
             port.CycleOnFor = 0.0;
             port.CycleOffFor = 0.0;
             port.SurgeDelay = (ushort)SurgeDelay.oneAtATime;
@@ -51,7 +51,7 @@ namespace DRASANEX.Data.OpenLNS
             var devices = openLnsNetwork.AppDeviceList();
             for (int i = 0; i < 1; i++)
             {
-                port.Voltage = (i == 0) ? VoltageType.twelveVolts : VoltageType.twentyfourVolts;
+                port.Voltage = (i == 0) ? VoltageType.EA_Voltage_12 : VoltageType.EA_Voltage_24;
                 foreach (LcaAppDevice device in devices)
                 {
                     try

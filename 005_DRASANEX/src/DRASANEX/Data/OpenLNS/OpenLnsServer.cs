@@ -8,6 +8,7 @@ using DRASANEX.CrossCutter.Exceptions;
 using DRASANEX.Domain.ViewModels.OpenLNS;
 using DRASANEX.Domain.ViewModels.Response;
 using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.Enums;
 
 namespace DRASANEX.Data.OpenLNS
 {
@@ -32,8 +33,7 @@ namespace DRASANEX.Data.OpenLNS
                 if (LcaObjectServer == null)
                 {
                     log.Debug("Attempting to creating LcaObjectServer");
-                    var lcaObjectServerType = Type.GetTypeFromCLSID(new Guid("104B7F00-06EE-11CF-9AE0-0020AFD34749"));
-                    LcaObjectServer = (LcaObjectServer)Activator.CreateInstance(lcaObjectServerType);
+                    LcaObjectServer = new LcaObjectServer();
                     EventInfo("LcaObjectServer Created");
                 }
                 Created = (LcaObjectServer != null);
@@ -215,7 +215,7 @@ namespace DRASANEX.Data.OpenLNS
             LcaServerBusyStatus(true);
             try
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Start));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Starting));
 
                 EventInfo("Update Xif - process to update XIF and APB files... STARTED");
                 var neuronIdList = DeviceListAll();
@@ -234,9 +234,9 @@ namespace DRASANEX.Data.OpenLNS
                 //
                 // Because we are recreating the Network object, we have to reconnect back to the NetworkInterface as well
                 //
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkAdd));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkRecreated));
                 LcaDeviceTemplate deviceTemplate = network.DeviceTemplateAdd(settings.FileNameXifWithoutExtension, settings.FullPathToXif);
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.CheckDevices));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.XifLoaded));
 
                 foreach (var item in neuronIdList)
                 {
@@ -255,7 +255,7 @@ namespace DRASANEX.Data.OpenLNS
             }
             finally
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Finished));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Completed));
                 LcaServerBusyStatus(false);
             }
         }
@@ -264,7 +264,7 @@ namespace DRASANEX.Data.OpenLNS
             LcaServerBusyStatus(true);
             try
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Start));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Starting));
 
                 EventInfo("Reloading Network - process remove, recreates, reloads XIF and APB files... STARTED");
                 Network.Remove();
@@ -277,10 +277,10 @@ namespace DRASANEX.Data.OpenLNS
                 //
                 // Because we are recreating the Network object, we have to reconnect back to the NetworkInterface as well
                 //
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkAdd));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkRecreated));
                 LcaDeviceTemplate deviceTemplate = network.DeviceTemplateAdd(settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.CheckDevices));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.XifLoaded));
                 foreach (var neuronId in neurondList)
                 {
                     try
@@ -297,7 +297,7 @@ namespace DRASANEX.Data.OpenLNS
             }
             finally
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Finished));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Completed));
                 LcaServerBusyStatus(false);
             }
         }
@@ -306,7 +306,7 @@ namespace DRASANEX.Data.OpenLNS
             LcaServerBusyStatus(true);
             try
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Start));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Starting));
 
                 EventInfo("Reloading Network - process remove, recreates, reloads XIF and APB files... STARTED");
                 Network.Remove();
@@ -319,10 +319,10 @@ namespace DRASANEX.Data.OpenLNS
                 //
                 // Because we are recreating the Network object, we have to reconnect back to the NetworkInterface as well
                 //
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkAdd));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.NetworkRecreated));
                 LcaDeviceTemplate deviceTemplate = network.DeviceTemplateAdd(settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.CheckDevices));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.XifLoaded));
                 foreach (var item in itemRegister.ItemRegisterList)
                 {
                     try
@@ -339,7 +339,7 @@ namespace DRASANEX.Data.OpenLNS
             }
             finally
             {
-                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Finished));
+                settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.Completed));
                 LcaServerBusyStatus(false);
             }
         }
