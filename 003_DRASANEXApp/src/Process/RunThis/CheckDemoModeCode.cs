@@ -39,9 +39,7 @@ namespace DRASANEX.App.Process.RunThis
                 return;
             }
 
-            // Receives the negation of the request flag: ChangeToDemoMode true passes false, and
-            // false passes true.
-            _eaWebsiteApp.ChangeToDemoMode(!request.ChangeToDemoMode);
+            _eaWebsiteApp.ChangeToDemoMode(request.ChangeToDemoMode);
             response.InDemoMode = _eaWebsiteApp.InDemoMode;
         }
     }
