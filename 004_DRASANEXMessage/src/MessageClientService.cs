@@ -857,6 +857,7 @@ namespace DRASANEX.Message
         {
             // we are going to the server to do these calculations
             var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.ScheduleCheckAllOns);
+            reply.Request = request;
             logMessage(reply);
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());

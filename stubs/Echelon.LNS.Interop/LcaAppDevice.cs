@@ -307,6 +307,36 @@ namespace Echelon.LNS.Interop
                 networkVariable.Value = networkVariable.FreshValue;
             }
         }
+
+        /// <summary>
+        /// The value of <paramref name="networkVariable"/> as read now. A port's status ("PortAStatus" of
+        /// "PortA") holds as its fourth value the seconds left of the run time last written to the port
+        /// turned on ("EA_Activity_On" first, the run time fifth), counting down as the switch does.
+        /// </summary>
+        internal string ReadValue(LcaNetworkVariable networkVariable)
+        {
+            const string StatusSuffix = "Status";
+            string portName = networkVariable.Name.EndsWith(StatusSuffix)
+                ? networkVariable.Name.Substring(0, networkVariable.Name.Length - StatusSuffix.Length)
+                : null;
+            LcaNetworkVariable port = _networkVariables.FirstOrDefault(v => v.Name == portName);
+            if (port == null)
+            {
+                return networkVariable.Value;
+            }
+
+            string[] portValues = port.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] statusValues = networkVariable.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            double runTime;
+            if (portValues.Length < 5 || statusValues.Length < 4 || portValues[0] != "EA_Activity_On"
+                || !double.TryParse(portValues[4], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out runTime))
+            {
+                return networkVariable.Value;
+            }
+
+            statusValues[3] = Math.Max(0, (int)(runTime - (DateTime.UtcNow - port.WrittenOn).TotalSeconds)).ToString();
+            return string.Join(" ", statusValues);
+        }
     }
 
     [Serializable]
@@ -329,6 +359,11 @@ namespace Echelon.LNS.Interop
         internal string Value { get; set; }
 
         /// <summary>
+        /// When the value was last written (UTC).
+        /// </summary>
+        internal DateTime WrittenOn { get; private set; }
+
+        /// <summary>
         /// A data point holding the variable's value as read now.
         /// </summary>
         public LcaDataPoint GetDataPoint(int options)
@@ -336,9 +371,18 @@ namespace Echelon.LNS.Interop
             return new LcaDataPoint(this);
         }
 
+        /// <summary>
+        /// The value as read now (see <see cref="LcaNetworkVariables.ReadValue"/>).
+        /// </summary>
+        internal string ReadValue()
+        {
+            return _device.Interface.NetworkVariables.ReadValue(this);
+        }
+
         internal void Write(string value)
         {
             Value = value;
+            WrittenOn = DateTime.UtcNow;
             _device.Written();
         }
     }
@@ -356,7 +400,7 @@ namespace Echelon.LNS.Interop
         internal LcaDataPoint(LcaNetworkVariable networkVariable)
         {
             _networkVariable = networkVariable;
-            _formattedValue = networkVariable.Value;
+            _formattedValue = networkVariable.ReadValue();
             AutoWrite = true;
         }
 

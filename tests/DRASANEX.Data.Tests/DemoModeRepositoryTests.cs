@@ -41,7 +41,7 @@ namespace DRASANEX.Data.Tests
 
                 Assert.Equal(new[] { NeuronId }, switches.GetEasySwitches().Select(s => s.NeuronID));
                 var ports = server.GetAll();
-                Assert.Equal(new[] { SwitchState.EA_Activity_On, SwitchState.EA_Activity_Nil }, ports.Select(p => p.Activate));
+                Assert.Equal(new[] { SwitchState.EA_Activity_On, SwitchState.EA_Activity_Nil }, ports.Select(p => p.Activate).ToArray());
                 Assert.Equal(new[] { true, false }, ports.Select(p => p.IsSwitchOn));
                 Assert.InRange(server.ReadOutDataPoints(NeuronId, 0).Remaining, 590, 600);
                 Assert.Equal(0, server.ReadOutDataPoints(NeuronId, 1).Remaining);

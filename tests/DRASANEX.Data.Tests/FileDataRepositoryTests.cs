@@ -46,7 +46,7 @@ namespace DRASANEX.Data.Tests
 
             var loaded = new FileDataRepository().Get();
             Assert.True(loaded.InDemoMode);
-            Assert.Equal(new[] { "-37.81", " 144.96", "00 01:00:00" }, new[] { loaded.Latitued, loaded.Longituded, loaded.Port_Max_Irrigation });
+            Assert.Equal(new[] { "-37.81, 144.96", "00 01:00:00" }, new[] { loaded.LatituedLongitude, loaded.Port_Max_Irrigation });
         }
     }
 }

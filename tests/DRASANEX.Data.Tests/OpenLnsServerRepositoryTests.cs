@@ -31,7 +31,7 @@ namespace DRASANEX.Data.Tests
                 repository.Write(new EasySwitchPortApplied(PortSelectionList.B) { NeuronID = NeuronId, RequestAction = SwitchRequestActionType.TimeDelayAdjustment, TimeAdjustment = TimeAdjustmentType.EA_TimeAdj_Add, RunTime = 60 });
 
                 var ports = repository.GetAll();
-                Assert.Equal(new[] { SwitchState.EA_Activity_On, SwitchState.EA_Activity_Off }, ports.Select(p => p.Activate));
+                Assert.Equal(new[] { SwitchState.EA_Activity_On, SwitchState.EA_Activity_Off }, ports.Select(p => p.Activate).ToArray());
                 Assert.Equal(600, repository.GetPort(NeuronId, PortSelectionList.A).RunTime);
                 Assert.Equal("60 EA_TimeAdj_Add", repository.LnsServer.Network.AppDeviceReadData(NeuronId, OpenLnsServerRepository.EASYPORT_PORTB_TimeAdj));
 

@@ -1,5 +1,5 @@
-using System;
 using System.IO;
+using DRASANEX.Tests;
 
 namespace DRASANEX.Data.Tests
 {
@@ -9,11 +9,11 @@ namespace DRASANEX.Data.Tests
     internal static class TestFolders
     {
         /// <summary>
-        /// Makes the test output folder the current directory and removes <paramref name="folder"/> with all it holds.
+        /// Applies App.config's settings (from the test output folder) and removes <paramref name="folder"/> with all it holds.
         /// </summary>
         internal static void Clean(string folder)
         {
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            TestConfig.Apply();
             if (Directory.Exists(folder))
             {
                 Directory.Delete(folder, true);

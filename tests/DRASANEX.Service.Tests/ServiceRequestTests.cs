@@ -59,7 +59,7 @@ namespace DRASANEX.Service.Tests
             var settings = _client.SettingsGet().SystemSettings;
             settings.PurgingOldLogFiles = "21";
             _client.SettingsSave(new SystemSettingRequest { SystemSettings = settings });
-            Assert.True(SpinWait.SpinUntil(() => _client.SettingsGet().SystemSettings.PurgingOldLogFiles == "21", 5000));
+            Assert.True(SpinWait.SpinUntil(() => _client.SettingsGet().SystemSettings?.PurgingOldLogFiles == "21", 5000));
         }
 
         [Fact]

@@ -212,6 +212,7 @@ namespace DRASANEX.Domain.Factories
             if (easySwitchUpdate.UseChanged)
             {
                 dataTableEasyPort.Use = easySwitchUpdate.Use.ToString();
+                dataTableEasyPort.UseValue = Convert.ToString((int)easySwitchUpdate.Use);
                 switch (easySwitchUpdate.Use)
                 {
                     case PortUseType.Unused:
@@ -1203,7 +1204,7 @@ namespace DRASANEX.Domain.Factories
             port.Dimming_Type = DimmingType.EA_Dim_Nil.ToString();
 
             port.Duration_Type = DurationType.Duration.ToString();
-            port.Duration = "00 00.00.05";
+            port.Duration = "00 00:00:05";
 
             port.Applied.SetRuntimeData(port);
         }

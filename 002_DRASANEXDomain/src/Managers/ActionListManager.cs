@@ -59,7 +59,7 @@ namespace DRASANEX.Domain.Managers
         {
             EasySwitchPortApplied applied = easySwitchPort.Applied;
             Console.Write(columnSpacing,
-                string.Empty, easySwitchPort.Port, easySwitchPort.Description, easySwitchPort.Zone, easySwitchPort.Use, easySwitchPort.Voltage, applied.IsSwitchOn ? "On" : "Off", applied.Dimming, applied.RunTime, applied.Current, applied.Remaining);
+                string.Empty, easySwitchPort.Port, easySwitchPort.Description, easySwitchPort.Zone, easySwitchPort.Use, easySwitchPort.Voltage, applied.IsSwitchOn ? "On" : "Off", applied.Dimming, applied.RunTime, applied.Current, applied.RunTimeToGo);
         }
 
         public void Show(EasySwitchDevice device)

@@ -136,11 +136,11 @@ namespace DRASANEX.CrossCutter.Helper
 
         /// <summary>
         /// The date and time a "turn off at" setting ends: the time of day held in the ticks text
-        /// (ticks of a time of day or of a date and time) on the day given, or today.
+        /// (ticks of a time of day or of a date and time) on the day given, or today; no ticks (a fresh port) give the day's start.
         /// </summary>
         public static DateTime ConvertEndAtThisTime(string ticks, DateTime? onThisDay)
         {
-            var timeOfDay = new DateTime(long.Parse(ticks, CultureInfo.InvariantCulture)).TimeOfDay;
+            var timeOfDay = string.IsNullOrWhiteSpace(ticks) ? TimeSpan.Zero : new DateTime(long.Parse(ticks, CultureInfo.InvariantCulture)).TimeOfDay;
             var day = onThisDay.HasValue ? onThisDay.Value.Date : DateTime.Today;
             return day.Add(timeOfDay);
         }
