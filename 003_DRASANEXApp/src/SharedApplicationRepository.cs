@@ -177,8 +177,8 @@ namespace DRASANEX.App
         public DTODataTableRow_EasySwitch GetEasySwitchOutPutDataPoints(AjaxRefreshSwitchDataRequest request)
         {
             DBTableEasySwitchFactory factory = new DBTableEasySwitchFactory();
-            EasySwitchPortApplied result = OpenLnsServer.ReadOutDataPoints(request.SwitchId, request.PortID);
-            DBTableEasySwitch dataOnDisk = FileDataSwitch.Get(request.SwitchId);
+            EasySwitchPortApplied result = OpenLnsServer.ReadOutDataPoints(request.DeviceID, request.PortID);
+            DBTableEasySwitch dataOnDisk = FileDataSwitch.Get(request.DeviceID);
             factory.UpdateOutputDataPoint(dataOnDisk, result);
             return factory.Map_To_DTODataTableRow_EasySwitch(dataOnDisk, (PortSelectionList)request.PortID);
         }

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
+using System.Threading;
 using DRASANEX.App;
 using DRASANEX.App.Services;
 using DRASANEX.CrossCutter;
@@ -26,6 +28,7 @@ namespace DRASANEX.Service
         private SharedApplicationRepository _repository;
         private EAWinServiceManager _manager;
         private SimplSocketServer _server;
+        private BlockingCollection<ReceivedMessage> _requests;
 
         public EAService()
         {
@@ -62,7 +65,9 @@ namespace DRASANEX.Service
 
             _server = new SimplSocketServer(() => new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp),
                 65536, EAAppSettings.CommunicationTimeout, MaxMessageSize, false);
-            _server.MessageReceived += this.MessageReceived;
+            _requests = new BlockingCollection<ReceivedMessage>();
+            new Thread(this.ServeRequests) { IsBackground = true, Name = "Requests" }.Start();
+            _server.MessageReceived += (sender, e) => _requests.Add(e.ReceivedMessage);
             _server.Error += (sender, e) => _log.Debug("Socket: {0}", e.Exception.Message);
             _server.Listen(endPoint);
 
@@ -75,25 +80,32 @@ namespace DRASANEX.Service
         {
             _log.Info("Service stopping");
             _server?.Close();
+            _requests?.CompleteAdding();
             _manager?.Dispose();
             _log.Info("Service stopped");
         }
 
-        private void MessageReceived(object sender, MessageReceivedArgs e)
+        /// <summary>
+        /// Requests are served one at a time in the order they arrive, as the data files are not shared safely.
+        /// </summary>
+        private void ServeRequests()
         {
-            var messageResponse = new MessageResponse();
-            try
+            foreach (var received in _requests.GetConsumingEnumerable())
             {
-                var messageRequest = e.ReceivedMessage.Message.Deserialize<MessageRequest>();
-                _manager.ActionRequest(messageRequest, messageResponse);
-            }
-            catch (Exception ex)
-            {
-                _log.Error(ex);
-                messageResponse.Response.AddError(ex.Message);
-            }
+                var messageResponse = new MessageResponse();
+                try
+                {
+                    var messageRequest = received.Message.Deserialize<MessageRequest>();
+                    _manager.ActionRequest(messageRequest, messageResponse);
+                }
+                catch (Exception ex)
+                {
+                    _log.Error(ex);
+                    messageResponse.Response.AddError(ex.Message);
+                }
 
-            _server.Reply(messageResponse.Serialize(), e.ReceivedMessage);
+                _server.Reply(messageResponse.Serialize(), received);
+            }
         }
 
         private void SendToClient(object sender, MessageResponseArgs e)

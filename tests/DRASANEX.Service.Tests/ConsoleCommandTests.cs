@@ -1,0 +1,208 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using DRASANEX.Data.OpenLNS;
+using DRASANEX.Domain.Message;
+using DRASANEX.Domain.ViewModels.OpenLNS;
+using DRASANEX.Domain.ViewModels.Request;
+using DRASANEX.Domain.ViewModels.Response;
+using DRASANEX.Message;
+using DRASANEX.Service;
+using Xunit;
+
+// The service tests share the settings and data folders of the test output folder, and one test switches demo mode on.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DRASANEX.Service.Tests
+{
+    /// <summary>
+    /// EAConsole's commands as the service runs them through RunConsoleCode: the service on a free loopback port,
+    /// on the LonWorks network server stand-in.
+    /// </summary>
+    public class ConsoleCommandTests : IDisposable
+    {
+        private const string SwitchId = "0503B69474C0";
+
+        private readonly EAService _service = new EAService();
+        private readonly MessageClientService _client;
+
+        public ConsoleCommandTests()
+        {
+            DRASANEX.Tests.TestConfig.Apply();
+            var port = freePort();
+            _service.Start(new IPEndPoint(IPAddress.Loopback, port));
+            _client = new MessageClientService(new MessageClientRequest { IpAddress = "127.0.0.1", Port = port });
+            _client.ConnectToServer();
+        }
+
+        public void Dispose()
+        {
+            _client.DisconnectFromServer();
+            _service.Stop();
+        }
+
+        private static int freePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Sends the arguments as EAConsole does; the answer must have no errors.
+        /// </summary>
+        private void run(params string[] args)
+        {
+            var response = send(args);
+            Assert.False(response.HasErrors, string.Join("; ", response.Errors));
+        }
+
+        private BaseResponse send(params string[] args)
+        {
+            return _client.CommandLine(new CommandLineArgRequest { ArgumentsPassed = args });
+        }
+
+        /// <summary>
+        /// What /Action=List /ID= writes to the service's console.
+        /// </summary>
+        private string list()
+        {
+            var console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                run("/Action=List", "/ID=" + SwitchId);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
+        /// <summary>
+        /// Adds the switch afresh (a failed test may have left it on the network) with port A used for lighting.
+        /// </summary>
+        private void addSwitchForLighting()
+        {
+            if (onTheNetwork())
+            {
+                run("/Action=Device", "/Function=Delete", "/ID=" + SwitchId);
+            }
+            run("/Action=Device", "/Function=Add", "/ID=" + SwitchId);
+            run("/Action=Device", "/Function=Update", "/ID=" + SwitchId, "/Port=A", "/Use=Lighting");
+        }
+
+        private bool onTheNetwork()
+        {
+            return _client.SystemDeviceList().DeviceList.Any(d => d.NeuronId == SwitchId);
+        }
+
+        [Fact]
+        public void AnswersABadActionWithTheBrokenRulesAndHelpWithoutErrors()
+        {
+            var response = send("/Action=Bad");
+
+            Assert.True(response.HasErrors);
+            Assert.Contains(response.Warnings, w => w.StartsWith("Reason: Commandline must contain parameter entry: /Action"));
+            run();
+            run("/Help");
+        }
+
+        [Fact]
+        public void ControlTurnsAPortOnAndOffAsListThenShowsAndDeleteTakesTheSwitchOffTheNetwork()
+        {
+            addSwitchForLighting();
+            Assert.True(onTheNetwork());
+
+            run("/Action=Device", "/Function=Control", "/ID=" + SwitchId, "/Port=A", "/Turn=on", "/UseDefaultSettings=false", "/EndCalculation=Duration", "/Duration=300");
+            var shown = list();
+            Assert.Contains("Use:\t\tLighting\t\tUnused", shown);
+            Assert.Contains("ON/OFF:\t\tOn\t\tOff", shown);
+            Assert.Contains("Duration:\t300\t0", shown);
+
+            run("/Action=Device", "/Function=Control", "/ID=" + SwitchId, "/Port=A", "/Turn=off");
+            Assert.Contains("ON/OFF:\t\tOff\t\tOff", list());
+
+            run("/Action=Device", "/Function=Delete", "/ID=" + SwitchId);
+            Assert.False(onTheNetwork());
+        }
+
+        [Fact]
+        public void SetECSavesTheGpsAndPortMaximaAndResetsThemToTheDefaults()
+        {
+            run("/Action=SetEC", "/GPS=-33.86,151.21", "/Port_Max_Irrigation=00 00:30:00", "/Port_Max_Lights=00 02:00:00", "/ShowSettings=false");
+            var settings = _client.SettingsGet().SystemSettings;
+            Assert.Equal(new[] { "-33.86,151.21", "00 00:30:00", "00 02:00:00" }, new[] { settings.LatituedLongitude, settings.Port_Max_Irrigation, settings.Port_Max_Lights });
+
+            run("/Action=SetEC", "/ResetToDefaults");
+            settings = _client.SettingsGet().SystemSettings;
+            Assert.Equal(new[] { "-33.859592, 151.211658", "00 01:00:00", "00 03:00:00" }, new[] { settings.LatituedLongitude, settings.Port_Max_Irrigation, settings.Port_Max_Lights });
+        }
+
+        [Fact]
+        public void TestCyclesEveryPortAndSysMainKeepsTheSwitchesOnTheNetwork()
+        {
+            addSwitchForLighting();
+
+            run("/Action=Test", "/CycleSwitches");
+            Assert.Contains("Duration:\t5\t5", list());
+
+            run("/Action=SysMain");
+            Assert.True(onTheNetwork());
+        }
+
+        [Fact]
+        public void DownloadUpdateSavesTheZipFromTheUpdateAddress()
+        {
+            var port = freePort();
+            var listener = new HttpListener();
+            listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            listener.Start();
+            listener.BeginGetContext(result =>
+            {
+                var context = listener.EndGetContext(result);
+                var body = Encoding.ASCII.GetBytes(context.Request.Url.AbsolutePath);
+                context.Response.OutputStream.Write(body, 0, body.Length);
+                context.Response.Close();
+            }, null);
+            var saveLocation = Path.Combine("EasyAutomation", "Updates");
+            File.Delete(Path.Combine(saveLocation, "update.zip"));
+
+            run("/downloadupdate", string.Format("/url=http://127.0.0.1:{0}/updates", port), "/zipFileName=update.zip", "/saveLoacation=" + saveLocation);
+
+            listener.Stop();
+            Assert.Equal("/updates/update.zip", File.ReadAllText(Path.Combine(saveLocation, "update.zip")));
+        }
+
+        [Fact]
+        public void RunSwitchTestRegistersTheSwitchesGivenAndTurnsTheirPortsOnAt24Volts()
+        {
+            run("/runSwitchTest", "/register", "0503F9A1B000,0503F9600E00");
+
+            var server = new OpenLnsServer();
+            server.Create();
+            server.Open();
+            var settings = new OpenLnsSettings();
+            settings.ResetUnitTestDefaults();
+            var network = server.NetworkCreate(settings);
+            network.Init();
+            try
+            {
+                Assert.StartsWith("EA_Activity_On EA_Voltage_24 ", network.AppDeviceReadData("0503F9A1B000", "PortB"));
+                Assert.StartsWith("EA_Activity_On EA_Voltage_24 ", network.AppDeviceReadData("0503F9600E00", "PortA"));
+            }
+            finally
+            {
+                network.Close();
+                server.Close();
+            }
+        }
+    }
+}
