@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
@@ -36,9 +35,17 @@ namespace DRASANEX.Service
             _log = new LogService(this.GetType());
         }
 
+        /// <summary>
+        /// Where the config file says the service listens: appSettings ServiceAddress and ServicePort.
+        /// </summary>
+        public static IPEndPoint ConfiguredEndPoint
+        {
+            get { return new IPEndPoint(IPAddress.Parse(EAAppSettings.ServiceAddress), EAAppSettings.ServicePort); }
+        }
+
         protected override void OnStart(string[] args)
         {
-            this.Start(new IPEndPoint(IPAddress.Parse(EAAppSettings.ServiceAddress), EAAppSettings.ServicePort));
+            this.Start(ConfiguredEndPoint);
         }
 
         protected override void OnStop()

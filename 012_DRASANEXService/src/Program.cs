@@ -1,7 +1,5 @@
 using System;
-using System.Net;
 using System.ServiceProcess;
-using DRASANEX.CrossCutter;
 using Mono.Unix;
 using Mono.Unix.Native;
 
@@ -24,8 +22,8 @@ namespace DRASANEX.Service
             }
 
             var service = new EAService();
-            service.Start(new IPEndPoint(IPAddress.Parse(EAAppSettings.ServiceAddress), EAAppSettings.ServicePort));
-            Console.WriteLine("DRASANEX service listening on {0}:{1}; Ctrl+C stops it.", EAAppSettings.ServiceAddress, EAAppSettings.ServicePort);
+            service.Start(EAService.ConfiguredEndPoint);
+            Console.WriteLine("DRASANEX service listening on {0}; Ctrl+C stops it.", EAService.ConfiguredEndPoint);
 
             UnixSignal.WaitAny(new[] { new UnixSignal(Signum.SIGINT), new UnixSignal(Signum.SIGTERM) });
             service.Stop();

@@ -111,9 +111,9 @@ namespace SimplSockets
                 reply.TrySetResult(receivedMessage.Message);
                 return;
             }
-            if (receivedMessage.MessageId != 0)
+            if (receivedMessage.MessageId != SimplSocketServer.BroadcastMessageId)
             {
-                // A reply that nobody waits for (to a Send, or after a timeout): only broadcasts carry id 0.
+                // A reply that nobody waits for (to a Send, or after a timeout) is dropped: only broadcasts go on.
                 return;
             }
             // Handlers run on a thread of their own, so one that sends and waits cannot block the

@@ -16,7 +16,7 @@ namespace SimplSockets
         /// <summary>
         /// Message id of server-initiated messages; clients never use it for their own.
         /// </summary>
-        private const int BroadcastMessageId = 0;
+        internal const int BroadcastMessageId = 0;
 
         private readonly Func<Socket> _socketFunc;
         private readonly int _messageBufferSize;

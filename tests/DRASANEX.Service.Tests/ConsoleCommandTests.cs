@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using DRASANEX.Data.OpenLNS;
 using DRASANEX.Domain.Message;
@@ -32,7 +31,7 @@ namespace DRASANEX.Service.Tests
         public ConsoleCommandTests()
         {
             DRASANEX.Tests.TestConfig.Apply();
-            var port = freePort();
+            var port = DRASANEX.Tests.TestConfig.FreePort();
             _service.Start(new IPEndPoint(IPAddress.Loopback, port));
             _client = new MessageClientService(new MessageClientRequest { IpAddress = "127.0.0.1", Port = port });
             _client.ConnectToServer();
@@ -42,15 +41,6 @@ namespace DRASANEX.Service.Tests
         {
             _client.DisconnectFromServer();
             _service.Stop();
-        }
-
-        private static int freePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         /// <summary>
@@ -161,7 +151,7 @@ namespace DRASANEX.Service.Tests
         [Fact]
         public void DownloadUpdateSavesTheZipFromTheUpdateAddress()
         {
-            var port = freePort();
+            var port = DRASANEX.Tests.TestConfig.FreePort();
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
             listener.Start();

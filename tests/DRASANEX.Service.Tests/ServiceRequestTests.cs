@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using DRASANEX.CrossCutter.Helper;
 using DRASANEX.Domain.Message;
@@ -25,10 +24,7 @@ namespace DRASANEX.Service.Tests
         public ServiceRequestTests()
         {
             DRASANEX.Tests.TestConfig.Apply();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            _port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            _port = DRASANEX.Tests.TestConfig.FreePort();
 
             _service.Start(new IPEndPoint(IPAddress.Loopback, _port));
             _client = Connect();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Web;
 using System.Web.Mvc;
@@ -30,10 +29,7 @@ namespace DRASANEX.Website.Tests
         public ControllerTests()
         {
             DRASANEX.Tests.TestConfig.Apply();
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = DRASANEX.Tests.TestConfig.FreePort();
 
             _service.Start(new IPEndPoint(IPAddress.Loopback, port));
             BaseViewController.ServiceEndPoint = new MessageClientRequest { IpAddress = "127.0.0.1", Port = port };

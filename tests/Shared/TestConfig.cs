@@ -1,5 +1,7 @@
 using System;
 using System.Configuration;
+using System.Net;
+using System.Net.Sockets;
 
 namespace DRASANEX.Tests
 {
@@ -34,6 +36,16 @@ namespace DRASANEX.Tests
                     settings[element.Name] = Convert.ChangeType(element.Value.ValueXml.InnerText, settings.Properties[element.Name].PropertyType);
                 }
             }
+        }
+
+        /// <summary>A loopback port that nothing listens on, for a service started in a test.</summary>
+        public static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 }

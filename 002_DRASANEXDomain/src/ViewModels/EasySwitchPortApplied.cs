@@ -9,10 +9,11 @@ namespace DRASANEX.Domain.ViewModels
 
     public class EasySwitchPortApplied : EasySwitchPortData
     {
-        public EasySwitchPortApplied() { }
+        public EasySwitchPortApplied() { this.Reset(); }
 
         public EasySwitchPortApplied(PortSelectionList port):base(port)
         {
+            this.Reset();
         }
 
         public override void Reset()

@@ -20,13 +20,11 @@ namespace DRASANEX.Domain.ViewModels
         public EasySwitchPortData()
         {
             this.Port = PortSelectionList.NotSet;
-            this.Reset();
         }
 
         public EasySwitchPortData(PortSelectionList port)
         {
             this.Port = port;
-            this.Reset();
         }
 
         /// <summary>
