@@ -285,7 +285,8 @@ namespace DRASANEX.App
             if (testScenario.ResetSwitches)
             {
                 Console.WriteLine("Resetting switch data");
-                foreach (DRASANEX.Domain.ViewModels.EasySwitchPortApplied port in _repository.OpenLnsServer.GetAll())
+                var ports = _repository.OpenLnsServer.GetAll();
+                foreach (DRASANEX.Domain.ViewModels.EasySwitchPortApplied port in ports)
                 {
                     var id = port.NeuronID;
                     Console.WriteLine("DeviceId: {0}", id);
@@ -297,6 +298,9 @@ namespace DRASANEX.App
 
                     EasySwitchControl easySwitchControl = manager.Mock_EasySwitch_DeviceTurnOn(id, port.Port, 0);
                     processEasySwitch(easySwitchControl);
+
+                    if (port != ports.Last(p => p.NeuronID == id))
+                        continue; // the device is deleted once, after its last port is reset
 
                     Console.WriteLine("Deleting deviceId: {0}", id);
                     EasySwitchDelete delete = new EasySwitchDelete() { ID = id };

@@ -67,6 +67,7 @@ namespace DRASANEX.Service
                 _repository.ChangeToMockRepositories(true);
             }
 
+            EAWinServiceManager.PurgingOldActivityLog();
             _manager = new EAWinServiceManager(_repository);
             _manager.SendToClient += this.SendToClient;
 

@@ -315,27 +315,60 @@ namespace Echelon.LNS.Interop
         /// </summary>
         internal string ReadValue(LcaNetworkVariable networkVariable)
         {
-            const string StatusSuffix = "Status";
-            string portName = networkVariable.Name.EndsWith(StatusSuffix)
-                ? networkVariable.Name.Substring(0, networkVariable.Name.Length - StatusSuffix.Length)
-                : null;
-            LcaNetworkVariable port = _networkVariables.FirstOrDefault(v => v.Name == portName);
-            if (port == null)
+            LcaNetworkVariable port = PortOf(networkVariable, "Status");
+            string[] statusValues = networkVariable.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int remaining = port == null ? -1 : Remaining(port);
+            if (remaining < 0 || statusValues.Length < 4)
             {
                 return networkVariable.Value;
             }
 
+            statusValues[3] = remaining.ToString();
+            return string.Join(" ", statusValues);
+        }
+
+        /// <summary>
+        /// A time adjustment written to a running port ("PortATimeAdj" of "PortA": the seconds, then
+        /// EA_TimeAdj_Add or EA_TimeAdj_Subtract) adds those seconds to the time left, or takes them off
+        /// it down to zero, as the switch does.
+        /// </summary>
+        internal void Written(LcaNetworkVariable networkVariable)
+        {
+            LcaNetworkVariable port = PortOf(networkVariable, "TimeAdj");
+            string[] values = networkVariable.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            int remaining = port == null ? -1 : Remaining(port);
+            double seconds;
+            if (remaining < 0 || values.Length < 2
+                || !double.TryParse(values[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds))
+            {
+                return;
+            }
+
+            port.Adjustment += values[1] == "EA_TimeAdj_Subtract" ? -Math.Min(seconds, remaining) : seconds;
+        }
+
+        private LcaNetworkVariable PortOf(LcaNetworkVariable networkVariable, string suffix)
+        {
+            string portName = networkVariable.Name.EndsWith(suffix)
+                ? networkVariable.Name.Substring(0, networkVariable.Name.Length - suffix.Length)
+                : null;
+            return _networkVariables.FirstOrDefault(v => v.Name == portName);
+        }
+
+        /// <summary>
+        /// The seconds left of the port's run time with its adjustments, or -1 when the port was not turned on.
+        /// </summary>
+        private static int Remaining(LcaNetworkVariable port)
+        {
             string[] portValues = port.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            string[] statusValues = networkVariable.Value.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
             double runTime;
-            if (portValues.Length < 5 || statusValues.Length < 4 || portValues[0] != "EA_Activity_On"
+            if (portValues.Length < 5 || portValues[0] != "EA_Activity_On"
                 || !double.TryParse(portValues[4], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out runTime))
             {
-                return networkVariable.Value;
+                return -1;
             }
 
-            statusValues[3] = Math.Max(0, (int)(runTime - (DateTime.UtcNow - port.WrittenOn).TotalSeconds)).ToString();
-            return string.Join(" ", statusValues);
+            return Math.Max(0, (int)(runTime + port.Adjustment - (DateTime.UtcNow - port.WrittenOn).TotalSeconds));
         }
     }
 
@@ -364,6 +397,11 @@ namespace Echelon.LNS.Interop
         internal DateTime WrittenOn { get; private set; }
 
         /// <summary>
+        /// The seconds added to (or taken off) the run time written last, by time adjustments.
+        /// </summary>
+        internal double Adjustment { get; set; }
+
+        /// <summary>
         /// A data point holding the variable's value as read now.
         /// </summary>
         public LcaDataPoint GetDataPoint(int options)
@@ -383,6 +421,8 @@ namespace Echelon.LNS.Interop
         {
             Value = value;
             WrittenOn = DateTime.UtcNow;
+            Adjustment = 0;
+            _device.Interface.NetworkVariables.Written(this);
             _device.Written();
         }
     }

@@ -91,6 +91,11 @@ namespace Echelon.LNS.Interop
     [Serializable]
     public class LcaDeviceTemplate
     {
+        /// <summary>
+        /// The lines at the top of an interface file that give its compiled name, build time and program ID.
+        /// </summary>
+        private const int HeaderLines = 5;
+
         private readonly LcaSystem _system;
 
         internal LcaDeviceTemplate(LcaSystem system, string name)
@@ -121,7 +126,8 @@ namespace Echelon.LNS.Interop
         }
 
         /// <summary>
-        /// Reads the interface file: "name=value" lines, blank lines and lines starting with '#' aside.
+        /// Reads the interface file: after its five header lines, "name=value" lines, blank lines and
+        /// lines starting with '#' aside.
         /// The names ProgramId and ManufacturerId give the template's IDs; every other line is a
         /// network variable with its value on a fresh device. A new import replaces the last one.
         /// </summary>
@@ -131,7 +137,7 @@ namespace Echelon.LNS.Interop
             string programId = null;
             string manufacturerId = null;
 
-            foreach (string line in File.ReadAllLines(path).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
+            foreach (string line in File.ReadAllLines(path).Skip(HeaderLines).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
             {
                 int separator = line.IndexOf('=');
                 if (separator < 1)

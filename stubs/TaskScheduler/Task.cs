@@ -22,6 +22,10 @@ namespace Microsoft.Win32.TaskScheduler
     public sealed class Task
     {
         private static readonly DataContractSerializer Serializer = new DataContractSerializer(typeof(Task));
+        /// <summary>
+        /// Held while a task file is read or written, so that tasks fired on their schedule and the program's own calls take turns.
+        /// </summary>
+        internal static readonly object FileLock = new object();
         private static readonly ConcurrentDictionary<string, Process> RunningProcesses = new ConcurrentDictionary<string, Process>(StringComparer.Ordinal);
         private string _file;
 
@@ -54,29 +58,31 @@ namespace Microsoft.Win32.TaskScheduler
             }
         }
 
-        /// <summary>
-        /// The earliest time after now at which an enabled trigger fires before its end boundary; DateTime.MinValue when none will.
-        /// </summary>
         public DateTime NextRunTime
         {
-            get
+            get { return NextRunAfter(DateTime.Now); }
+        }
+
+        /// <summary>
+        /// The earliest time after <paramref name="after"/> (local) at which an enabled trigger fires before its end boundary;
+        /// DateTime.MinValue when none will.
+        /// </summary>
+        internal DateTime NextRunAfter(DateTime after)
+        {
+            var next = DateTime.MinValue;
+            if (!Enabled)
             {
-                var now = DateTime.Now;
-                var next = DateTime.MinValue;
-                if (!Enabled)
-                {
-                    return next;
-                }
-                foreach (var trigger in Definition.Triggers)
-                {
-                    var time = trigger.Enabled ? trigger.NextRunAfter(now) : DateTime.MinValue;
-                    if (time != DateTime.MinValue && time <= Trigger.Local(trigger.EndBoundary) && (next == DateTime.MinValue || time < next))
-                    {
-                        next = time;
-                    }
-                }
                 return next;
             }
+            foreach (var trigger in Definition.Triggers)
+            {
+                var time = trigger.Enabled ? trigger.NextRunAfter(after) : DateTime.MinValue;
+                if (time != DateTime.MinValue && time <= Trigger.Local(trigger.EndBoundary) && (next == DateTime.MinValue || time < next))
+                {
+                    next = time;
+                }
+            }
+            return next;
         }
 
         /// <summary>
@@ -98,11 +104,14 @@ namespace Microsoft.Win32.TaskScheduler
 
         internal static Task Load(string file)
         {
-            using (var reader = XmlReader.Create(file))
+            lock (FileLock)
             {
-                var task = (Task)Serializer.ReadObject(reader);
-                task._file = file;
-                return task;
+                using (var reader = XmlReader.Create(file))
+                {
+                    var task = (Task)Serializer.ReadObject(reader);
+                    task._file = file;
+                    return task;
+                }
             }
         }
 
@@ -115,9 +124,12 @@ namespace Microsoft.Win32.TaskScheduler
 
         private void Save()
         {
-            using (var writer = XmlWriter.Create(_file, new XmlWriterSettings { Indent = true }))
+            lock (FileLock)
             {
-                Serializer.WriteObject(writer, this);
+                using (var writer = XmlWriter.Create(_file, new XmlWriterSettings { Indent = true }))
+                {
+                    Serializer.WriteObject(writer, this);
+                }
             }
         }
     }

@@ -95,10 +95,13 @@ namespace Microsoft.Win32.TaskScheduler
 
         public Task RegisterTaskDefinition(string path, TaskDefinition definition)
         {
-            var file = TaskFile(path);
-            var task = File.Exists(file) ? Task.Load(file) : new Task(file);
-            task.Register(definition);
-            return task;
+            lock (Task.FileLock)
+            {
+                var file = TaskFile(path);
+                var task = File.Exists(file) ? Task.Load(file) : new Task(file);
+                task.Register(definition);
+                return task;
+            }
         }
 
         /// <summary>

@@ -3,7 +3,9 @@
 // (default: "TaskScheduler" under the program's base directory); task folders are its sub-directories.
 using System;
 using System.Configuration;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace Microsoft.Win32.TaskScheduler
 {
@@ -12,6 +14,19 @@ namespace Microsoft.Win32.TaskScheduler
     /// </summary>
     public sealed class TaskService : IDisposable
     {
+        private static readonly Timer Firing;
+        private static DateTime _checkedUntil;
+
+        /// <summary>
+        /// From the first use of the scheduler while the program runs, fires each enabled task through Task.Run when its
+        /// next run time comes, as Windows' Task Scheduler does; it looks every second. Times that passed before are not caught up.
+        /// </summary>
+        static TaskService()
+        {
+            _checkedUntil = DateTime.Now;
+            Firing = new Timer(FireDueTasks, null, 1000, 1000);
+        }
+
         public TaskFolder RootFolder
         {
             get
@@ -30,6 +45,30 @@ namespace Microsoft.Win32.TaskScheduler
 
         public void Dispose()
         {
+        }
+
+        private static void FireDueTasks(object state)
+        {
+            lock (Task.FileLock)
+            {
+                var now = DateTime.Now;
+                try
+                {
+                    foreach (var task in new TaskService().RootFolder.AllTasks)
+                    {
+                        var next = task.NextRunAfter(_checkedUntil);
+                        if (next != DateTime.MinValue && next <= now)
+                        {
+                            task.Run();
+                        }
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Trace.TraceWarning("Task Scheduler stand-in: {0}", ex.Message);
+                }
+                _checkedUntil = now;
+            }
         }
 
         /// <summary>

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using DRASANEX.Data.OpenLNS;
 using DRASANEX.Domain.Message;
+using DRASANEX.Domain.ViewModels.DataPoints;
 using DRASANEX.Domain.ViewModels.OpenLNS;
 using DRASANEX.Domain.ViewModels.Request;
 using DRASANEX.Domain.ViewModels.Response;
@@ -18,12 +19,13 @@ using Xunit;
 namespace DRASANEX.Service.Tests
 {
     /// <summary>
-    /// EAConsole's commands as the service runs them through RunConsoleCode: the service on a free loopback port,
-    /// on the LonWorks network server stand-in.
+    /// EAConsole's commands as the service runs them through RunConsoleCode, and the website's requests on the switches
+    /// they add: the service on a free loopback port, on the LonWorks network server stand-in.
     /// </summary>
     public class ConsoleCommandTests : IDisposable
     {
         private const string SwitchId = "0503B69474C0";
+        private const string OtherSwitchId = "0503B69474D0";
 
         private readonly EAService _service = new EAService();
         private readonly MessageClientService _client;
@@ -89,9 +91,25 @@ namespace DRASANEX.Service.Tests
             run("/Action=Device", "/Function=Update", "/ID=" + SwitchId, "/Port=A", "/Use=Lighting");
         }
 
-        private bool onTheNetwork()
+        private bool onTheNetwork(string neuronId = SwitchId)
         {
-            return _client.SystemDeviceList().DeviceList.Any(d => d.NeuronId == SwitchId);
+            return _client.SystemDeviceList().DeviceList.Any(d => d.NeuronId == neuronId);
+        }
+
+        private void turnPortAOn(int seconds)
+        {
+            addSwitchForLighting();
+            run("/Action=Device", "/Function=Control", "/ID=" + SwitchId, "/Port=A", "/Turn=on", "/UseDefaultSettings=false", "/EndCalculation=Duration", "/Duration=" + seconds);
+        }
+
+        /// <summary>
+        /// The website's change of run time (ActionJson/GetSwitchTimeRemaining) of port A: the run time the answer gives.
+        /// </summary>
+        private double adjustPortA(string adder, string time)
+        {
+            var response = _client.UpdateEasySwitch(new SwitchDataUpdateRequest { NeuronId = SwitchId, PortId = 0, DurationAdjChanged = true, DurationAdjAdder = adder, DurationAdjTime = time });
+            Assert.False(response.HasErrors, string.Join("; ", response.Errors));
+            return response.RunForInSeconds;
         }
 
         [Fact]
@@ -122,6 +140,47 @@ namespace DRASANEX.Service.Tests
 
             run("/Action=Device", "/Function=Delete", "/ID=" + SwitchId);
             Assert.False(onTheNetwork());
+        }
+
+        [Fact]
+        public void RefreshSwitchDataShowsTheTimeLeftThatTheSwitchReports()
+        {
+            turnPortAOn(600);
+
+            var row = _client.RefreshDataPoints(new AjaxRefreshSwitchDataRequest { SwitchId = "Switch_" + SwitchId + "_0" }).SwitchData;
+            Assert.InRange(new DataPointElapsedTime(row.RemainingDisplay).TheTimeSpan.TotalSeconds, 590, 600);
+        }
+
+        [Fact]
+        public void AdjustingARunningPortAddsOrSubtractsRunTimeAndTurnsItOffAtNothingLeft()
+        {
+            turnPortAOn(1200);
+
+            Assert.InRange(adjustPortA("add", "00 00:10:00"), 1790, 1800);
+            Assert.InRange(adjustPortA("subtract", "00 00:05:00"), 1490, 1500);
+            Assert.Equal(0, adjustPortA("subtract", "00 01:00:00"));
+        }
+
+        [Fact]
+        public void FirmwareAvailableListsTheSwitchFirmwareWithItsProgramIdAndBuild()
+        {
+            var firmware = _client.FirmwareAvailable().FirmwareList.Single();
+
+            Assert.Equal(new[] { "EasySwitch", "9FFFFA2200061100", "EasySwitch.XIF" }, new[] { firmware.Name, firmware.ProgrammID, firmware.CompiledName });
+            Assert.Equal(new DateTime(2019, 3, 15, 9, 30, 0), firmware.BuiltOn);
+        }
+
+        [Fact]
+        public void TestResetSwitchesResetsAndDeletesEverySwitchOnTheNetwork()
+        {
+            addSwitchForLighting();
+            if (!onTheNetwork(OtherSwitchId))
+            {
+                run("/Action=Device", "/Function=Add", "/ID=" + OtherSwitchId);
+            }
+
+            run("/Action=Test", "/ResetSwitches");
+            Assert.Empty(_client.SystemDeviceList().DeviceList);
         }
 
         [Fact]

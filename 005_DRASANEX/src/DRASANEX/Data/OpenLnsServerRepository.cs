@@ -540,6 +540,8 @@ namespace DRASANEX.Data
             log.Debug("_lnsServer.ReadData(neuronId[{0}], portDataToRead[{1}]) = {2}", neuronId, portDataToRead, rawOut);
 
             var returnValue = new EasySwitchPortApplied();
+            returnValue.NeuronID = neuronId;
+            returnValue.Port = portId.Equals(1) ? PortSelectionList.B : PortSelectionList.A;
             returnValue.SetFormattedValue_Status(rawOut);
 
             return returnValue;
