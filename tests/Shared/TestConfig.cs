@@ -18,22 +18,26 @@ namespace DRASANEX.Tests
             "DRASANEX.Domain.Properties.Settings, DRASANEX.Domain",
         };
 
-        /// <summary>Applies the settings, and makes relative paths start at the test's output folder as they do for the service.</summary>
+        /// <summary>Applies the settings, and makes relative paths start at the test's output folder as they do for the service.
+        /// Test classes that run side by side take turns, as Mono's first load of a Settings class is not safe across threads.</summary>
         public static void Apply()
         {
-            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-            foreach (var typeName in SettingsTypes)
+            lock (SettingsTypes)
             {
-                var type = Type.GetType(typeName);
-                var section = ConfigurationManager.GetSection("applicationSettings/" + type.FullName) as ClientSettingsSection;
-                if (section == null)
+                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                foreach (var typeName in SettingsTypes)
                 {
-                    continue;
-                }
-                var settings = (ApplicationSettingsBase)type.GetProperty("Default").GetValue(null);
-                foreach (SettingElement element in section.Settings)
-                {
-                    settings[element.Name] = Convert.ChangeType(element.Value.ValueXml.InnerText, settings.Properties[element.Name].PropertyType);
+                    var type = Type.GetType(typeName);
+                    var section = ConfigurationManager.GetSection("applicationSettings/" + type.FullName) as ClientSettingsSection;
+                    if (section == null)
+                    {
+                        continue;
+                    }
+                    var settings = (ApplicationSettingsBase)type.GetProperty("Default").GetValue(null);
+                    foreach (SettingElement element in section.Settings)
+                    {
+                        settings[element.Name] = Convert.ChangeType(element.Value.ValueXml.InnerText, settings.Properties[element.Name].PropertyType);
+                    }
                 }
             }
         }
