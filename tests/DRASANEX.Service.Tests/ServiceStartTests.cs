@@ -36,8 +36,9 @@ namespace DRASANEX.Service.Tests
         {
             var log = Path.Combine("EasyAutomation", "Logs", "Logging_ScheduleInfo.txt");
             Directory.CreateDirectory(Path.GetDirectoryName(log));
-            var today = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss,fff") + "~Switch_0503B69474C0_0 turned on";
-            File.WriteAllLines(log, new[] { DateTime.Now.AddMonths(-1).ToString("yyyy-MM-dd HH:mm:ss,fff") + "~Switch_0503B69474C0_0 turned on", today });
+            Func<DateTime, string> line = on => on.ToString("yyyy-MM-dd HH:mm:ss,fff") + "~Switch_0503B69474C0_0 turned on";
+            var today = line(DateTime.Now);
+            File.WriteAllLines(log, new[] { line(DateTime.Now.AddMonths(-1)), today });
 
             _service.Start(new IPEndPoint(IPAddress.Loopback, DRASANEX.Tests.TestConfig.FreePort()));
 

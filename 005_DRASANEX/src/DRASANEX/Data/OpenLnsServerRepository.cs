@@ -541,7 +541,7 @@ namespace DRASANEX.Data
 
             var returnValue = new EasySwitchPortApplied();
             returnValue.NeuronID = neuronId;
-            returnValue.Port = portId.Equals(1) ? PortSelectionList.B : PortSelectionList.A;
+            returnValue.Port = (PortSelectionList)portId;
             returnValue.SetFormattedValue_Status(rawOut);
 
             return returnValue;
