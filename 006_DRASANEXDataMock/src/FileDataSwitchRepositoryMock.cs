@@ -99,7 +99,9 @@ namespace DRASANEX.Data.Mock
             }
             foreach (DBTableGroupItem item in switchData.Group.Groups)
             {
-                var groupItemSwithData = Get(item.NeuronID);
+                // The member is read without its own groups, so members that list each other do not recurse.
+                _easySwitchFactory.ChangeFileName(item.NeuronID);
+                var groupItemSwithData = _easySwitchFactory.Load();
                 item.ESDescription = groupItemSwithData.Description;
 
                 if (item.PortId.IndexOf("0", StringComparison.OrdinalIgnoreCase) > -1)

@@ -230,13 +230,12 @@ namespace DRASANEX.Data.Mock
         }
 
         /// <summary>
-        /// Takes the NeuronID of every port entry from GetAll, so each switch's ID appears twice,
-        /// once per port.
+        /// Takes the NeuronID of every Port A entry from GetAll, so each switch's ID appears once.
         /// </summary>
         public List<string> DeviceList()
         {
             List<string> listDevices = new List<string>();
-            var all = GetAll();
+            var all = GetAll().FindAll(p => p.Port == PortSelectionList.A);
             foreach(var item in all)
             {
                 listDevices.Add(item.NeuronID);

@@ -47,5 +47,31 @@ namespace DRASANEX.Data.Tests
                 Assert.Equal(0, server.ReadOutDataPoints(NeuronId, 1).Remaining);
             }
         }
+
+        [Fact]
+        public void ReadsTheDescriptionsOfGroupMembersThatListEachOther()
+        {
+            TestFolders.Clean("EasyAutomation/MockData");
+            var switches = new FileDataSwitchRepositoryMock();
+            foreach (var ids in new[] { new[] { NeuronId, "0503B6947401" }, new[] { "0503B6947401", NeuronId } })
+            {
+                var easySwitch = new DBTableEasySwitch { NeuronID = ids[0], Description = "Switch " + ids[0] };
+                easySwitch.Group.Groups.Add(new DBTableGroupItem { NeuronID = ids[1], PortId = "0" });
+                switches.Save(easySwitch);
+            }
+
+            Assert.Equal("Switch 0503B6947401", switches.Get(NeuronId).Group.Groups.Single().ESDescription);
+        }
+
+        [Fact]
+        public void ListsEachStoredDeviceOnce()
+        {
+            TestFolders.Clean("EasyAutomation/MockData");
+            var easySwitch = new DBTableEasySwitch { NeuronID = NeuronId };
+            new DBTableEasySwitchFactory().FactoryDefault(easySwitch);
+            new FileDataSwitchRepositoryMock().Save(easySwitch);
+
+            Assert.Equal(new[] { NeuronId }, new SmartServerRepositoryMock().DeviceList());
+        }
     }
 }
