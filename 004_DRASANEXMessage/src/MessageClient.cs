@@ -4,7 +4,7 @@
  * error clears it, raises Disconnected and starts a periodic timer. Each timer tick closes the old
  * socket and calls Connect until it succeeds, then stops the timer and raises Reconnected. The
  * send methods check the flag first and throw when it is false. The first connection is opened
- * only by calling Connect.
+ * only by calling Connect; when that fails, the timer retries it as after an error.
  */
 using DRASANEX.CrossCutter;
 using DRASANEX.CrossCutter.Helper;
@@ -48,9 +48,9 @@ namespace DRASANEX.Message
 
             _remoteEndPoint = new IPEndPoint(EasySwitchHelper.GetIpAddress(address), port);
             _hostReconnectIntervalMilliseconds = hostReconnectIntervalMilliseconds;
-            // The timer is created stopped and is only started by DisconnectFromServer.
+            // The timer is created stopped and is only started by DisconnectFromServer or a failed Connect.
             _reconnectTimer = new Timer(ReconnectToServer, null, Timeout.Infinite, Timeout.Infinite);
-            _isConnected = true;
+            _isConnected = false;
         }
 
         #region Connection
@@ -58,6 +58,10 @@ namespace DRASANEX.Message
         {
             _log.Info($"Client connecting to server: {_remoteEndPoint.ToString()}");
             _isConnected = _client.Connect(_remoteEndPoint);
+            if (!_isConnected)
+            {
+                _reconnectTimer.Change(_hostReconnectIntervalMilliseconds, _hostReconnectIntervalMilliseconds);
+            }
             return _isConnected;
         }
         /// <summary>
@@ -65,6 +69,7 @@ namespace DRASANEX.Message
         /// </summary>
         public void Disconnect()
         {
+            _reconnectTimer.Change(Timeout.Infinite, Timeout.Infinite);
             _isConnected = false;
             _log.Info($"Client disconnecting from server: {_remoteEndPoint.ToString()}");
             _client.Close();

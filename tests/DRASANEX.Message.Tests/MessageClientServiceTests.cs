@@ -56,6 +56,17 @@ namespace DRASANEX.Message.Tests
         }
 
         [Fact]
+        public void ScheduleCheckOnsCarriesItsRequestToTheService()
+        {
+            _answer = request => new ScheduleCheckOnsResponse();
+
+            ConnectedService().ScheduleCheckOns(new ScheduleCheckOnsRequest());
+
+            Assert.Equal(EAAppMethodType.ScheduleCheckAllOns, _received.MethodToCall);
+            Assert.IsType<ScheduleCheckOnsRequest>(_received.Request);
+        }
+
+        [Fact]
         public void PassesABroadcastOnAsAMessageResponse()
         {
             var service = ConnectedService();
@@ -84,6 +95,23 @@ namespace DRASANEX.Message.Tests
 
             _server.Close();
             Assert.True(disconnected.Wait(Wait));
+            _server = StartServer();
+
+            Assert.True(reconnected.Wait(Wait));
+            Assert.NotNull(client.SendReceiveMessage(new MessageRequest().Serialize()));
+        }
+
+        [Fact]
+        public void SendsFailBeforeAConnectionAndAFailedFirstConnectIsMadeWhenTheServerIsUp()
+        {
+            var client = new MessageClient(IPAddress.Loopback.ToString(), _port, 100);
+            _disconnects.Add(client.Disconnect);
+            var reconnected = new ManualResetEventSlim();
+            client.Reconnected += (sender, e) => reconnected.Set();
+            Assert.Throws<UnauthorizedAccessException>(() => client.SendMessage(new MessageRequest().Serialize()));
+
+            _server.Close();
+            Assert.False(client.Connect());
             _server = StartServer();
 
             Assert.True(reconnected.Wait(Wait));
