@@ -532,7 +532,7 @@ namespace DRASANEX.Message
         public void SettingsSave(SystemSettingRequest request)
         {
             // we are going to the server to do these calculations
-            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SystemSettingSave, true);
+            var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.SystemSettingSave, false);
             reply.Request = request;
             logMessage(reply);
             // send message be careful of performance issues!
