@@ -3,13 +3,16 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Script.Serialization;
 using DRASANEX.Domain.Message;
 using DRASANEX.Domain.ViewModels.DBTables;
 using DRASANEX.Domain.ViewModels.Request;
+using DRASANEX.Domain.ViewModels.Response;
 using DRASANEX.Service;
 using DRASANEX.Website.Controllers;
 using DRASANEX.Website.DataTables;
@@ -107,6 +110,24 @@ namespace DRASANEX.Website.Tests
                 _actionJson.TurnSwitch(new TurnSwitchRequest { SwitchPortId = "Switch_0503B6947400_0", TurnSwitchOn = turnOn });
 
                 Assert.True(SpinWait.SpinUntil(() => Pause() && IsSwitchRunning("Switch_0503B6947400_0") == turnOn, 10000));
+            }
+        }
+
+        [Fact]
+        public void RefreshesOfTwoRequestsTakeTurns()
+        {
+            var turn = typeof(ActionJsonController).GetField("refreshSwitchDataLock", BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+            using (var other = new ActionJsonController())
+            {
+                Task<ActionResult> refresh;
+                lock (turn.GetValue(_actionJson))
+                {
+                    refresh = Task.Run(() => other.RefreshSwitchData(new AjaxRefreshSwitchDataRequest { SwitchId = "Switch_0503B6947401_0" }));
+                    Assert.False(refresh.Wait(1000));
+                }
+
+                Assert.True(refresh.Wait(10000));
+                Assert.Equal("0503B6947401", ((AjaxRefreshSwitchDataResponse)((JsonResult)refresh.Result).Data).SwitchData.NeuronID);
             }
         }
 

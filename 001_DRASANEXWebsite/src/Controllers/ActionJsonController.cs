@@ -16,7 +16,7 @@ namespace DRASANEX.Website.Controllers
 {
     public class ActionJsonController : BaseJsonController
     {
-        private object refreshSwitchDataLock = new object();
+        private static object refreshSwitchDataLock = new object();
 
         [HttpPost]
         public ActionResult ResetWebAppService()
