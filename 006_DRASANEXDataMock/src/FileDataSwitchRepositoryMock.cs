@@ -22,17 +22,17 @@ namespace DRASANEX.Data.Mock
         private DBTableEasySwitchFactory _factory;
         private string _easyAutomationDataPathOverride = string.Empty;
 
-        public FileDataSwitchRepositoryMock()
+        public FileDataSwitchRepositoryMock() : this(string.Empty)
         {
+        }
+
+        public FileDataSwitchRepositoryMock(string easyAutomationDataPathOverride)
+        {
+            _easyAutomationDataPathOverride = easyAutomationDataPathOverride;
             _easySwitchFactory = new DataAccessFactory<DBTableEasySwitch>();
             _factory = new DBTableEasySwitchFactory();
             _log = new LogService(this.GetType());
             this._log.Debug("Directory - switch data: {0}", getDataPathSwitchDirectory());
-        }
-
-        public FileDataSwitchRepositoryMock(string easyAutomationDataPathOverride) : this()
-        {
-            _easyAutomationDataPathOverride = easyAutomationDataPathOverride;
         }
 
         #region Switch

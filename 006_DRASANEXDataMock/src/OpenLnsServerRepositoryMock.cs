@@ -66,7 +66,7 @@ namespace DRASANEX.Data.Mock
         public List<OpenLnsDevice> DeviceListInstalled()
         {
             List<OpenLnsDevice> resultList = new List<OpenLnsDevice>();
-            List<EasySwitchPortApplied> portData = GetAll();
+            List<EasySwitchPortApplied> portData = GetAll().FindAll(p => p.Port == PortSelectionList.A);
 
             int index = 1;
             foreach (var item in portData)

@@ -32,6 +32,7 @@ namespace DRASANEX.Data.Mock
         /// </summary>
         private FileDataSwitchRepositoryMock _fileMockRepository;
         private DBTableEasySwitchFactory _easySwitchFactory;
+        private Random _random = new Random();
         public SmartServerRepositoryMock()
         {
             _log = new LogService(GetType());
@@ -169,8 +170,7 @@ namespace DRASANEX.Data.Mock
             }
 
             // Amps - 0 - 200
-            Random rnd = new Random();
-            reportValues.Current = rnd.Next(0, 201);
+            reportValues.Current = _random.Next(0, 201);
 
             // Hours remaining dimming
             var dbEasySwitchData = _fileMockRepository.Get(neuronId);
