@@ -19,6 +19,16 @@ namespace Drasanex.Libra {
 		protected
 		LibraRequestException(SerializationInfo info, StreamingContext context)
 		: base(info, context) {
+			this.exceptionId = (Guid)info.GetValue("ExceptionId", typeof(Guid));
+			this.errorType = LibraRequestUtil.GetErrorType(this.exceptionId);
+			this.detail = info.GetString("Detail");
+		}
+
+		public override void
+		GetObjectData(SerializationInfo info, StreamingContext context) {
+			base.GetObjectData(info, context);
+			info.AddValue("ExceptionId", this.exceptionId);
+			info.AddValue("Detail", this.detail);
 		}
 
 		public Guid ExceptionId {
