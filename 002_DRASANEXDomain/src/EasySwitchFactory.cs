@@ -61,6 +61,7 @@ using DRASANEX.CrossCutter.Exceptions; using DRASANEX.CrossCutter; using DRASANE
             }
             else
             {
+                port.Cycling = SwitchState.EA_Activity_Off;
                 port.CycleOnFor = 0.0;
                 port.CycleOffFor = 0.0;
             }

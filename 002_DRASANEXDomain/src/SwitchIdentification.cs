@@ -75,7 +75,10 @@ namespace DRASANEX.Domain
             {
                 PortId = 1;
             }
-            PortId = value;
+            else
+            {
+                PortId = value;
+            }
         }
 
         /// <summary>

@@ -1,6 +1,8 @@
 using DRASANEX.CrossCutter.Exceptions;
+using DRASANEX.Domain.Factories;
 using DRASANEX.Domain.Managers;
 using DRASANEX.Domain.Parameters;
+using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.Enums;
 using Xunit;
 
@@ -38,6 +40,17 @@ namespace DRASANEX.Domain.Tests
             Assert.Equal("off", control.Turn);
             Assert.Equal(10, control.Duration);
             Assert.Equal(ControlProcessInitType.User, control.ProcessInit);
+        }
+
+        [Fact]
+        public void AControlWithCycleOffStopsAPortThatCycles()
+        {
+            var control = (EasySwitchControl)process("/Action=Device", "/Function=Control", "/ID=05-00-A1-B2-C3-D4", "/Port=A", "/Turn=on", "/Cycle=off");
+            var port = new EasySwitchPortApplied { Cycling = SwitchState.EA_Activity_On, CycleOnFor = 60, CycleOffFor = 120 };
+
+            new EasySwitchFactory().MapPort(port, control);
+
+            Assert.Equal(SwitchState.EA_Activity_Off, port.Cycling);
         }
 
         [Fact]

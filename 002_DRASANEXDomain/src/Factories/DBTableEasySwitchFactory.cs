@@ -162,7 +162,7 @@ namespace DRASANEX.Domain.Factories
                 easySwitchOnDisk.Group.Functionality = port.GroupFunctionality;
                 easySwitchOnDisk.Group.Restriction = port.GroupRestriction;
 
-                MapPort(easySwitchOnDisk, port);
+                MapPort(easySwitchOnDisk.PortA, port);
             }
             if (port.Port == PortSelectionList.B)
             {
@@ -171,8 +171,34 @@ namespace DRASANEX.Domain.Factories
                 easySwitchOnDisk.NeuronID = port.NeuronID;
                 easySwitchOnDisk.Description = port.ES_Description;
 
-                MapPort(easySwitchOnDisk, port);
+                MapPort(easySwitchOnDisk.PortB, port);
             }
+        }
+
+        public void MapPort(DBTableEasyPort easyPortOnDisk, EasySwitchPort port)
+        {
+            easyPortOnDisk.Description = port.Description;
+            easyPortOnDisk.Zone = port.Zone.ToString();
+            easyPortOnDisk.Use = port.Use.ToString();
+            easyPortOnDisk.UseValue = Convert.ToString((int)port.Use);
+            easyPortOnDisk.Voltage = port.Voltage.ToString();
+            easyPortOnDisk.Dimming = port.Dimming.ToString();
+            easyPortOnDisk.Duration = new DataPointElapsedTime(TimeSpan.FromSeconds(port.Duration)).ToString();
+            easyPortOnDisk.Cycle = port.Cycling.ToString();
+            easyPortOnDisk.Cycle_ON = new DataPointElapsedTime(TimeSpan.FromSeconds(port.CycleOnFor)).ToString();
+            easyPortOnDisk.Cycle_OFF = new DataPointElapsedTime(TimeSpan.FromSeconds(port.CycleOffFor)).ToString();
+            easyPortOnDisk.Pump = port.Pump;
+            easyPortOnDisk.PumpID = port.PumpID;
+            easyPortOnDisk.Diverter = port.Diverter;
+            easyPortOnDisk.DiverterID = port.DiverterID;
+            easyPortOnDisk.Purge = port.Purge;
+            easyPortOnDisk.PurgeID = port.PurgeID;
+            easyPortOnDisk.Dimming_Type = port.DimmingPosition.ToString();
+            easyPortOnDisk.Duration_Type = port.DurationSetting.ToString();
+            easyPortOnDisk.Duration_TurnOffAt = port.DurationSetEndTime.Ticks.ToString();
+            easyPortOnDisk.SunEvent_Duration = new DataPointElapsedTime(TimeSpan.FromSeconds(port.SunEventDuration)).ToString();
+            easyPortOnDisk.SunEvent_DurationType = port.SunEventDurationAction.ToString();
+            easyPortOnDisk.SunEvent_Type = port.SunEventSetting.ToString();
         }
 
         public void MapPort(DBTableEasySwitch dataTableEasySwitch, EasySwitchUpdate easySwitchUpdate)

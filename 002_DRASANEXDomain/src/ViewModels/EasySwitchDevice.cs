@@ -20,13 +20,13 @@ namespace DRASANEX.Domain.ViewModels
       
 
         /// <summary>
-        /// Resets every port
+        /// Resets the changed flags of every port
         /// </summary>
         public void ResetChangedToFalse()
         {
             foreach(var port in this.Ports)
             {
-                port.Reset();
+                port.Applied.Alarm.ResetChangedToFalse();
             }
         }
 

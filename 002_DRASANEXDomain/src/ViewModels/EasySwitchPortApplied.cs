@@ -118,7 +118,7 @@ namespace DRASANEX.Domain.ViewModels
             {
                 this.Activate = ConversionHelpers.ParseEnum<SwitchState>(extract[0]);
                 this.Voltage = ConversionHelpers.ParseEnum<VoltageType>(extract[1]);
-                this.Dimming = ConversionHelpers.ConvertToInt(extract[2]);
+                this.Dimming = 100 - System.Convert.ToInt32(System.Math.Round(ConversionHelpers.ConvertToInt(extract[2]) / 2.55m));
                 this.DimmingPosition = ConversionHelpers.ParseEnum<DimmingType>(extract[3]);
                 this.RunTime = ConversionHelpers.ConvertToDouble(extract[4]);
                 this.Cycling = ConversionHelpers.ParseEnum<SwitchState>(extract[5]);   

@@ -96,7 +96,9 @@ namespace DRASANEX.Domain.ViewModels.DBTables
 		/// <returns>DBTableEasyPort.</returns>
 		public DBTableEasyPort CopyPortData()
 		{
-			return (DBTableEasyPort)this.MemberwiseClone();
+			var copy = (DBTableEasyPort)this.MemberwiseClone();
+			copy.Applied = this.Applied.CopyAppliedData();
+			return copy;
 		}
 
 		/// <summary>

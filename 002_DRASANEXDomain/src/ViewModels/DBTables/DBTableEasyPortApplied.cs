@@ -106,6 +106,15 @@ namespace DRASANEX.Domain.ViewModels.DBTables
 		public string Alarm_Code { get; set; }
 
 		/// <summary>
+		/// Copies the applied data.
+		/// </summary>
+		/// <returns>DBTableEasyPortApplied.</returns>
+		public DBTableEasyPortApplied CopyAppliedData()
+		{
+			return (DBTableEasyPortApplied)this.MemberwiseClone();
+		}
+
+		/// <summary>
 		/// Sets the runtime data.
 		/// </summary>
 		/// <param name="port">The port.</param>

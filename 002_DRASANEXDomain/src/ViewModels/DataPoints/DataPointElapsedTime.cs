@@ -40,17 +40,17 @@ namespace DRASANEX.Domain.ViewModels.DataPoints
 				formatedTimespan = Zero;
 			}
 
-			var numberWithSpaces = new Regex(@"^\d{1,2} [\d{1,2}(?:)]+$");
+			var numberWithSpaces = new Regex(@"^\d{1,2} [\d:]+$");
 
 			if (numberWithSpaces.Match(formatedTimespan).Success)
 			{
-				// format is: 00 00:00:00
+				// format is: 00 00:00:00 (missing or empty parts are zero)
 				var parts = formatedTimespan.Replace(" ", ":").Split(':');
 
-				this.ChangeDays(Convert.ToInt32(parts[0]));
-				this.ChangeHours(Convert.ToInt32(parts[1]));
-				this.ChangeMinuets(Convert.ToInt32(parts[2]));
-				this.ChangeSeconds(Convert.ToInt32(parts[3]));
+				this.ChangeDays(parts[0].ConvertToInt());
+				this.ChangeHours(parts[1].ConvertToInt());
+				this.ChangeMinuets(parts.Length > 2 ? parts[2].ConvertToInt() : 0);
+				this.ChangeSeconds(parts.Length > 3 ? parts[3].ConvertToInt() : 0);
 			}
 			else
 			{

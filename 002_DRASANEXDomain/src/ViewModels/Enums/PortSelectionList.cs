@@ -5,6 +5,6 @@ namespace DRASANEX.Domain.ViewModels.Enums
         NotSet = -1,
         A = 0,
         B = 1,
-        Both = 1
+        Both = 2
     }
 }

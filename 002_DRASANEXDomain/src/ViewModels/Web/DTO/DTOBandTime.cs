@@ -63,8 +63,15 @@ namespace DRASANEX.Domain.ViewModels.Web.DTO
                     return this.Starts;
                 }
 
+                //band crossing midnight
+                var overnight = this.Ends.TimeOfDay < this.Starts.TimeOfDay;
+
                 //today
                 if (DateTime.Now.TimeOfDay < this.Ends.TimeOfDay)
+                {
+                    return DateTime.Now.Date.AddDays(overnight ? -1 : 0).Add(this.Starts.TimeOfDay);
+                }
+                if (overnight)
                 {
                     return DateTime.Now.Date.Add(this.Starts.TimeOfDay);
                 }
@@ -85,7 +92,8 @@ namespace DRASANEX.Domain.ViewModels.Web.DTO
             {
                 if (this.NextStarts != null)
                 {
-                    return (this.NextStarts.Value.Date.Add(this.Ends.TimeOfDay));
+                    var nextEnds = this.NextStarts.Value.Date.Add(this.Ends.TimeOfDay);
+                    return (this.Ends.TimeOfDay < this.Starts.TimeOfDay) ? nextEnds.AddDays(1) : nextEnds;
                 }
                 return null;
             }
