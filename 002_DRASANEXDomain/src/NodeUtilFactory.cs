@@ -60,8 +60,7 @@ using DRASANEX.CrossCutter.Exceptions; using DRASANEX.CrossCutter; using DRASANE
         public bool IsProgramIdAllZeros(DBTableNodeUtilDevice device)
         {
             var zeros = 0;
-            int.TryParse(device.ProgramId, out zeros);
-            return zeros == 0;
+            return int.TryParse(device.ProgramId, out zeros) && zeros == 0;
         }            
         #endregion
     }

@@ -144,14 +144,15 @@ namespace DRASANEX.Domain
             }
 
             var parts = neuronPortId.Split('_');
-            if(parts.Length != 2)
+            int portId;
+            if(parts.Length != 2 || !int.TryParse(parts[1], out portId))
             {
                 reset();
                 return;
             }
 
             ChangeNeuronId(parts[0]);
-            ChangePortId(System.Convert.ToInt32(parts[1]));
+            ChangePortId(portId);
         }
 
         public string TaskNameCreate(string prefix, string suffix)

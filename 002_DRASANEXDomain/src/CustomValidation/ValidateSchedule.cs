@@ -79,7 +79,7 @@ namespace DRASANEX.Domain.CustomValidation
         private void checkEndDateSettings()
         {
             ScheduleEndType endDateSelected = ScheduleEndType.NoEndDate;
-            if (!Enum.TryParse<ScheduleEndType>(ScheduleData.EndDateSelected.ToString(), out endDateSelected))
+            if (!Enum.TryParse<ScheduleEndType>(ScheduleData.EndDateSelected.ToString(), out endDateSelected) || !Enum.IsDefined(typeof(ScheduleEndType), endDateSelected))
             {
                 RulesBroken.Add("End Date Type", "The value supplied is an unknown end date type, enter a value between 0 and 2.");
             }

@@ -9,15 +9,18 @@ namespace DRASANEX.Domain.Engine
         public RecurrenceCalculator(DateTime startDate, bool calforOnly365Days)
         {
             this.StartDate = startDate;
-            this.CalForOnly365Days = calforOnly365Days;
+            this._calForOnly365Days = calforOnly365Days;
             this.CalsStopsOnThisDay = startDate.AddDays(365);
 
             reset();
         }
 
+        private readonly bool _calForOnly365Days;
+
         private void  reset()
         {
             RecurringDates = new List<DateTime>();
+            CalForOnly365Days = _calForOnly365Days;
         }
 
         public DateTime StartDate { get; private set; }
@@ -48,7 +51,7 @@ namespace DRASANEX.Domain.Engine
             }
             while (currentOccurences < endAfterNumberOccurences);
 
-            if (RecurringDates.Count < numberOccurences)
+            if (RecurringDates.Count < numberOccurences && endAfterNumberOccurences > 0)
             {
                 LastDate = processDate;
                 this.RecurringDates.Add(processDate);
@@ -194,6 +197,8 @@ namespace DRASANEX.Domain.Engine
 
         public void Single()
         {            
+            reset();
+            LastDate = StartDate;
             this.RecurringDates.Add(StartDate);
         }
 

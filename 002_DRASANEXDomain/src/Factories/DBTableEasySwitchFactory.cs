@@ -752,7 +752,7 @@ namespace DRASANEX.Domain.Factories
 
                     if (string.IsNullOrWhiteSpace(port.Description))
                     {
-                        Random rand = new Random(1000);
+                        Random rand = new Random();
                         int value = rand.Next(1000, 10000);
                         string desc = string.Format("{0}{1}", easySwitchOnDisk.Group.FunctionalityBriefDisplay, value.ToString().PadLeft(5, '0'));
                         easySwitchOnDisk.PortA.Description = desc;

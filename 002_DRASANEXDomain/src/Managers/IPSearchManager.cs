@@ -42,7 +42,7 @@ namespace DRASANEX.Domain.Managers
             var start = ParseIP(_startIpAddress);
             var end = ParseIP(_endIpAddress);
             
-            if (start >= end)
+            if (start > end)
             {
                 throw new Exception(ExceptionMessage.RangeIpAddressStartGreaterThanEnd);
             }
@@ -75,7 +75,7 @@ namespace DRASANEX.Domain.Managers
                         msg = string.Format("{0} [Set as default]", msg);
                         if (_findFirst)
                         {
-                            start = end-1;
+                            start = end;
                         }
                     }
                     ProcessSetp.Add(msg);

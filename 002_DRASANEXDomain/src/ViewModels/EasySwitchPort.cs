@@ -31,8 +31,11 @@ namespace DRASANEX.Domain.ViewModels
             this.GroupFunctionality = string.Empty;
             this.GroupRestriction = string.Empty;
             this.Pump = string.Empty;
+            this.PumpID = string.Empty;
             this.Diverter = string.Empty;
+            this.DiverterID = string.Empty;
             this.Purge = string.Empty;
+            this.PurgeID = string.Empty;
             this.Function = SwitchFunctionType.EasySwitchControl;
             this.CurrentStatus = string.Empty;
 

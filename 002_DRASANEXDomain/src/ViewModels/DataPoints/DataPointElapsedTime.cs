@@ -199,6 +199,7 @@ namespace DRASANEX.Domain.ViewModels.DataPoints
 			this.Seconds = ts.Seconds;
 			this.MilliSeconds = ts.Milliseconds;
 			this.TheTimeSpan = ts;
+			this.ElapsedTimeChanged = true;
 		}
 
 		#endregion // Change Value

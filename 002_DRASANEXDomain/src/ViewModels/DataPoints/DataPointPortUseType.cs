@@ -47,7 +47,10 @@ namespace DRASANEX.Domain.ViewModels.DataPoints
 		public void ChangeValue(string value)
 		{
 			var theValue = PortUseType.Lighting;
-			Enum.TryParse(value, true, out theValue);
+			if (!Enum.TryParse(value, true, out theValue))
+			{
+				theValue = PortUseType.Lighting;
+			}
 			this.Value = theValue;
 			this.ValueChanged = true;
 		}

@@ -135,7 +135,7 @@ namespace DRASANEX.Domain.ViewModels.Web.DTO
 
         /// <summary>
         /// Builds a placeholder row for a port that has only an id and a name: text fields get "-",
-        /// "0" or empty, TimeSpans are zero, dates are DateTime.MinValue and each numeric *Value
+        /// "0" or empty, TimeSpans are zero, DeletedOn is null, other dates are DateTime.MinValue and each numeric *Value
         /// field is 0.
         /// </summary>
         public DTODataTableRow_EasySwitch(int portId, string portName)
@@ -144,7 +144,7 @@ namespace DRASANEX.Domain.ViewModels.Web.DTO
             NeuronIDOnSmartServer = true;
 
             IsDeleted = false;
-            DeletedOn = System.DateTime.MinValue;
+            DeletedOn = null;
 
             Status = string.Empty;
 
