@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using DRASANEX.Domain.ViewModels.DBTables;
@@ -33,6 +34,58 @@ namespace DRASANEX.Data.Tests
 
             repository.Delete("0503B6947401");
             Assert.Equal(new[] { "0503B6947400" }, repository.GetEasySwitches().Select(s => s.NeuronID));
+        }
+
+        [Fact]
+        public void SwitchesGroupedWithEachOtherOrWithAMissingSwitchAreListedWithTheirMembersDescriptions()
+        {
+            var repository = new FileDataSwitchRepository();
+            var garden = new DBTableEasySwitch { NeuronID = "0503B6947400", Description = "Garden" };
+            var porch = new DBTableEasySwitch { NeuronID = "0503B6947401", Description = "Porch" };
+            garden.Group.Groups.Add(new DBTableGroupItem { NeuronID = porch.NeuronID, PortId = "0" });
+            porch.Group.Groups.Add(new DBTableGroupItem { NeuronID = garden.NeuronID, PortId = "0" });
+            porch.Group.Groups.Add(new DBTableGroupItem { NeuronID = "0503B6947499", PortId = "0" });
+            repository.Save(garden);
+            repository.Save(porch);
+
+            Assert.Equal(new[] { "Garden", "Porch" }, repository.GetEasySwitches().Select(s => s.Group.Groups[0].ESDescription).OrderBy(d => d));
+            Assert.Equal("Garden", repository.Get(porch.NeuronID).Group.Groups[0].ESDescription);
+        }
+
+        [Fact]
+        public void TestSwitchesGroupedWithEachOtherAreLoadedWithTheirMembersDescriptions()
+        {
+            var repository = new FileDataSwitchTestRepository();
+            var garden = new DBTableEasySwitch { NeuronID = "0503B6947400", Description = "Garden" };
+            var porch = new DBTableEasySwitch { NeuronID = "0503B6947401", Description = "Porch" };
+            garden.Group.Groups.Add(new DBTableGroupItem { NeuronID = porch.NeuronID, PortId = "0" });
+            porch.Group.Groups.Add(new DBTableGroupItem { NeuronID = garden.NeuronID, PortId = "0" });
+            repository.Save(garden);
+            repository.Save(porch);
+
+            Assert.Equal("Porch", repository.Get(garden.NeuronID).Group.Groups[0].ESDescription);
+        }
+
+        [Fact]
+        public void AnEmptySensorFileIsLeftOutOfTheActiveSensors()
+        {
+            var repository = new FileDataSensorRepository();
+            repository.Save(new DBTableEasySensor { NeuronID = "0503F9A1B0AA" });
+            File.WriteAllText("EasyAutomation/Data/SensorData/0503F9A1B0AB.jsn", "");
+
+            Assert.Equal(new[] { "0503F9A1B0AA" }, repository.GetActiveEasySensors().Select(s => s.NeuronID));
+        }
+
+        [Fact]
+        public void PurgingTheActivityLogKeepsItsRecentLinesWhenItHoldsAShortLine()
+        {
+            Directory.CreateDirectory("EasyAutomation/Logs");
+            var today = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss,fff") + "~Switch_0503B6947400_0 turned on";
+            File.WriteAllLines("EasyAutomation/Logs/Logging_ScheduleInfo.txt", new[] { "short", today });
+
+            LogFileRepository.PurgingOldActivityLog();
+
+            Assert.Equal(new[] { today }, File.ReadAllLines("EasyAutomation/Logs/Logging_ScheduleInfo.txt"));
         }
 
         [Fact]

@@ -46,7 +46,8 @@ namespace DRASANEX.Data
                 var file = Path.GetFileNameWithoutExtension(item);
                 _easySensorFactory.ChangeFileName(file);
                 var response = _easySensorFactory.Load();
-                result.Add(response);
+                if (response != null)
+                    result.Add(response);
             }
 
             return result;

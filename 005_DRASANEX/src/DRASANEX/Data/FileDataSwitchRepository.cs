@@ -27,6 +27,14 @@ namespace DRASANEX.Data
 
         public DBTableEasySwitch Get(string NeuronID)
         {
+            return Get(NeuronID, true);
+        }
+
+        /// <summary>
+        /// Loads a switch; its group members are read without their own groups, so that members listing each other end.
+        /// </summary>
+        private DBTableEasySwitch Get(string NeuronID, bool withGroups)
+        {
             var factory = new DataAccessFactory<DBTableEasySwitch>();
             try
             {
@@ -48,7 +56,8 @@ namespace DRASANEX.Data
                 }
                 if (result != null && !string.IsNullOrEmpty(result.NeuronID))
                 {
-                    updateGroupServiceData(result);
+                    if (withGroups)
+                        updateGroupServiceData(result);
                     return result;
                 }
             }
@@ -134,7 +143,8 @@ namespace DRASANEX.Data
 
             foreach (var group in switchData.Group.Groups)
             {
-                var item = Get(group.NeuronID);
+                var item = Get(group.NeuronID, false);
+                if (item == null) continue;
                 group.ESDescription = item.Description;
                 if (group.PortId.IndexOf("0", StringComparison.OrdinalIgnoreCase) > -1)
                 {

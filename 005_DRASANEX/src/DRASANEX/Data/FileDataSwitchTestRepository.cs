@@ -31,10 +31,19 @@ namespace DRASANEX.Data
 
         public DBTableEasySwitch Get(string NeuronID)
         {
+            return Get(NeuronID, true);
+        }
+
+        /// <summary>
+        /// Loads a switch; its group members are read without their own groups, so that members listing each other end.
+        /// </summary>
+        private DBTableEasySwitch Get(string NeuronID, bool withGroups)
+        {
             _easySwitchFactory.ChangeDirectoryLocation(getDataPathSwitchDirectory());
             _easySwitchFactory.ChangeFileName(NeuronID);
             var result = _easySwitchFactory.Load();
-            updateGroupServiceData(result);
+            if (withGroups)
+                updateGroupServiceData(result);
             return result;
         }
 
@@ -71,7 +80,7 @@ namespace DRASANEX.Data
 
             foreach (var group in switchData.Group.Groups)
             {
-                var item = this.Get(group.NeuronID);
+                var item = this.Get(group.NeuronID, false);
                 group.ESDescription = item.Description;
                 if (group.PortId.IndexOf("0", StringComparison.OrdinalIgnoreCase) > -1)
                 {

@@ -111,7 +111,8 @@ namespace DRASANEX.Data
                         {
                             if (!string.IsNullOrWhiteSpace(line))
                             {
-                                if (!DateTime.TryParse(line.Split('~')[0].Substring(0, 19), out dt))
+                                var stamp = line.Split('~')[0];
+                                if (stamp.Length < 19 || !DateTime.TryParse(stamp.Substring(0, 19), out dt))
                                     dt = deleteTimePoint.AddDays(-1);
                                 if (dt > deleteTimePoint)  // save if the log date > purge date
                                     activity_log_file.WriteLine(line);
