@@ -1,6 +1,10 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using DRASANEX.Domain.ViewModels;
 using DRASANEX.Domain.ViewModels.Enums;
+using DRASANEX.Domain.ViewModels.OpenLNS;
+using DRASANEX.Domain.ViewModels.Response;
 using DRASANEX.Domain.ViewModels.Web.DTO;
 using Xunit;
 
@@ -45,6 +49,52 @@ namespace DRASANEX.Data.Tests
                 repository.Delete(NeuronId);
                 Assert.Empty(repository.GetAll());
             }
+        }
+
+        [Fact]
+        public void DiscoveryWithoutTheNetworkInterfaceEndsWithAnEventCarryingTheError()
+        {
+            TestFolders.Clean("EasyAutomation/Networks");
+            using (var repository = new OpenLnsServerRepository())
+            {
+                repository.Connect(null);
+                var settings = new OpenLnsSettings();
+                settings.ResetUnitTestDefaults();
+                settings.ChangeNetworkInterfaceChannel("LON2");
+                var events = new List<BaseResponse>();
+                settings.OpenLnsEvent += (sender, e) => events.Add(e.ServerResponse.Response);
+
+                repository.DiscoverDevices(settings);
+
+                Assert.True(events.Last().HasErrors);
+            }
+        }
+
+        [Fact]
+        public void RemovingTheNetworkBeforeTheServerStartsKeepsItsFolder()
+        {
+            TestFolders.Clean("EasyAutomation/SmartNetwork");
+            Directory.CreateDirectory("EasyAutomation/SmartNetwork");
+
+            new SmartServerRepository(new EchelonOpenLnsServer("SmartNetwork", "EasyAutomation/SmartNetwork")).RemoveNetwork();
+
+            Assert.True(Directory.Exists("EasyAutomation/SmartNetwork"));
+        }
+
+        [Fact]
+        public void AddingADeviceWithAnImageAndATemplateConfiguresItWithThem()
+        {
+            TestFolders.Clean("EasyAutomation/SmartNetwork");
+            Directory.CreateDirectory("EasyAutomation/Images");
+            File.Copy("Firmware/EasySensor.xif", "EasyAutomation/Images/Switch.xif", true);
+            var server = new EchelonOpenLnsServer("SmartNetwork", "EasyAutomation/SmartNetwork");
+            var repository = new SmartServerRepository(server);
+            repository.Connect();
+
+            repository.Add(NeuronId, "EasyAutomation/Images/Switch.apb", "EasyAutomation/Images/Switch.xif");
+
+            Assert.Equal("9FFFFA2201061100", server.ObnoNiaTemplate.ProgramId);
+            Assert.Equal("EasyAutomation/Images/Switch.apb", server.PowerLineAppDevices.ItemByNeuronId(NeuronId).AppImagePath);
         }
     }
 }

@@ -508,7 +508,7 @@ namespace DRASANEX.Data
             return appDevice;
         }
 
-        internal LcaAppDevice AddDevice(string neuronId)
+        internal LcaAppDevice AddDevice(string neuronId, string imageAPB = null)
         {
             UploadAPBFileWhenAddingDevice = true;
 
@@ -520,7 +520,7 @@ namespace DRASANEX.Data
 
             appDevice.NeuronId = neuronId;
 
-            string appImagePath = Path.Combine(CONST_TEMPLATE_LOCATION, CONST_FILENAME_APB);
+            string appImagePath = imageAPB ?? Path.Combine(CONST_TEMPLATE_LOCATION, CONST_FILENAME_APB);
 
             _log.Debug("Setting application image path: {0}", appImagePath);
 
@@ -561,8 +561,9 @@ namespace DRASANEX.Data
             }
             catch (Exception ex)
             {
-                _log.Debug("Error when commissioning: {0}.", ex.Message);
+                _log.Error("Error when commissioning: {0}.", ex.Message);
                 TheSystem.CancelTransaction();
+                throw;
             }
 
             return appDevice;
@@ -788,9 +789,17 @@ namespace DRASANEX.Data
 
                         TheSystem.StartTransaction();
 
-                        _log.Debug("Calling to commission existing device.... please wait.");
+                        try
+                        {
+                            _log.Debug("Calling to commission existing device.... please wait.");
 
-                        lcaDev.CommissionEx(_lcaCommissionFlagPropagateUpdates);
+                            lcaDev.CommissionEx(_lcaCommissionFlagPropagateUpdates);
+                        }
+                        catch
+                        {
+                            TheSystem.CancelTransaction();
+                            throw;
+                        }
 
                         TheSystem.CommitTransaction();
 
@@ -914,6 +923,7 @@ namespace DRASANEX.Data
         public void DeleteNetwork()
         {
             _log.Info("Delete Network - Start");
+            bool unregistered = false;
             try
             {
                 if (_lcaObjectServer == null)
@@ -928,6 +938,7 @@ namespace DRASANEX.Data
                 if (networks.Count < 1)
                 {
                     _log.Info("No networks found");
+                    unregistered = true;
                     return;
                 }
 
@@ -936,6 +947,8 @@ namespace DRASANEX.Data
                 if (network == null)
                 {
                     _log.Info("Network '{0} does not exit.", CONST_NETWORK_NAME);
+                    unregistered = true;
+                    return;
                 }
 
                 _log.Info("Network: {0} - found - starting process to remove it", CONST_NETWORK_NAME);
@@ -950,6 +963,7 @@ namespace DRASANEX.Data
                 _log.Info("Attempting to remove network");
 
                 networks.Remove(CONST_NETWORK_NAME);
+                unregistered = true;
 
                 _log.Info("Successfully removed network: {0} - {1}", CONST_NETWORK_NAME, CONST_NETWORK_PATH);
             }
@@ -959,7 +973,7 @@ namespace DRASANEX.Data
             }
             finally
             {
-                if (Directory.Exists(CONST_NETWORK_PATH))
+                if (unregistered && Directory.Exists(CONST_NETWORK_PATH))
                 {
                     DirectoryInfo directory = new DirectoryInfo(CONST_NETWORK_PATH);
                     directory.Delete(true);

@@ -181,15 +181,9 @@ namespace DRASANEX.Data
             startInfo.WindowStyle = ProcessWindowStyle.Normal;
             startInfo.Arguments = $"-s -I{nodeUtilBatchFile} -O{nodeUtilOutputFile}";
 
-            try
+            using (Process exeProcess = Process.Start(startInfo))
             {
-                using (Process exeProcess = Process.Start(startInfo))
-                {
-                    exeProcess.WaitForExit();
-                }
-            }
-            catch
-            {
+                exeProcess.WaitForExit();
             }
         }
 

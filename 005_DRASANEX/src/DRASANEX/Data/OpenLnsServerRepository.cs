@@ -286,6 +286,7 @@ namespace DRASANEX.Data
             catch (Exception e)
             {
                 log.Error(e.Message);
+                cancelResponse.AddError(e.Message);
             }
             finally
             {

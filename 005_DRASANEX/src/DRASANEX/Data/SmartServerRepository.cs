@@ -17,6 +17,7 @@ using Echelon.LNS.Interop;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 
 namespace DRASANEX.Data
 {
@@ -258,8 +259,8 @@ namespace DRASANEX.Data
 
         /// <summary>
         /// Validates the id first and throws with the broken rules before the server is touched.
-        /// SetXIF runs with its flag set and null in its last two arguments, and it is called
-        /// before AddDevice.
+        /// SetXIF runs with its flag set and the folder and file name of the template, and it is
+        /// called before AddDevice with the image; null ones keep the configured files.
         /// </summary>
         public void Add(string neuronId, string imageAPB, string templateXIF)
         {
@@ -271,13 +272,13 @@ namespace DRASANEX.Data
                 throw new EasySwitchException(_valNeuronID.RulesBroken.ToString());
             }
 
-            _log.Debug("lnsServer.SetXIF(true, neuronId[{0}], null, null)", neuronId);
-            _lnsServer.SetXIF(true, neuronId, null, null);
+            _log.Debug("lnsServer.SetXIF(true, neuronId[{0}], {1})", neuronId, templateXIF);
+            _lnsServer.SetXIF(true, neuronId, Path.GetDirectoryName(templateXIF), Path.GetFileName(templateXIF));
 
             _log.Debug("lnsServer.SetXIF... completed");
 
             _log.Debug("lnsServer.AddDevice(neuronId[{0}])", neuronId);
-            _lnsServer.AddDevice(neuronId);
+            _lnsServer.AddDevice(neuronId, imageAPB);
             
             _log.Debug("lnsServer.AddDevice... completed", neuronId);
         }
