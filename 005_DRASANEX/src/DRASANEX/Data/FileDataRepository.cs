@@ -90,8 +90,6 @@ namespace DRASANEX.Data
                 _gridSettings.ChangeFileName(Settings.Default.DataTableSettingsNameBk);
                 _gridSettings.Save(result);
             }
-
-            _gridSettings.Save(result);
         }
 
         /// <inheritdoc />

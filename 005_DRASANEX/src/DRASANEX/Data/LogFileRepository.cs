@@ -33,7 +33,8 @@ namespace DRASANEX.Data
                             if (string.IsNullOrWhiteSpace(line) == false)
                             {
                                 var values = line.Split('~');
-                                response.AddActivity(id++, values[0], values[1]);
+                                if (values.Length > 1)
+                                    response.AddActivity(id++, values[0], values[1]);
                             }
                         }
                         activity_log_file.Close();

@@ -153,6 +153,8 @@ namespace DRASANEX.Data
                 // Try Again
                 LnsServer.Network.Open();
                 LnsServer.Network.ActiveSystemOpen();
+                isConnected = true;
+                isAvailable = true;
             }
             catch (Exception e)
             {

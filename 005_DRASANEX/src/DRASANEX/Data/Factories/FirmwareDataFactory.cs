@@ -75,7 +75,7 @@ namespace DRASANEX.Data.Factories {
 					idx++;
 					if (line.StartsWith("File:")) {
 						var trim = line.IndexOf(".XIF", StringComparison.OrdinalIgnoreCase) + 4 - 6;
-						if (line.Length > trim) {
+						if (trim > 0 && line.Length > trim) {
 							item.CompiledName = line.Substring(6, trim);
 						}
 					}

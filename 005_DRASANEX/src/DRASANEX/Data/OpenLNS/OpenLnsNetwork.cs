@@ -162,7 +162,7 @@ namespace DRASANEX.Data.OpenLNS
             for (int i = _networkList.Count, j = 1; j < i + 1; j++)
             {
                 LcaNetwork network = _networkList[j];
-                if (network.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) > -1)
+                if (string.Equals(network.Name, name, StringComparison.OrdinalIgnoreCase))
                 {
                     return network;
                 }
@@ -610,7 +610,7 @@ namespace DRASANEX.Data.OpenLNS
             for (int i = deviceTemplates.Count, j = 1; j < i + 1; j++)
             {
                 LcaDeviceTemplate deviceTemplate = deviceTemplates[j];
-                if (deviceTemplate.Name.IndexOf(name, StringComparison.OrdinalIgnoreCase) > -1)
+                if (string.Equals(deviceTemplate.Name, name, StringComparison.OrdinalIgnoreCase))
                 {
                     return deviceTemplate;
                 }
