@@ -33,7 +33,8 @@ namespace DRASANEX.Data
                             if (string.IsNullOrWhiteSpace(line) == false)
                             {
                                 var values = line.Split('~');
-                                response.AddActivity(id++, values[0], values[1]);
+                                if (values.Length > 1)
+                                    response.AddActivity(id++, values[0], values[1]);
                             }
                         }
                         activity_log_file.Close();
@@ -111,7 +112,8 @@ namespace DRASANEX.Data
                         {
                             if (!string.IsNullOrWhiteSpace(line))
                             {
-                                if (!DateTime.TryParse(line.Split('~')[0].Substring(0, 19), out dt))
+                                var stamp = line.Split('~')[0];
+                                if (stamp.Length < 19 || !DateTime.TryParse(stamp.Substring(0, 19), out dt))
                                     dt = deleteTimePoint.AddDays(-1);
                                 if (dt > deleteTimePoint)  // save if the log date > purge date
                                     activity_log_file.WriteLine(line);

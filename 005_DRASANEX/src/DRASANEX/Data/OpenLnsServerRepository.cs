@@ -153,6 +153,8 @@ namespace DRASANEX.Data
                 // Try Again
                 LnsServer.Network.Open();
                 LnsServer.Network.ActiveSystemOpen();
+                isConnected = true;
+                isAvailable = true;
             }
             catch (Exception e)
             {
@@ -286,6 +288,7 @@ namespace DRASANEX.Data
             catch (Exception e)
             {
                 log.Error(e.Message);
+                cancelResponse.AddError(e.Message);
             }
             finally
             {
