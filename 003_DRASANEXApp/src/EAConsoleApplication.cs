@@ -61,7 +61,7 @@ namespace DRASANEX.App
                 }
                 catch (Exception)
                 {
-                    _consoleManager.DisplayCommandLineProperties(_result);
+                    _consoleManager?.DisplayCommandLineProperties(_result);
                     throw;
                 }
             }

@@ -124,6 +124,7 @@ namespace DRASANEX.App
             {
                 response.AddProcessStep("No smartserver connection found.");
                 _log.Error("Smartserver error: {0}", ex.Message);
+                return;
             }
 
             _log.Debug("Number switches found: {0}", switchFoundOnServerList.Count);
@@ -132,6 +133,13 @@ namespace DRASANEX.App
             foreach (DBTableEasySwitch file in switchListOnDisk)
             {
                 _log.Info(response.AddProcessStep("NeuronID: {0}, OnSmartServer = false", file.NeuronID));
+                // groups live in the local cache only
+                if (!file.IsDeleted && file.PortA.Use != PortUseType.Group.ToString() && !switchFoundOnServerList.Any(w => w.NeuronID == file.NeuronID))
+                {
+                    file.IsDeleted = true;
+                    file.DeletedOn = DateTime.Now;
+                    _log.Info(response.AddProcessStep(response.AddWarning("NeuronID: {0}, does not existing on the smart server.", file.NeuronID)));
+                }
             }
 
             DBTableEasySwitchFactory switchFactory = new DBTableEasySwitchFactory();
@@ -195,6 +203,7 @@ namespace DRASANEX.App
             }
             else
             {
+                OpenLnsServer.Dispose();
                 if (this.ExcludeOpenLns)
                 {
                     OpenLnsServer = new OpenLnsServerRepositoryDoNothing();
@@ -761,6 +770,7 @@ namespace DRASANEX.App
             catch (Exception ex)
             {
                 _log.Error("Unable to parse downloaded file, see error message for more details. {0}", ex.Message);
+                response.HasNewUpdate = false;
             }
             _log.Info(
                   "Download status, File found: {0}, settings updated with version: {1}, Remote filename: {2}, DateTime: {3}."

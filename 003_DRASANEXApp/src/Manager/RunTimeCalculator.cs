@@ -156,7 +156,8 @@ namespace DRASANEX.App.Manager
                 foreach (var gItem in groupItems)
                 {
                     var sw = this._sharedRepository.FileDataSwitch.Get(gItem.NeuronID);
-                    switchesInGroup.Add(sw);
+                    if (sw != null)
+                        switchesInGroup.Add(sw);
                 }
 
                 bool isSunDate = false;
@@ -223,6 +224,7 @@ namespace DRASANEX.App.Manager
                         if (port != null)
                         {
                             EasySwitchPortApplied duration = new EasySwitchPortApplied();
+                            currentDurationCalc = "";
                             if (itm.UseDefaultDuration)
                             {
                                 duration.DurationSetting = port.DurationSetting;

@@ -39,9 +39,9 @@ namespace DRASANEX.App.Manager {
         public SwitchRuntime Create(SwitchIdentification switchId) {
             EasySwitchPort dbPort = GetPort(switchId);
 
-            EasySwitchPort dbPurgePort = GetPort(dbPort.PurgeIdentification());
-            EasySwitchPort dbDiverterPort = GetPort(dbPort.DiverterIdentification());
-            EasySwitchPort dbPumpPort = GetPort(dbPort.PumpIdentification());
+            EasySwitchPort dbPurgePort = GetPort(dbPort?.PurgeIdentification());
+            EasySwitchPort dbDiverterPort = GetPort(dbPort?.DiverterIdentification());
+            EasySwitchPort dbPumpPort = GetPort(dbPort?.PumpIdentification());
 
             SwitchRuntime runtime = new SwitchRuntime();
             runtime.Initalise(dbPort, dbPurgePort, dbDiverterPort, dbPumpPort);

@@ -153,6 +153,7 @@ namespace DRASANEX.App.Website
 				catch (Exception e)
 				{
 					_log.Error(e);
+					response.AddError(e.Message);
 				}
 
 			}
@@ -853,6 +854,10 @@ namespace DRASANEX.App.Website
 				{   // diverter
 					response.Diverters.Add(new SelectOptionItem(swtch));
 				}
+				if (useage == 6)
+				{   // purge
+					response.Purges.Add(new SelectOptionItem(swtch));
+				}
 			}
 		}
 
@@ -943,7 +948,8 @@ namespace DRASANEX.App.Website
 		/// </summary>
 		/// <param name="request">The request.</param>
 		/// <param name="response">The response.</param>
-		public void ScheduleSave(ScheduleNewRequest request, ScheduleNewResponse response)
+		/// <param name="replacesScheduleTaskId">The schedule that an update replaces, deleted only once the update is valid.</param>
+		public void ScheduleSave(ScheduleNewRequest request, ScheduleNewResponse response, string replacesScheduleTaskId = null)
 		{
 
 			if (this.InDemoMode && !request.OverrideDemoMode)
@@ -998,6 +1004,10 @@ namespace DRASANEX.App.Website
 				return;
 			}
 
+			if (replacesScheduleTaskId != null)
+			{
+				_repository.ScheduleStore.Delete(replacesScheduleTaskId);
+			}
 			_repository.ScheduleStore.Save(scheduleTask, response);
 
 			// recalculate the group durations.
@@ -1026,8 +1036,7 @@ namespace DRASANEX.App.Website
 				return;
 			}
 
-			_repository.ScheduleStore.Delete(request.ScheduleTaskId);
-			ScheduleSave(request, response);
+			ScheduleSave(request, response, request.ScheduleTaskId);
 		}
 
 
@@ -1160,7 +1169,7 @@ namespace DRASANEX.App.Website
             ScheduleEndType endTypeOld = (ScheduleEndType)scheduleTask.ScheduleTaskData.EndDateSelected;
 
 
-            if (taskData.StartOn.Date.CompareTo(selectedDate) == 0 && taskData.EndOnThisDate.Date.CompareTo(selectedDate) > 0)
+            if (taskData.StartOn.Date.CompareTo(selectedDate) == 0 && taskData.EndOnThisDate.Date.CompareTo(selectedDate) > 0 && followingOne != null)
 			{
 				// delete to start of next occurnance
 				taskData.StartOn = followingOne.ScheduledDateTime;
@@ -1539,6 +1548,7 @@ namespace DRASANEX.App.Website
 			portBport.Status = portAport.Status;
 			fileData.Group.Functionality = groupItem.Functionality.ToString();
 			fileData.Group.Restriction = groupItem.Restriction.ToString();
+			fileData.Group.Groups = _repository.ValidateGroupListSequence(groupItem.PortList);
 			if (fileData.Group.HasGroups)
 			{
 				// fix for duration older issue.

@@ -10,7 +10,7 @@ namespace DRASANEX.App.Process.RunThis
 {
     public class SyncServerSwitchesToLocalCacheCode : RunThisBase
     {
-        public SyncServerSwitchesToLocalCacheCode(EAWebsiteApplication eaWebsiteApp) : base(eaWebsiteApp) { }
+        public SyncServerSwitchesToLocalCacheCode(EAWebsiteApplication eaWebsiteApp) : base(eaWebsiteApp, null) { }
         public override void ExecuteThis(MessageRequest messageRequest, MessageResponse messageResponse)
         {
             var response = new BaseResponse();
