@@ -80,8 +80,7 @@ namespace DRASANEX.App
             }
             catch (Exception ex)
             {
-                var msg = ex.Message;
-
+                new LogService(typeof(EAWinServiceManager)).Error("Purging the old activity log failed: {0}", ex.Message);
             }
         }
 

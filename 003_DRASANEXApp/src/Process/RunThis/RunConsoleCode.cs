@@ -466,6 +466,12 @@ namespace DRASANEX.App.Process.RunThis
             {
                 _log.Error(ex.Message);
             }
+            finally
+            {
+                openLnsNetwork?.Close();
+
+                openLnsServer.Close();
+            }
         }
 
         /// <summary>
@@ -1047,6 +1053,12 @@ namespace DRASANEX.App.Process.RunThis
             catch (Exception ex)
             {
                 _log.Error(ex.Message);
+            }
+            finally
+            {
+                openLnsNetwork?.Close();
+
+                openLnsServer.Close();
             }
         }
 
