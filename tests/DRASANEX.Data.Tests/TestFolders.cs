@@ -1,5 +1,9 @@
 using System.IO;
 using DRASANEX.Tests;
+using Xunit;
+
+// The test classes clean and write the same folders under the test output folder, so they run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DRASANEX.Data.Tests
 {
