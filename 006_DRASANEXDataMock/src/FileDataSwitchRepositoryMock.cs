@@ -101,16 +101,16 @@ namespace DRASANEX.Data.Mock
             {
                 // The member is read without its own groups, so members that list each other do not recurse.
                 _easySwitchFactory.ChangeFileName(item.NeuronID);
-                var groupItemSwithData = _easySwitchFactory.Load();
-                item.ESDescription = groupItemSwithData.Description;
+                var groupItemSwitchData = _easySwitchFactory.Load();
+                item.ESDescription = groupItemSwitchData.Description;
 
                 if (item.PortId.IndexOf("0", StringComparison.OrdinalIgnoreCase) > -1)
                 {
-                    updateGroupItemData(item, groupItemSwithData.PortA);
+                    updateGroupItemData(item, groupItemSwitchData.PortA);
                 }
                 else if (item.PortId.IndexOf("1", StringComparison.OrdinalIgnoreCase) > -1)
                 {
-                    updateGroupItemData(item, groupItemSwithData.PortB);
+                    updateGroupItemData(item, groupItemSwitchData.PortB);
                 }
             }
 
