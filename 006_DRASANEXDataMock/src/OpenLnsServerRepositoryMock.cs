@@ -208,7 +208,7 @@ namespace DRASANEX.Data.Mock
             }
 
             Random rnd = new Random();
-            values.Current = (decimal)rnd.Next(201);
+            values.Current = rnd.Next(201);
 
             var easyPortTable = _fileMockRepository.Get(neuronId);
             var easyPortDevice = _easySwitchFactory.GetDevice(easyPortTable);
