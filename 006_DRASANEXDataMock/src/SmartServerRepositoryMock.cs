@@ -62,43 +62,43 @@ namespace DRASANEX.Data.Mock
             var device = _easySwitchFactory.GetDevice(dbEasySwitchData);
 
             var easySwitchPorts = new List<EasySwitchPortApplied>();
-            var easySwitchPort = new EasySwitchPortApplied(PortSelectionList.A);
-            var anotherEasySwitchPort = new EasySwitchPortApplied(PortSelectionList.B);
-            easySwitchPorts.Add(easySwitchPort);
-            easySwitchPorts.Add(anotherEasySwitchPort);
+            var easySwitchPortA = new EasySwitchPortApplied(PortSelectionList.A);
+            var easySwitchPortB = new EasySwitchPortApplied(PortSelectionList.B);
+            easySwitchPorts.Add(easySwitchPortA);
+            easySwitchPorts.Add(easySwitchPortB);
 
 
-            var port = device.GetPort(PortSelectionList.A);
-            var settings = port.Applied;
-            easySwitchPort.NeuronID = neuronId;
-            easySwitchPort.Activate = settings.Activate;
-            easySwitchPort.Dimming = settings.Dimming;
-            easySwitchPort.RunTime = settings.RunTime;
-            easySwitchPort.Voltage = settings.Voltage;
-            easySwitchPort.Cycling = settings.Cycling;
-            easySwitchPort.CycleOnFor = settings.CycleOnFor;
-            easySwitchPort.CycleOffFor = settings.CycleOffFor;
+            var portA = device.GetPort(PortSelectionList.A);
+            var settingsA = portA.Applied;
+            easySwitchPortA.NeuronID = neuronId;
+            easySwitchPortA.Activate = settingsA.Activate;
+            easySwitchPortA.Dimming = settingsA.Dimming;
+            easySwitchPortA.RunTime = settingsA.RunTime;
+            easySwitchPortA.Voltage = settingsA.Voltage;
+            easySwitchPortA.Cycling = settingsA.Cycling;
+            easySwitchPortA.CycleOnFor = settingsA.CycleOnFor;
+            easySwitchPortA.CycleOffFor = settingsA.CycleOffFor;
             // Alarm is updated through ChangeStateValue rather than assigned, so the port object
             // keeps its own Alarm instance.
-            easySwitchPort.Alarm.ChangeStateValue(settings.Alarm.Value, settings.Alarm.State);
-            easySwitchPort.Current = settings.Current;
-            easySwitchPort.Remaining = settings.Remaining;
-            easySwitchPort.Status = "Active";
+            easySwitchPortA.Alarm.ChangeStateValue(settingsA.Alarm.Value, settingsA.Alarm.State);
+            easySwitchPortA.Current = settingsA.Current;
+            easySwitchPortA.Remaining = settingsA.Remaining;
+            easySwitchPortA.Status = "Active";
 
-            var port2 = device.GetPort(PortSelectionList.B);
-            var settings2 = port2.Applied;
-            anotherEasySwitchPort.NeuronID = neuronId;
-            anotherEasySwitchPort.Activate = settings2.Activate;
-            anotherEasySwitchPort.Dimming = settings2.Dimming;
-            anotherEasySwitchPort.RunTime = settings2.RunTime;
-            anotherEasySwitchPort.Voltage = settings2.Voltage;
-            anotherEasySwitchPort.Cycling = settings2.Cycling;
-            anotherEasySwitchPort.CycleOnFor = settings2.CycleOnFor;
-            anotherEasySwitchPort.CycleOffFor = settings2.CycleOffFor;
-            anotherEasySwitchPort.Alarm.ChangeStateValue(settings2.Alarm.Value, settings2.Alarm.State);
-            anotherEasySwitchPort.Current = settings2.Current;
-            anotherEasySwitchPort.Remaining = settings2.Remaining;
-            anotherEasySwitchPort.Status = "Active";
+            var portB = device.GetPort(PortSelectionList.B);
+            var settingsB = portB.Applied;
+            easySwitchPortB.NeuronID = neuronId;
+            easySwitchPortB.Activate = settingsB.Activate;
+            easySwitchPortB.Dimming = settingsB.Dimming;
+            easySwitchPortB.RunTime = settingsB.RunTime;
+            easySwitchPortB.Voltage = settingsB.Voltage;
+            easySwitchPortB.Cycling = settingsB.Cycling;
+            easySwitchPortB.CycleOnFor = settingsB.CycleOnFor;
+            easySwitchPortB.CycleOffFor = settingsB.CycleOffFor;
+            easySwitchPortB.Alarm.ChangeStateValue(settingsB.Alarm.Value, settingsB.Alarm.State);
+            easySwitchPortB.Current = settingsB.Current;
+            easySwitchPortB.Remaining = settingsB.Remaining;
+            easySwitchPortB.Status = "Active";
 
             return easySwitchPorts;
         }
@@ -125,12 +125,12 @@ namespace DRASANEX.Data.Mock
         /// </summary>
         public EasySwitchPortApplied GetPort(string neuronId, PortSelectionList thisPort)
         {
-            var easySwitches = Get(neuronId);
-            foreach (var easySwitch in easySwitches)
+            var easySwitchPorts = Get(neuronId);
+            foreach (var easySwitchPort in easySwitchPorts)
             {
-                if (easySwitch.Port == thisPort)
+                if (easySwitchPort.Port == thisPort)
                 {
-                    return easySwitch;
+                    return easySwitchPort;
                 }
             }
 
