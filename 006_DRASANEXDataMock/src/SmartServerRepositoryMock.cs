@@ -53,7 +53,7 @@ namespace DRASANEX.Data.Mock
         }
 
         /// <summary>
-        /// Always returns a two-item list with Port1's entry first, each filled from that port's
+        /// Always returns a two-item list with port A's entry first, each filled from that port's
         /// applied settings on the device built from the stored record.
         /// </summary>
         public List<EasySwitchPortApplied> Get(string neuronId)
@@ -152,7 +152,7 @@ namespace DRASANEX.Data.Mock
 
 
         /// <summary>
-        /// portId 0 selects Port1 and 1 selects Port2; any other value leaves Port at whatever the
+        /// portId 0 selects port A and 1 selects port B; any other value leaves Port at whatever the
         /// parameterless constructor gave it, and that value is then used for the stored lookup
         /// below.
         /// </summary>
