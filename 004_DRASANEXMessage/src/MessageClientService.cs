@@ -112,17 +112,17 @@ namespace DRASANEX.Message
             }
 
             bool isClient = false;
-            string reqestType = "Empty (not set)";
+            string requestType = "Empty (not set)";
             if (logThis.Request != null)
             {
-                reqestType = logThis.Request.GetType().ToString();
+                requestType = logThis.Request.GetType().ToString();
                 if (logThis.Request is IMessageClient)
                 {
                     isClient = true;
                 }
             }
 
-            _log.Info("Request (Sending) - App: {0}, Method: {1}, SendReply: {2}, Type: {3}, Broadcast: {4}", logThis.ApplicationType.ToString(), logThis.MethodToCall.ToString(), logThis.SendImmediateResponse.ToString(), reqestType, isClient);
+            _log.Info("Request (Sending) - App: {0}, Method: {1}, SendReply: {2}, Type: {3}, Broadcast: {4}", logThis.ApplicationType.ToString(), logThis.MethodToCall.ToString(), logThis.SendImmediateResponse.ToString(), requestType, isClient);
 
 
         }
