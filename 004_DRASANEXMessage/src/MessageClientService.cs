@@ -376,7 +376,7 @@ namespace DRASANEX.Message
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
             // de-serialize the bytes to a response object
-            return (BaseResponse)serializedBytes.Deserialize<MessageResponse>().Response;
+            return serializedBytes.Deserialize<MessageResponse>().Response;
         }
         /// <summary>
         /// Update a socket data item - or create a new one on the server and whatever dependancy request is needed from this new switch Item
