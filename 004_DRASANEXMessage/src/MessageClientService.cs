@@ -476,7 +476,6 @@ namespace DRASANEX.Message
             // we are going to the server to do these calculations
             var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.EmergencyShutDownAllSwitches);
             logMessage(reply);
-            var serializedBytes =
             _client.SendReceiveMessage(reply.Serialize());
         }
         /// <summary>
