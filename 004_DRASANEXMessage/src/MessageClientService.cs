@@ -112,17 +112,17 @@ namespace DRASANEX.Message
             }
 
             bool isClient = false;
-            string reqestType = "Empty (not set)";
+            string requestType = "Empty (not set)";
             if (logThis.Request != null)
             {
-                reqestType = logThis.Request.GetType().ToString();
+                requestType = logThis.Request.GetType().ToString();
                 if (logThis.Request is IMessageClient)
                 {
                     isClient = true;
                 }
             }
 
-            _log.Info("Request (Sending) - App: {0}, Method: {1}, SendReply: {2}, Type: {3}, Broadcast: {4}", logThis.ApplicationType.ToString(), logThis.MethodToCall.ToString(), logThis.SendImmediateResponse.ToString(), reqestType, isClient);
+            _log.Info("Request (Sending) - App: {0}, Method: {1}, SendReply: {2}, Type: {3}, Broadcast: {4}", logThis.ApplicationType.ToString(), logThis.MethodToCall.ToString(), logThis.SendImmediateResponse.ToString(), requestType, isClient);
 
 
         }
@@ -376,7 +376,7 @@ namespace DRASANEX.Message
             var serializedBytes =
                 _client.SendReceiveMessage(reply.Serialize());
             // de-serialize the bytes to a response object
-            return (BaseResponse)serializedBytes.Deserialize<MessageResponse>().Response;
+            return serializedBytes.Deserialize<MessageResponse>().Response;
         }
         /// <summary>
         /// Update a socket data item - or create a new one on the server and whatever dependancy request is needed from this new switch Item
@@ -476,7 +476,6 @@ namespace DRASANEX.Message
             // we are going to the server to do these calculations
             var reply = new MessageRequest(EAAppType.EAWebsiteApplication, EAAppMethodType.EmergencyShutDownAllSwitches);
             logMessage(reply);
-            var serializedBytes =
             _client.SendReceiveMessage(reply.Serialize());
         }
         /// <summary>
