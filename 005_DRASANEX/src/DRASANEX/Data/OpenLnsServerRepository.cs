@@ -437,22 +437,22 @@ namespace DRASANEX.Data
                 var data = this.LnsServer.Network.AppDeviceReadData(neuronId, EASYPORT_PORTA);
                 log.Debug("lnsServer.ReadData(neuronId[{0}], PortA) = {1}", neuronId, data);
 
-                var a = new EasySwitchPortApplied(PortSelectionList.A);
-                a.SetFormattedData_EasyPort(data);
-                a.NeuronID = neuronId;
+                var portA = new EasySwitchPortApplied(PortSelectionList.A);
+                portA.SetFormattedData_EasyPort(data);
+                portA.NeuronID = neuronId;
 
-                return a;
+                return portA;
             }
             else if (thisPort == PortSelectionList.B)
             {
                 var data = this.LnsServer.Network.AppDeviceReadData(neuronId, EASYPORT_PORTB);
                 log.Debug("lnsServer.ReadData(neuronId[{0}], PortB) = {1}", neuronId, data);
 
-                var b = new EasySwitchPortApplied(PortSelectionList.B);
-                b.SetFormattedData_EasyPort(data);
-                b.NeuronID = neuronId;
+                var portB = new EasySwitchPortApplied(PortSelectionList.B);
+                portB.SetFormattedData_EasyPort(data);
+                portB.NeuronID = neuronId;
 
-                return b;
+                return portB;
             }
 
             return null;
@@ -467,26 +467,26 @@ namespace DRASANEX.Data
 
         public void Add(string neuronId)
         {
-            var ruleValidNeruonID = new ValidateNeuronID(neuronId);
-            ruleValidNeruonID.Validate();
+            var ruleValidNeuronID = new ValidateNeuronID(neuronId);
+            ruleValidNeuronID.Validate();
 
-            if (ruleValidNeruonID.RulesBroken.HasBrokenRules)
-                throw new EasySwitchException(ruleValidNeruonID.RulesBroken.ToString());
+            if (ruleValidNeuronID.RulesBroken.HasBrokenRules)
+                throw new EasySwitchException(ruleValidNeuronID.RulesBroken.ToString());
 
-            var v = this.LnsServer.Network.Settings;
+            var settings = this.LnsServer.Network.Settings;
 
             log.Debug("App Device - Add / Find an existing XIF interface (FileName: {0}, Location: {1}",
-                v.FileNameXifWithoutExtension, v.FullPathToXif);
+                settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
             var deviceTemplate = this.LnsServer.Network.DeviceTemplateAdd(
-                v.FileNameXifWithoutExtension, v.FullPathToXif);
+                settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
             log.Debug("App Device - XIF process - Completed");
 
             log.Debug("App Device - Adding device (NeuronId: {0}) and uploading APB file / linking with XIF Interface", neuronId);
 
             LnsServer.Network.AppDeviceAdd(neuronId, neuronId,
-                        deviceTemplate, v.ReloadFirmware);
+                        deviceTemplate, settings.ReloadFirmware);
 
             log.Debug("App Device - APB process - Completed", neuronId);
         }
@@ -497,19 +497,19 @@ namespace DRASANEX.Data
             var programId = deviceToInstall.ProgrammID;
             var reloadFirmware = true;
 
-            var ruleValidNeruonID = new ValidateNeuronID(neuronId);
-            ruleValidNeruonID.Validate();
+            var ruleValidNeuronID = new ValidateNeuronID(neuronId);
+            ruleValidNeuronID.Validate();
 
-            if (ruleValidNeruonID.RulesBroken.HasBrokenRules)
-                throw new EasySwitchException(ruleValidNeruonID.RulesBroken.ToString());
+            if (ruleValidNeuronID.RulesBroken.HasBrokenRules)
+                throw new EasySwitchException(ruleValidNeuronID.RulesBroken.ToString());
 
-            var v = this.LnsServer.Network.Settings;
+            var settings = this.LnsServer.Network.Settings;
 
             log.Debug("App Device - Add / Find an existing XIF interface (FileName: {0}, Location: {1}",
-                v.FileNameXifWithoutExtension, v.FullPathToXif);
+                settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
             var deviceTemplate = LnsServer.Network.DeviceTemplateAdd(
-                v.FileNameXifWithoutExtension, v.FullPathToXif);
+                settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
             log.Debug("App Device - XIF process - Completed");
 
@@ -521,7 +521,7 @@ namespace DRASANEX.Data
             }
             else
             {
-                reloadFirmware = v.ReloadFirmware;
+                reloadFirmware = settings.ReloadFirmware;
                 log.Debug("App Device - Adding device (NeuronId: {0}) and uploading APB file / linking with XIF Interface", neuronId);
             }
 
