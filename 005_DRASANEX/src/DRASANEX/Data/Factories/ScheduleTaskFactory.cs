@@ -127,10 +127,10 @@ namespace DRASANEX.Data.Factories
 
                 if (dbScheduleTask.Cycling)
                 {
-                    var duration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOff).TotalSeconds.ToString();
-                    var duration2 = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOn).TotalSeconds.ToString();
+                    var cycleOffDuration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOff).TotalSeconds.ToString();
+                    var cycleOnDuration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOn).TotalSeconds.ToString();
 
-                    args = string.Format("{0} /Cycle={1} /CycleOn={2} /CycleOff={3}", args, dbScheduleTask.Cycling ? "On" : "Off", duration2, duration);
+                    args = string.Format("{0} /Cycle={1} /CycleOn={2} /CycleOff={3}", args, dbScheduleTask.Cycling ? "On" : "Off", cycleOnDuration, cycleOffDuration);
 
                 }
             }
@@ -146,8 +146,7 @@ namespace DRASANEX.Data.Factories
             string.IsNullOrWhiteSpace(scheduleTask.ProcessExecuted) ? "Unknown" : scheduleTask.ProcessExecuted,
             string.IsNullOrWhiteSpace(scheduleTask.ProcessExecutedBy) ? "Unknown" : scheduleTask.ProcessExecutedBy);
 
-            var xx = new ExecAction(@"C:\EasyAutomation\Console\EAConsole.exe", args, null);
-            taskDefinition.Actions.Add(xx);
+            taskDefinition.Actions.Add(new ExecAction(@"C:\EasyAutomation\Console\EAConsole.exe", args, null));
         }
 
         protected override DBTableScheduleTask map(Task scheduleTask)
@@ -163,11 +162,11 @@ namespace DRASANEX.Data.Factories
             }
             else
             {
-                deserialized = recreateScheduleFromTiggerDetails(newScheduleTask, scheduleTask);
+                deserialized = recreateScheduleFromTriggerDetails(newScheduleTask, scheduleTask);
             }
 
             deserialized.StartOn = deserialized.StartOn.ToLocalTime();
-            if (deserialized.EndDateSelected == 2)
+            if (deserialized.EndDateSelected == (int)ScheduleEndType.EndOnThisDate)
             {
                 deserialized.EndOnThisDate = deserialized.EndOnThisDate.ToLocalTime();
             }
@@ -199,7 +198,7 @@ namespace DRASANEX.Data.Factories
             return newScheduleTask;
         }
 
-        private DBTableScheduleTaskData recreateScheduleFromTiggerDetails(DBTableScheduleTask converted, Task scheduleTask)
+        private DBTableScheduleTaskData recreateScheduleFromTriggerDetails(DBTableScheduleTask converted, Task scheduleTask)
         {
             var taskDefinition = scheduleTask.Definition;
             var deserialized = new DBTableScheduleTaskData();

@@ -181,8 +181,8 @@ namespace DRASANEX.Data.Factories {
                     }
                 }
             }
-            catch (Exception ex00) {
-                _log.Error(ex00.Message);
+            catch (Exception ex) {
+                _log.Error(ex.Message);
             }
             finally {
                 _log.Debug("Schedule manger folder process finished.");

@@ -113,10 +113,10 @@ namespace DRASANEX.Data.Factories
 
                 if (dbScheduleTask.Cycling)
                 {
-                    var duration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOff).TotalSeconds.ToString();
-                    var duration2 = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOn).TotalSeconds.ToString();
+                    var cycleOffDuration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOff).TotalSeconds.ToString();
+                    var cycleOnDuration = DateTimeHelper.ConvertToTimeSpan(dbScheduleTask.CycleOn).TotalSeconds.ToString();
 
-                    args = string.Format("{0} /Cycle={1} /CycleOn={2} /CycleOff={3}", args, dbScheduleTask.Cycling ? "On" : "Off", duration2, duration);
+                    args = string.Format("{0} /Cycle={1} /CycleOn={2} /CycleOff={3}", args, dbScheduleTask.Cycling ? "On" : "Off", cycleOnDuration, cycleOffDuration);
 
                 }
             }
@@ -140,7 +140,7 @@ namespace DRASANEX.Data.Factories
             deserialized = new JavaScriptSerializer().Deserialize<DBTableScheduleTaskData>(taskDefinition.Data);
 
             deserialized.StartOn = deserialized.StartOn.ToLocalTime();
-            if (deserialized.EndDateSelected == 2)
+            if (deserialized.EndDateSelected == (int)ScheduleEndType.EndOnThisDate)
             {
                 deserialized.EndOnThisDate = deserialized.EndOnThisDate.ToLocalTime();
             }
