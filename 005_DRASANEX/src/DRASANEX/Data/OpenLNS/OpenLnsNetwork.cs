@@ -1060,7 +1060,7 @@ namespace DRASANEX.Data.OpenLNS
                     model.ProgrammId = device.ProgramId;
                     model.Handle = device.Handle;
                     model.Commissioned = device.HasBeenCommissioned;
-                    model.Online = device.State == 4; // lcaStateCnfgOnline;
+                    model.Online = device.State == lcaStateCnfgOnline;
                 }
                 catch (Exception e)
                 {
