@@ -169,12 +169,12 @@ namespace DRASANEX.Data.OpenLNS
             {
                 return new List<OpenLnsDevice>();
             }
-            LcaSubsystem neuronIdList = Network.DiscoveredUninstalledList();
-            if (neuronIdList == null)
+            LcaSubsystem subsystem = Network.DiscoveredUninstalledList();
+            if (subsystem == null)
             {
                 return new List<OpenLnsDevice>();
             }
-            List<OpenLnsDevice> arrayValues = Network.AppDeviceBuildList(neuronIdList.AppDevices);
+            List<OpenLnsDevice> arrayValues = Network.AppDeviceBuildList(subsystem.AppDevices);
             arrayValues.ForEach(item => item.Uninstalled = true);
             return arrayValues;
         }
@@ -184,12 +184,12 @@ namespace DRASANEX.Data.OpenLNS
             {
                 return new List<OpenLnsDevice>();
             }
-            LcaSubsystem neuronIdList = Network.DiscoveredInstalledList();
-            if (neuronIdList == null)
+            LcaSubsystem subsystem = Network.DiscoveredInstalledList();
+            if (subsystem == null)
             {
                 return new List<OpenLnsDevice>();
             }
-            return Network.AppDeviceBuildList(neuronIdList.AppDevices);
+            return Network.AppDeviceBuildList(subsystem.AppDevices);
         }
         public List<OpenLnsDevice> DeviceListAll()
         {
@@ -259,7 +259,7 @@ namespace DRASANEX.Data.OpenLNS
                 LcaServerBusyStatus(false);
             }
         }
-        public void ReaddDevices(OpenLnsSettings settings, List<string> neurondList)
+        public void ReaddDevices(OpenLnsSettings settings, List<string> neuronIdList)
         {
             LcaServerBusyStatus(true);
             try
@@ -281,7 +281,7 @@ namespace DRASANEX.Data.OpenLNS
                 LcaDeviceTemplate deviceTemplate = network.DeviceTemplateAdd(settings.FileNameXifWithoutExtension, settings.FullPathToXif);
 
                 settings.RaiseAnEvent(new DeviceCommonProcessResponse(DeviceStepStatusType.XifLoaded));
-                foreach (var neuronId in neurondList)
+                foreach (var neuronId in neuronIdList)
                 {
                     try
                     {
