@@ -138,7 +138,7 @@ namespace DRASANEX.Data
                 {
                     _lcaObjectServer = new LcaObjectServer();
                 }
-                LnsSmartServerIsAvailable = (_lcaObjectServer != null) ? true : false;
+                LnsSmartServerIsAvailable = (_lcaObjectServer != null);
             }
             catch (Exception ex)
             {
@@ -424,11 +424,11 @@ namespace DRASANEX.Data
             for (int loop = 1; loop < _templateCount; loop++)
             {
                 LcaDeviceTemplate deviceTemplate = deviceTemplateList[loop];
-                string ldt = deviceTemplate.Name;
+                string templateName = deviceTemplate.Name;
 
-                _log.Debug("Device template name: {0}", ldt);
+                _log.Debug("Device template name: {0}", templateName);
 
-                if (ldt.IndexOf(CONST_TEMPLATE_NAME, StringComparison.OrdinalIgnoreCase) > -1)
+                if (templateName.IndexOf(CONST_TEMPLATE_NAME, StringComparison.OrdinalIgnoreCase) > -1)
                 {
                     _log.Debug("Device template matched.");
 
