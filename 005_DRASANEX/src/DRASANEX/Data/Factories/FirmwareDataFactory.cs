@@ -80,9 +80,9 @@ namespace DRASANEX.Data.Factories {
 						}
 					}
 					else {
-						var tranMarkIdx = line.IndexOf("Run on", StringComparison.OrdinalIgnoreCase);
-						if (tranMarkIdx > -1) {
-							var trim = tranMarkIdx + 6;
+						var runOnIdx = line.IndexOf("Run on", StringComparison.OrdinalIgnoreCase);
+						if (runOnIdx > -1) {
+							var trim = runOnIdx + 6;
 							var builtOn = line.Substring(trim, (line.Length) - trim);
 							item.BuiltOn = DateTime.ParseExact(builtOn.Trim(), "ddd MMM dd HH:mm:ss yyyy", CultureInfo.InvariantCulture);
 						}
