@@ -19,7 +19,7 @@ namespace DRASANEX.Data
             _log = new LogService(GetType());
 
             _log.Debug("Directory - setting data: {0}", getDataPathSettingsDirectory());
-            _log.Debug("Directory - schedule data: {0}", getDatPathScheduleDirectory());
+            _log.Debug("Directory - schedule data: {0}", getDataPathScheduleDirectory());
         }
 
         public DBTableSystemSettings Get()
@@ -41,7 +41,7 @@ namespace DRASANEX.Data
             return Path.Combine(Settings.Default.EasyAutomationDataPath, Settings.Default.SystemSettingsDirectoryName);
         }
 
-        private string getDatPathScheduleDirectory()
+        private string getDataPathScheduleDirectory()
         {
             return Path.Combine(Settings.Default.EasyAutomationDataPath, Settings.Default.ScheuleTaskDirectoryName);
         }
