@@ -135,9 +135,7 @@ namespace DRASANEX.Data.Factories
             var newScheduleTaskGuid = EasySwitchHelper.FindScheduleTaskGuid(scheduleTask.Name);
             var newScheduleTask = new DBTableScheduleTask(newScheduleTaskGuid);
 
-            DBTableScheduleTaskData deserialized = null;
-
-            deserialized = new JavaScriptSerializer().Deserialize<DBTableScheduleTaskData>(taskDefinition.Data);
+            var deserialized = new JavaScriptSerializer().Deserialize<DBTableScheduleTaskData>(taskDefinition.Data);
 
             deserialized.StartOn = deserialized.StartOn.ToLocalTime();
             if (deserialized.EndDateSelected == (int)ScheduleEndType.EndOnThisDate)
