@@ -44,8 +44,7 @@ namespace Drasanex.Gprs {
             if (value.StartsWith("86")) {
                 value = value.Substring(2);
             }
-            var length = value.Length;
-            this.segmentDa = length.ToString("X2") + "A1" + ToBigEndian(value);
+            this.segmentDa = value.Length.ToString("X2") + "A1" + ToBigEndian(value);
             return this;
         }
 
@@ -118,8 +117,7 @@ namespace Drasanex.Gprs {
             var length = text.Length;
             var chars = new char[length];
             for (var i = 0; i < length; i += 2) {
-                var next = i + 1;
-                chars[i] = text[next];
+                chars[i] = text[i + 1];
                 chars[i + 1] = text[i];
             }
 
