@@ -56,7 +56,7 @@ namespace Drasanex.Libra {
 			var postData = new JsonDictionary()
 				.Add("LoginName", this.LoginName)
 				.Add("Password", this.Password);
-			var postDataText = ((JsonObject)postData).ToString();
+			var postDataText = postData.ToString();
 
 			var content = LibraRequestUtil.PostString(urlBuilder.ToString(kernel), postDataText, logger);
 			var resultJsonObject = JsonObject.Deserialize(content).To<JsonDictionary>();

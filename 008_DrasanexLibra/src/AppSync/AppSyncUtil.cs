@@ -32,7 +32,7 @@ namespace Drasanex.Libra.AppSync {
 					.Add(AppSyncConst.WEB_PARAM_END, end);
 			}
 			if (filter != null) {
-				urlBuilder.Add(AppSyncConst.WEB_PARAM_FILTER, ((JsonObject)filter).ToString());
+				urlBuilder.Add(AppSyncConst.WEB_PARAM_FILTER, filter.ToString());
 			}
 
 			var resultJsonObject = sessionManager.RequestJson<JsonArray>(kernel, urlBuilder, new WebRequestOptions("GET"), logger);
@@ -65,7 +65,7 @@ namespace Drasanex.Libra.AppSync {
 				urlBuilder.Add(AppSyncConst.WEB_PARAM_UNIQUES, uniques);
 			}
 
-			sessionManager.Request(kernel, urlBuilder, new WebRequestOptions("POST", System.Text.Encoding.UTF8.GetBytes(((JsonObject)postData).ToString())), logger);
+			sessionManager.Request(kernel, urlBuilder, new WebRequestOptions("POST", System.Text.Encoding.UTF8.GetBytes(postData.ToString())), logger);
 		}
 	}
 }
