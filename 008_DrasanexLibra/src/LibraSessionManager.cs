@@ -117,8 +117,7 @@ namespace Drasanex.Libra {
 		public T RequestJson<T>(Kernel kernel, SimpleUrlBuilder urlBuilder, WebRequestOptions options, ILogger logger)
 		where T : JsonObject {
 			var content = this.RequestString(kernel, urlBuilder, options, logger);
-			var resultJsonObject = JsonObject.Deserialize(content).To<T>();
-			return resultJsonObject;
+			return JsonObject.Deserialize(content).To<T>();
 		}
 	}
 }

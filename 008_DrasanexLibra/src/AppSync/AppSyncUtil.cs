@@ -35,8 +35,7 @@ namespace Drasanex.Libra.AppSync {
 				urlBuilder.Add(AppSyncConst.WEB_PARAM_FILTER, filter.ToString());
 			}
 
-			var resultJsonObject = sessionManager.RequestJson<JsonArray>(kernel, urlBuilder, new WebRequestOptions("GET"), logger);
-			return resultJsonObject;
+			return sessionManager.RequestJson<JsonArray>(kernel, urlBuilder, new WebRequestOptions("GET"), logger);
 		}
 
 		public static void BatchWrite(
