@@ -53,12 +53,12 @@ namespace Drasanex.Libra.AppSync {
 			var urlBuilder = new SimpleUrlBuilder(sessionManager.AppUrl + AppSyncConst.SYNC_URL_BATCH_WRITE);
 			string uniques = null;
 			if (quickUniques != null && quickUniques.Length > 0) {
-				var l = new List<string>(quickUniques);
+				var uniqueList = new List<string>(quickUniques);
 				if (otherUniques != null && otherUniques.Length > 0) {
-					l.AddRange(otherUniques);
+					uniqueList.AddRange(otherUniques);
 				}
-				l.Insert(0, l.Count.ToString(CultureInfo.InvariantCulture));
-				uniques = CUtil.Join(l, ",");
+				uniqueList.Insert(0, uniqueList.Count.ToString(CultureInfo.InvariantCulture));
+				uniques = CUtil.Join(uniqueList, ",");
 			}
 			if (uniques != null) {
 				urlBuilder.Add(AppSyncConst.WEB_PARAM_UNIQUES, uniques);
