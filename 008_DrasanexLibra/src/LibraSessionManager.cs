@@ -56,7 +56,7 @@ namespace Drasanex.Libra {
 			var postData = new JsonDictionary()
 				.Add("LoginName", this.LoginName)
 				.Add("Password", this.Password);
-			var postDataText = ((JsonObject)postData).ToString();
+			var postDataText = postData.ToString();
 
 			var content = LibraRequestUtil.PostString(urlBuilder.ToString(kernel), postDataText, logger);
 			var resultJsonObject = JsonObject.Deserialize(content).To<JsonDictionary>();
@@ -117,8 +117,7 @@ namespace Drasanex.Libra {
 		public T RequestJson<T>(Kernel kernel, SimpleUrlBuilder urlBuilder, WebRequestOptions options, ILogger logger)
 		where T : JsonObject {
 			var content = this.RequestString(kernel, urlBuilder, options, logger);
-			var resultJsonObject = JsonObject.Deserialize(content).To<T>();
-			return resultJsonObject;
+			return JsonObject.Deserialize(content).To<T>();
 		}
 	}
 }

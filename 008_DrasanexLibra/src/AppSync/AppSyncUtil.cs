@@ -32,11 +32,10 @@ namespace Drasanex.Libra.AppSync {
 					.Add(AppSyncConst.WEB_PARAM_END, end);
 			}
 			if (filter != null) {
-				urlBuilder.Add(AppSyncConst.WEB_PARAM_FILTER, ((JsonObject)filter).ToString());
+				urlBuilder.Add(AppSyncConst.WEB_PARAM_FILTER, filter.ToString());
 			}
 
-			var resultJsonObject = sessionManager.RequestJson<JsonArray>(kernel, urlBuilder, new WebRequestOptions("GET"), logger);
-			return resultJsonObject;
+			return sessionManager.RequestJson<JsonArray>(kernel, urlBuilder, new WebRequestOptions("GET"), logger);
 		}
 
 		public static void BatchWrite(
@@ -54,18 +53,18 @@ namespace Drasanex.Libra.AppSync {
 			var urlBuilder = new SimpleUrlBuilder(sessionManager.AppUrl + AppSyncConst.SYNC_URL_BATCH_WRITE);
 			string uniques = null;
 			if (quickUniques != null && quickUniques.Length > 0) {
-				var l = new List<string>(quickUniques);
+				var uniqueList = new List<string>(quickUniques);
 				if (otherUniques != null && otherUniques.Length > 0) {
-					l.AddRange(otherUniques);
+					uniqueList.AddRange(otherUniques);
 				}
-				l.Insert(0, l.Count.ToString(CultureInfo.InvariantCulture));
-				uniques = CUtil.Join(l, ",");
+				uniqueList.Insert(0, uniqueList.Count.ToString(CultureInfo.InvariantCulture));
+				uniques = CUtil.Join(uniqueList, ",");
 			}
 			if (uniques != null) {
 				urlBuilder.Add(AppSyncConst.WEB_PARAM_UNIQUES, uniques);
 			}
 
-			sessionManager.Request(kernel, urlBuilder, new WebRequestOptions("POST", System.Text.Encoding.UTF8.GetBytes(((JsonObject)postData).ToString())), logger);
+			sessionManager.Request(kernel, urlBuilder, new WebRequestOptions("POST", System.Text.Encoding.UTF8.GetBytes(postData.ToString())), logger);
 		}
 	}
 }
