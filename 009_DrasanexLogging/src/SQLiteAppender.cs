@@ -23,7 +23,8 @@ namespace Drasanex.Logging
             connection.Open();
 
             command = connection.CreateCommand();
-            command.CommandText = SQLiteLogPersistence.SQL_INSERT;
+            command.CommandText = "INSERT INTO [Log] ([Id], [RunningNumber], [Date], [Thread], [Level], [Logger], [Brief], [Message], [Exception], [StackTrace], [EraId], [RunId], [SessionId], [PersonKey], [ResponderMoldId], [ResponderId], [MetaModelSource], [MetaModelKey])" +
+                "\r\n   VALUES (@Id, @RunningNumber, @Date, @Thread, @Level, @Logger, @Brief, @Message, @Exception, @StackTrace, @EraId, @RunId, @SessionId, @PersonKey, @ResponderMoldId, @ResponderId, @MetaModelSource, @MetaModelKey)";
             command.CommandType = CommandType.Text;
             SQLiteLogPersistence.PrepareCommand(command);
         }
