@@ -294,9 +294,9 @@ namespace DRASANEX.Website.Controllers
         {
             try
             {
-                var request = WebAppService.PumpDiverter();
+                var response = WebAppService.PumpDiverter();
 
-                return Json(request, JsonRequestBehavior.AllowGet);
+                return Json(response, JsonRequestBehavior.AllowGet);
             }
             catch (Exception e)
             {
