@@ -87,8 +87,7 @@ namespace DRASANEX.Domain.Engine
 
                 processDate = processDate.AddDays(1);
 
-                const int sundayLogicValue = 0;
-                if ((int)processDate.DayOfWeek == sundayLogicValue)
+                if (processDate.DayOfWeek == DayOfWeek.Sunday)
                 {
                     if (recurEveryNumberWeeks > 1)
                     {
@@ -167,12 +166,11 @@ namespace DRASANEX.Domain.Engine
 
                 processDate = processDate.AddDays(1);
 
-                const int sundayLogicValue = 0;
                 if (processDate > endDate)
                 {
                     continueToIterate = false;
                 }
-                else if ((int)processDate.DayOfWeek != sundayLogicValue)
+                else if (processDate.DayOfWeek != DayOfWeek.Sunday)
                 {
                     continue;
                 }
