@@ -557,7 +557,7 @@ namespace DRASANEX.Domain.Factories
             rowPortA.AssembleSearchFields();
             rowPortB.AssembleSearchFields();
 
-            if (rowPortA.PortUseValue == 100)
+            if (rowPortA.PortUseValue == (int)PortUseType.Group)
             {
                 rows.Remove(rowPortB);
 

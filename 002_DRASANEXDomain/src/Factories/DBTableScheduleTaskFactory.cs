@@ -227,7 +227,7 @@ namespace DRASANEX.Domain.Factories
                 var recur = new RecurrenceCalculator(taskData.StartOn, true);
 
                 // #76 this is a fix because the recurrence generator does not like null.
-                if (taskData.EndDateSelected == 0)
+                if (taskData.EndDateSelected == (int)ScheduleEndType.NoEndDate)
                 {
                     taskData.EndOnThisDate = DateTime.MaxValue;
                 }
@@ -255,8 +255,6 @@ namespace DRASANEX.Domain.Factories
                 SunEventDurationType actionType = (SunEventDurationType)taskData.StartSunEventAction;
                 TimeSpan offsetTime = DateTimeHelper.ConvertToTimeSpanHourMinuets(taskData.StartSunEventDuration);
 
-                var totalSeconds = 1;
-
                 int sunCalcType = taskData.StartCalculation;
                 string startOnDisplay = recur.StartDate.ToString("dd-MMM-yyyy hh:mm:ss tt");
 
@@ -268,7 +266,7 @@ namespace DRASANEX.Domain.Factories
 
                     DateTime runDateTime = rd;
 
-                    if (sunCalcType == totalSeconds)
+                    if (sunCalcType == (int)ScheduleStartType.SunEvent)
                     {
                         sunRiseSetRequestClone.ActivationDayTime = runDateTime.Date;
                         sunRiseSetRequestClone.SetDate(runDateTime.Date);
@@ -278,7 +276,7 @@ namespace DRASANEX.Domain.Factories
                         day.ActualSunCalDateTime = sunRiseSetRequestClone.ActualSunCalDateTime;
                     }
 
-                    if (taskData.EndCalculation == 2) //TurnOffAt
+                    if (taskData.EndCalculation == (int)DurationType.TurnOffAt)
                     {
                         TimeSpan offsetTimeEndCalc = DateTimeHelper.ConvertToTimeSpanHourMinuets(taskData.TurnOffAt);
 
@@ -293,7 +291,7 @@ namespace DRASANEX.Domain.Factories
                         runTimeDisplay = DateTimeHelper.GetPlainEnglishTimePhrase(tt1);
                     }
 
-                    else if (taskData.EndCalculation == 3) //Sun event
+                    else if (taskData.EndCalculation == (int)DurationType.SunEvent)
                     {
                         sunRiseSetRequestClone.ActivationDayTime = runDateTime;
                         sunRiseSetRequestClone.SetDate(runDateTime.Date);

@@ -175,7 +175,7 @@ namespace DRASANEX.Domain.ViewModels.DBTables
             ScheduleTaskData.Weekly = false;
             ScheduleTaskData.EndAfterNumberOccurences = 1;
             ScheduleTaskData.EndOnThisDate = scheduleUpdate.StartOn.Date;
-            ScheduleTaskData.EndDateSelected = 1;
+            ScheduleTaskData.EndDateSelected = (int)ScheduleEndType.EndAfterNumberOccurences;
 
             ScheduleTaskData.StartOn = scheduleUpdate.StartOn;
             ScheduleTaskData.StartCalculation = scheduleUpdate.StartCalculation;
