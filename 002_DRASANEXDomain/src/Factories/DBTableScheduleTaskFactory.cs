@@ -99,41 +99,41 @@ namespace DRASANEX.Domain.Factories
 
             DBTableScheduleTaskData data = item.ScheduleTaskData;
 
-            DTOScheduleNew newSchdule = new DTOScheduleNew();
-            newSchdule.SetNeuronPortId(data.NeuronId, data.PortId);
+            DTOScheduleNew newSchedule = new DTOScheduleNew();
+            newSchedule.SetNeuronPortId(data.NeuronId, data.PortId);
 
-            newSchdule.StartOn = data.StartOn;
-            newSchdule.OneTime = data.OneTime;
-            newSchdule.Daily = data.Daily;
-            newSchdule.RecurEveryNumberDays = data.RecurEveryNumberDays;
-            newSchdule.Weekly = data.Weekly;
-            newSchdule.RecurEveryNumberWeeks = data.RecurEveryNumberWeeks;
-            newSchdule.DaysToRecureOn = data.DaysToRecureOn;
+            newSchedule.StartOn = data.StartOn;
+            newSchedule.OneTime = data.OneTime;
+            newSchedule.Daily = data.Daily;
+            newSchedule.RecurEveryNumberDays = data.RecurEveryNumberDays;
+            newSchedule.Weekly = data.Weekly;
+            newSchedule.RecurEveryNumberWeeks = data.RecurEveryNumberWeeks;
+            newSchedule.DaysToRecureOn = data.DaysToRecureOn;
 
-            newSchdule.StartCalculation = data.StartCalculation;
-            newSchdule.StartSunEventDuration = data.StartSunEventDuration;
-            newSchdule.StartSunEventAction = data.StartSunEventAction;
-            newSchdule.StartSunEvent = data.StartSunEvent;
+            newSchedule.StartCalculation = data.StartCalculation;
+            newSchedule.StartSunEventDuration = data.StartSunEventDuration;
+            newSchedule.StartSunEventAction = data.StartSunEventAction;
+            newSchedule.StartSunEvent = data.StartSunEvent;
 
-            newSchdule.OverrideSwitchSettings = data.OverrideSwitchSettings;
-            newSchdule.EndCalculation = data.EndCalculation;
-            newSchdule.TurnOffAt = data.TurnOffAt;
-            newSchdule.SunEventDuration = data.SunEventDuration;
-            newSchdule.SunEventAction = data.SunEventAction;
-            newSchdule.SunEvent = data.SunEvent;
-            newSchdule.Duration = data.Duration;
-            newSchdule.Brightness = data.Brightness;
-            newSchdule.BrightnessType = data.BrightnessType;
+            newSchedule.OverrideSwitchSettings = data.OverrideSwitchSettings;
+            newSchedule.EndCalculation = data.EndCalculation;
+            newSchedule.TurnOffAt = data.TurnOffAt;
+            newSchedule.SunEventDuration = data.SunEventDuration;
+            newSchedule.SunEventAction = data.SunEventAction;
+            newSchedule.SunEvent = data.SunEvent;
+            newSchedule.Duration = data.Duration;
+            newSchedule.Brightness = data.Brightness;
+            newSchedule.BrightnessType = data.BrightnessType;
 
-            newSchdule.Cycling = data.Cycling;
-            newSchdule.CycleOn = data.CycleOn;
-            newSchdule.CycleOff = data.CycleOff;
+            newSchedule.Cycling = data.Cycling;
+            newSchedule.CycleOn = data.CycleOn;
+            newSchedule.CycleOff = data.CycleOff;
 
-            newSchdule.EndDateSelected = data.EndDateSelected;
-            newSchdule.EndAfterNumberOccurences = data.EndAfterNumberOccurences;
-            newSchdule.EndOnThisDate = data.EndOnThisDate;
+            newSchedule.EndDateSelected = data.EndDateSelected;
+            newSchedule.EndAfterNumberOccurences = data.EndAfterNumberOccurences;
+            newSchedule.EndOnThisDate = data.EndOnThisDate;
 
-            return newSchdule;
+            return newSchedule;
         }
 
         /// <summary>
@@ -202,7 +202,7 @@ namespace DRASANEX.Domain.Factories
                     if (foundEs.Group.HasGroups)
                     {
                         taskData.PortUse = foundEs.Group.FunctionalityDisplay;
-                        var xt = (GroupFunctionalityType)Enum.Parse(typeof(GroupFunctionalityType), foundEs.Group.Functionality);
+                        var functionality = (GroupFunctionalityType)Enum.Parse(typeof(GroupFunctionalityType), foundEs.Group.Functionality);
                     }
                 }
 
@@ -280,15 +280,15 @@ namespace DRASANEX.Domain.Factories
                     {
                         TimeSpan offsetTimeEndCalc = DateTimeHelper.ConvertToTimeSpanHourMinuets(taskData.TurnOffAt);
 
-                        DateTime ttm = runDateTime.Date.Add(offsetTimeEndCalc);
-                        TimeSpan tt1 = ttm.Subtract(runDateTime);
+                        DateTime turnOffAt = runDateTime.Date.Add(offsetTimeEndCalc);
+                        TimeSpan runFor = turnOffAt.Subtract(runDateTime);
 
-                        if (tt1.TotalSeconds < 0)
+                        if (runFor.TotalSeconds < 0)
                         {
-                            tt1 = ttm.AddDays(1).Subtract(runDateTime);
+                            runFor = turnOffAt.AddDays(1).Subtract(runDateTime);
                         }
 
-                        runTimeDisplay = DateTimeHelper.GetPlainEnglishTimePhrase(tt1);
+                        runTimeDisplay = DateTimeHelper.GetPlainEnglishTimePhrase(runFor);
                     }
 
                     else if (taskData.EndCalculation == (int)DurationType.SunEvent)
