@@ -804,9 +804,9 @@ namespace DRASANEX.Domain.Factories
 
         public void SetVoltage(DTOEasySwitchPort port)
         {
-            PortUseType usuageType = PortUseType.Unused;
-            Enum.TryParse<PortUseType>(port.UseValue.ToString(), true, out usuageType);
-            switch (usuageType)
+            PortUseType usageType = PortUseType.Unused;
+            Enum.TryParse<PortUseType>(port.UseValue.ToString(), true, out usageType);
+            switch (usageType)
             {
                 case PortUseType.Unused:
                     port.Voltage = VoltageType.EA_Voltage_Nil.ToString();
@@ -1009,8 +1009,8 @@ namespace DRASANEX.Domain.Factories
                 if (easySwitch.DurationActualEndDateTime != null)
                 {
                     DateTime endTime = (DateTime)easySwitch.DurationActualEndDateTime;
-                    DateTime starTTime = endTime.AddSeconds(-easySwitch.RunTime);
-                    easySwitch.DurationActualStartDateTime = starTTime;
+                    DateTime startTime = endTime.AddSeconds(-easySwitch.RunTime);
+                    easySwitch.DurationActualStartDateTime = startTime;
                 }
             }
             else if (easySwitch.DurationSetting == DurationType.TurnOffAt)
@@ -1051,36 +1051,36 @@ namespace DRASANEX.Domain.Factories
             CheckInitalisationPort(easySwitchOnDisk.PortB);
         }
 
-        public void CheckInitalisationPort(DBTableEasyPort easyPortOnDisak)
+        public void CheckInitalisationPort(DBTableEasyPort easyPortOnDisk)
         {
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.Dimming_Type))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.Dimming_Type))
             {
-                easyPortOnDisak.Dimming_Type = DimmingType.EA_Dim_Nil.ToString();
+                easyPortOnDisk.Dimming_Type = DimmingType.EA_Dim_Nil.ToString();
             }
 
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.Duration_Type))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.Duration_Type))
             {
-                easyPortOnDisak.Duration_Type = DurationType.Duration.ToString();
+                easyPortOnDisk.Duration_Type = DurationType.Duration.ToString();
             }
 
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.Duration_TurnOffAt))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.Duration_TurnOffAt))
             {
-                easyPortOnDisak.Duration_TurnOffAt = DateTime.Today.Ticks.ToString();
+                easyPortOnDisk.Duration_TurnOffAt = DateTime.Today.Ticks.ToString();
             }
 
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.SunEvent_Duration))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.SunEvent_Duration))
             {
-                easyPortOnDisak.SunEvent_Duration = "00 00:00:00";
+                easyPortOnDisk.SunEvent_Duration = "00 00:00:00";
             }
 
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.SunEvent_DurationType))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.SunEvent_DurationType))
             {
-                easyPortOnDisak.SunEvent_DurationType = SunEventDurationType.NotSet.ToString();
+                easyPortOnDisk.SunEvent_DurationType = SunEventDurationType.NotSet.ToString();
             }
 
-            if (string.IsNullOrWhiteSpace(easyPortOnDisak.SunEvent_Type))
+            if (string.IsNullOrWhiteSpace(easyPortOnDisk.SunEvent_Type))
             {
-                easyPortOnDisak.SunEvent_Type = SunEventType.NotSet.ToString();
+                easyPortOnDisk.SunEvent_Type = SunEventType.NotSet.ToString();
             }
         }
         #endregion
