@@ -47,9 +47,9 @@ namespace DRASANEX.Domain.ViewModels.DBTables
 
         public SwitchIdentification GetId()
         {
-            SwitchIdentification idCount = new SwitchIdentification();
-            idCount.SetNeuronPortId(NeuronPortId);
-            return idCount;
+            SwitchIdentification identification = new SwitchIdentification();
+            identification.SetNeuronPortId(NeuronPortId);
+            return identification;
         }
 
         public bool IsGroupItem { get; set; }
