@@ -34,7 +34,6 @@ namespace DRASANEX.Domain.CustomValidation
                 RulesBroken.Add("Start Calculation", "Start calculation is a required field and must be specified.");
             }
 
-            var start = ScheduleData.StartOn;
             if (ScheduleData.StartOn < DateTime.Parse("01/01/2000"))
             {
                 RulesBroken.Add("Starting Time", "Start date/time is required and must be specified.");
