@@ -993,7 +993,7 @@ namespace DRASANEX.Domain.Factories
             {
                 if (request.HasError)
                 {
-                    easySwitch.RunTime = Convert.ToInt64(0);
+                    easySwitch.RunTime = 0;
                     return;
                 }
 
