@@ -1,4 +1,14 @@
-using DRASANEX.CrossCutter.Exceptions; using DRASANEX.CrossCutter; using DRASANEX.Domain.Message; using DRASANEX.Domain.Parameters; using DRASANEX.Domain.ViewModels; using DRASANEX.Domain.ViewModels.DataPoints; using DRASANEX.Domain.ViewModels.Enums; using System; using DRASANEX.CrossCutter.Helper; namespace DRASANEX.Domain.Factories
+using DRASANEX.CrossCutter.Exceptions;
+using DRASANEX.CrossCutter;
+using DRASANEX.Domain.Message;
+using DRASANEX.Domain.Parameters;
+using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.DataPoints;
+using DRASANEX.Domain.ViewModels.Enums;
+using System;
+using DRASANEX.CrossCutter.Helper;
+
+namespace DRASANEX.Domain.Factories
 {
     /// <summary>
     /// Description of EasySwitchFactory.

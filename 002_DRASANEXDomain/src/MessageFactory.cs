@@ -1,4 +1,15 @@
-using DRASANEX.CrossCutter.Exceptions; using DRASANEX.CrossCutter; using DRASANEX.Domain.Message; using DRASANEX.Domain.ViewModels; using DRASANEX.Domain.ViewModels.DBTables; using DRASANEX.Domain.ViewModels.DataPoints; using DRASANEX.Domain.ViewModels.Enums; using System; using System.Collections.Generic; using DRASANEX.Domain.ViewModels.Response; namespace DRASANEX.Domain.Factories
+using DRASANEX.CrossCutter.Exceptions;
+using DRASANEX.CrossCutter;
+using DRASANEX.Domain.Message;
+using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.DBTables;
+using DRASANEX.Domain.ViewModels.DataPoints;
+using DRASANEX.Domain.ViewModels.Enums;
+using System;
+using System.Collections.Generic;
+using DRASANEX.Domain.ViewModels.Response;
+
+namespace DRASANEX.Domain.Factories
 {
     /// <summary>
     /// Description of EasySwitchMessageFactory.

@@ -1,4 +1,16 @@
-using DRASANEX.CrossCutter.Exceptions; using DRASANEX.CrossCutter; using DRASANEX.Domain.Message; using DRASANEX.Domain.ViewModels; using DRASANEX.Domain.ViewModels.DBTables; using DRASANEX.Domain.ViewModels.DataPoints; using DRASANEX.Domain.ViewModels.Enums; using System; using System.Collections.Generic; using System.Linq; using DRASANEX.CrossCutter.Helper; namespace DRASANEX.Domain.Factories
+using DRASANEX.CrossCutter.Exceptions;
+using DRASANEX.CrossCutter;
+using DRASANEX.Domain.Message;
+using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.DBTables;
+using DRASANEX.Domain.ViewModels.DataPoints;
+using DRASANEX.Domain.ViewModels.Enums;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using DRASANEX.CrossCutter.Helper;
+
+namespace DRASANEX.Domain.Factories
 {
     /// <summary>
     /// Description of NodeUtilFactory.
