@@ -80,29 +80,29 @@ namespace DRASANEX.App.Manager
                 Purge.Identification.SetNeuronPortId(purge.NeuronID, purge.Port);
                 updateScheduleNew(Purge, purge);
             }
-            int durtion = durtionSwitchPurge;
+            int duration = durationSwitchPurge;
             if (diverter != null)
             {
                 Diverter.Identification.SetNeuronPortId(diverter.NeuronID, diverter.Port);
 
-                Diverter.ChangeDuration(durtion);
+                Diverter.ChangeDuration(duration);
                 updateScheduleNew(Diverter, diverter);
             }
             if (pump != null)
             {
                 Pump.Identification.SetNeuronPortId(pump.NeuronID, pump.Port);
 
-                Pump.ChangeDuration(durtion);
+                Pump.ChangeDuration(duration);
                 updateScheduleNew(Pump, pump);
             }
 
             CalculateSwitchTotalDuration();
         }
-        private int durtionSwitchPurge { get { return Switch.Duration + Purge.Duration; } }
+        private int durationSwitchPurge { get { return Switch.Duration + Purge.Duration; } }
 
         public void CalculateSwitchTotalDuration()
         {            
-            SwitchRuntimeResult.ChangeDuration(durtionSwitchPurge);
+            SwitchRuntimeResult.ChangeDuration(durationSwitchPurge);
         }
 
         public void SetStartDateTime(DateTime value)
