@@ -7,6 +7,7 @@
  */
 using System;
 using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.Enums;
 using DRASANEX.Domain.ViewModels.Wrappers;
 using DRASANEX.Domain.ViewModels.Web.DTO;
 
@@ -130,10 +131,10 @@ namespace DRASANEX.App.Manager
             DTOScheduleNew schedule = rt.ScheduleNew;
             schedule.SetNeuronPortId(rt.Identification.NeuronId, rt.Identification.PortId.ToString());
             schedule.OneTime = true;
-            schedule.EndDateSelected = 1;
+            schedule.EndDateSelected = (int)ScheduleEndType.EndAfterNumberOccurences;
             schedule.EndAfterNumberOccurences = 1;
             schedule.OverrideSwitchSettings = false;
-            schedule.StartCalculation = 0;
+            schedule.StartCalculation = (int)ScheduleStartType.SetStartTime;
         }
         #endregion
     }

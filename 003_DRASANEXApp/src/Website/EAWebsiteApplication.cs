@@ -846,15 +846,15 @@ namespace DRASANEX.App.Website
 			foreach (var swtch in switches)
 			{
 				int useage = swtch.PortUseValue;
-				if (useage == 4)
+				if (useage == (int)PortUseType.Pump)
 				{   // pump
 					response.Pumps.Add(new SelectOptionItem(swtch));
 				}
-				if (useage == 3)
+				if (useage == (int)PortUseType.Diverter)
 				{   // diverter
 					response.Diverters.Add(new SelectOptionItem(swtch));
 				}
-				if (useage == 6)
+				if (useage == (int)PortUseType.Purge)
 				{   // purge
 					response.Purges.Add(new SelectOptionItem(swtch));
 				}
@@ -1483,7 +1483,7 @@ namespace DRASANEX.App.Website
             // fix for group containers blank to run
 			foreach (var swtch in groupSwitchList)
 			{
-				if (swtch.PortUseValue == 100 && swtch.PortId == port)
+				if (swtch.PortUseValue == (int)PortUseType.Group && swtch.PortId == port)
 				{
 					DTOGroupItem item = new DTOGroupItem();
 					try
