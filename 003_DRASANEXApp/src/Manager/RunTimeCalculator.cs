@@ -420,12 +420,12 @@ namespace DRASANEX.App.Manager
                 {
                     if (runTime.Duration > largestDuration2.GetValueOrDefault() && largestDuration2.HasValue)
                     {
-                        largestDuration2 = (double)runTime.Duration;
+                        largestDuration2 = runTime.Duration;
                     }
                 }
                 else
                 {
-                    largestDuration2 = (double)runTime.Duration;
+                    largestDuration2 = runTime.Duration;
                 }
             }
             if (!largestDuration2.HasValue)

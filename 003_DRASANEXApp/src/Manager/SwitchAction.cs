@@ -192,11 +192,11 @@ namespace DRASANEX.App.Manager
                 var easySwitchOrg = _repository.OpenLnsServer.ReadOutDataPoints(_switchId.NeuronId, _switchId.PortId);
 
                 var easySwitch = _repository.FileDataSwitch.Get(_switchId.NeuronId);
-                _factory.AdjustRunTime((double)easySwitchOrg.Remaining, easySwitch, easySwitchOrgCommand.Port, response);
+                _factory.AdjustRunTime(easySwitchOrg.Remaining, easySwitch, easySwitchOrgCommand.Port, response);
                 _repository.FileDataSwitch.Save(easySwitch);
 
                 response.PortCurrent = easySwitchOrg.Current;
-                response.BaseCurrent = (decimal)easySwitchOrg.CurrentBase;
+                response.BaseCurrent = easySwitchOrg.CurrentBase;
 
                 if (easyPort.HasADiverter)
                 {

@@ -738,7 +738,7 @@ namespace DRASANEX.App.Website
 			{
 				EasySwitchPortApplied portReply = _repository.OpenLnsServer.ReadOutDataPoints(request.NeuronId, request.PortId);
 				response.PortCurrent = portReply.Current;
-				response.BaseCurrent = (decimal)portReply.CurrentBase;
+				response.BaseCurrent = portReply.CurrentBase;
 			}
 			if (request.DurationAdjChanged)
 			{
