@@ -59,7 +59,7 @@ namespace DRASANEX.App.Manager
             }
             else
             {
-                callerPort = callerPort = callerSwitch.PortB;
+                callerPort = callerSwitch.PortB;
             }
 
             long callerRunTime;
