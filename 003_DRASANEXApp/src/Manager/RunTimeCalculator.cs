@@ -412,27 +412,27 @@ namespace DRASANEX.App.Manager
 
         double calTotalDurationActTogether()
         {
-            double? largestDuration2 = new double?();
+            double? largestDuration = new double?();
             foreach (var clc in _runTimeList)
             {
                 var runTime = clc.SwitchRuntimeResult;
-                if (largestDuration2.HasValue)
+                if (largestDuration.HasValue)
                 {
-                    if (runTime.Duration > largestDuration2.GetValueOrDefault() && largestDuration2.HasValue)
+                    if (runTime.Duration > largestDuration.GetValueOrDefault() && largestDuration.HasValue)
                     {
-                        largestDuration2 = runTime.Duration;
+                        largestDuration = runTime.Duration;
                     }
                 }
                 else
                 {
-                    largestDuration2 = runTime.Duration;
+                    largestDuration = runTime.Duration;
                 }
             }
-            if (!largestDuration2.HasValue)
+            if (!largestDuration.HasValue)
             {
-                largestDuration2 = 0.0;
+                largestDuration = 0.0;
             }
-            return largestDuration2.Value;
+            return largestDuration.Value;
         }
 
         double calTotalDurationSeries()
@@ -440,19 +440,15 @@ namespace DRASANEX.App.Manager
             double? totalDuration = new double?(0.0);
             foreach (var clc in _runTimeList)
             {
-                Nullable<double> nullable = totalDuration;
                 double duration = clc.SwitchRuntimeResult.Duration;
-                Nullable<double> nullable2;
-                if (!nullable.HasValue)
+                if (!totalDuration.HasValue)
                 {
-                    double? nullable3 = new double?();
-                    nullable2 = nullable3;
+                    totalDuration = new double?();
                 }
                 else
                 {
-                    nullable2 = new double?(nullable.GetValueOrDefault() + duration);
+                    totalDuration = new double?(totalDuration.GetValueOrDefault() + duration);
                 }
-                totalDuration = nullable2;
             }
             if (!totalDuration.HasValue)
             {
