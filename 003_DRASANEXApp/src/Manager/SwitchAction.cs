@@ -384,13 +384,13 @@ namespace DRASANEX.App.Manager
             _turnSwitchResponse.CurrentDurationCal = _factory.DurationOnPlainEnglishPhrase(dbApplied);
             _log.Debug("_turnSwitchResponse.CurrentDurationCal: {0}", _turnSwitchResponse.CurrentDurationCal);
 
-            string dTD = DateTimeHelper.GetDateDisplayUtcToLocal(DateTimeHelper.ToDateTime(long.Parse(dbApplied.RunTimeTurnOn)));
-            string dTE = DateTimeHelper.GetDateDisplayUtcToLocal(DateTimeHelper.ToDateTime(long.Parse(dbApplied.RunTimeTurnOff)));
+            string startDisplay = DateTimeHelper.GetDateDisplayUtcToLocal(DateTimeHelper.ToDateTime(long.Parse(dbApplied.RunTimeTurnOn)));
+            string endDisplay = DateTimeHelper.GetDateDisplayUtcToLocal(DateTimeHelper.ToDateTime(long.Parse(dbApplied.RunTimeTurnOff)));
             tempMessage = string.Format("Runtime: {0} (secs) - display ({1}).  Calculation used ({2}). Start: {3}, (full runtime) End: {4}",
                             _turnSwitchResponse.RunForInSeconds, _turnSwitchResponse.RunForDisplay,
                             _turnSwitchResponse.CurrentDurationCal,
-                            dTD,
-                            dTE);
+                            startDisplay,
+                            endDisplay);
 
 
             _log.Info(tempMessage);
@@ -572,20 +572,20 @@ namespace DRASANEX.App.Manager
 
         public void AdjustRunTime(TriggerSwitchArgs e)
         {
-            bool tempBool = true;
+            bool notPumpOrDiverter = true;
 
             if (e.CallerName.Equals("Pump", StringComparison.OrdinalIgnoreCase))
             {
                 // pump sends to diverter or processing tank - those are similar. Maybe not in the future.
-                tempBool = false;
+                notPumpOrDiverter = false;
             }
 
             if (e.CallerName.Equals("Diverter", StringComparison.OrdinalIgnoreCase))
             {
-                tempBool = false;
+                notPumpOrDiverter = false;
             }
 
-            if (tempBool)
+            if (notPumpOrDiverter)
             {
                 _log.Debug("CallersName is not a Pump or Diverter, so exit.");
                 return;
