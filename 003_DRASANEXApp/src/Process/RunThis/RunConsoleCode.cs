@@ -1038,15 +1038,15 @@ namespace DRASANEX.App.Process.RunThis
 
                 _log.Info("Starting sensor testing.");
 
-                EasySensorDevice sensorDevice211 = new EasySensorDevice();
+                EasySensorDevice sensorDevice = new EasySensorDevice();
 
-                sensorDevice211.Config.VoltageRequired = SensorVoltageType.EA_VDC_Both;
-                sensorDevice211.Config.Activate = SwitchState.EA_Activity_On;
-                activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice211);
+                sensorDevice.Config.VoltageRequired = SensorVoltageType.EA_VDC_Both;
+                sensorDevice.Config.Activate = SwitchState.EA_Activity_On;
+                activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice);
 
-                sensorDevice211.Config.VoltageRequired = SensorVoltageType.EA_VDC_Nil;
-                sensorDevice211.Config.Activate = SwitchState.EA_Activity_Off;
-                activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice211);
+                sensorDevice.Config.VoltageRequired = SensorVoltageType.EA_VDC_Nil;
+                sensorDevice.Config.Activate = SwitchState.EA_Activity_Off;
+                activeTestingSensor(openLnsNetwork, dbSensorList, sensorDevice);
 
                 _log.Debug("================== TEST COMPLETED =====================");
             }
@@ -1201,11 +1201,11 @@ namespace DRASANEX.App.Process.RunThis
                 {
                     try
                     {
-                        string sensorReading__Temp = openLnsNetwork.AppDeviceReadData(device.NeuronID,
+                        string readingValue = openLnsNetwork.AppDeviceReadData(device.NeuronID,
                             "Reading");
 
                         Console.Clear();
-                        Console.WriteLine("Sensor Reading: {0}", sensorReading__Temp);
+                        Console.WriteLine("Sensor Reading: {0}", readingValue);
                     }
                     catch (Exception ex)
                     {
@@ -1258,12 +1258,12 @@ namespace DRASANEX.App.Process.RunThis
                 // Register the new devices
                 foreach (string registerSwitch in registerSwitches)
                 {
-                    string updated = registerSwitch.Trim().ToUpper();
+                    string neuronID = registerSwitch.Trim().ToUpper();
 
-                    _log.Info("Building switch data for NeuronID: {0}", updated);
+                    _log.Info("Building switch data for NeuronID: {0}", neuronID);
 
                     DBTableEasySwitch dbSwitch = new DBTableEasySwitch();
-                    dbSwitch.NeuronID = updated;
+                    dbSwitch.NeuronID = neuronID;
                     factory.FactoryDefault(dbSwitch);
                     factory.TestingSwitchSetPortDefault(dbSwitch.PortA);
                     factory.TestingSwitchSetPortDefault(dbSwitch.PortB);
