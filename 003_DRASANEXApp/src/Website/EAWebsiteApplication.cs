@@ -930,10 +930,10 @@ namespace DRASANEX.App.Website
 					portData.SunEventDurationType = easyPortOnDisk.SunEvent_DurationType;
 					portData.SunEventType = easyPortOnDisk.SunEvent_Type;
 
-					DateTime dt = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOn));
-					DateTime dt2 = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOff));
-					string durationCal = DateTimeHelper.GetPlainEnglishTimePhrase(dt2.Subtract(dt));
-					string run = DateTimeHelper.GetDateDisplayUtcToLocal(dt);
+					DateTime turnedOn = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOn));
+					DateTime turnedOff = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOff));
+					string durationCal = DateTimeHelper.GetPlainEnglishTimePhrase(turnedOff.Subtract(turnedOn));
+					string run = DateTimeHelper.GetDateDisplayUtcToLocal(turnedOn);
 					portData.LastOnRunFor = FormatingHelper.LastOnRunForFormat(run, durationCal);
 					return portData;
 				}
