@@ -473,14 +473,14 @@ namespace DRASANEX.App
             _log.Schedule(factSwitch.GetSwitchGenericDescription(easySwitch));
             if (consoleControl.Port == A)
             {
-                string message = "1";
-                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, A, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
+                string previousStatus = "1";
+                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, A, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), previousStatus);
                 _repository.FileDataSwitch.Save(dataTableEasySwitch);
             }
             if (consoleControl.Port == B)
             {
-                string message = "1";
-                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, B, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), message);
+                string previousStatus = "1";
+                factTableEasySwitch.UpdateRunTime(dataTableEasySwitch, easySwitch.Applied, B, consoleControl.Turn.Equals("on", StringComparison.OrdinalIgnoreCase), previousStatus);
                 _repository.FileDataSwitch.Save(dataTableEasySwitch);
             }
 
