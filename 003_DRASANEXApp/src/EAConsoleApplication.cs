@@ -103,7 +103,7 @@ namespace DRASANEX.App
                 else if (_result is DRASANEX.Domain.Parameters.SystemMaintenance)
                 {
                     _log.Info("Executing: /Action=SysMain");
-                    processSystemMaintance(_result as DRASANEX.Domain.Parameters.SystemMaintenance);
+                    processSystemMaintenance(_result as DRASANEX.Domain.Parameters.SystemMaintenance);
                 }
                 else
                     throw new NotImplementedException("Process must match the following actions: IPSearch, List, Device or SetEC.");
@@ -309,7 +309,7 @@ namespace DRASANEX.App
                 Console.WriteLine("Resetting switch data, completed.");
             }
         }
-        private void processSystemMaintance(SystemMaintenance sysMain)
+        private void processSystemMaintenance(SystemMaintenance sysMain)
         {
             OpenLnsSettings settings = new OpenLnsSettings();
             settings.ResetFactoryDefaults();
