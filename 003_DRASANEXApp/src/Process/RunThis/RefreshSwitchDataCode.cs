@@ -34,15 +34,15 @@ namespace DRASANEX.App.Process.RunThis
             // The cast throws InvalidCastException unless the message carries an
             // AjaxRefreshSwitchDataRequest, so this handler must only receive messages of that
             // type.
-            AjaxRefreshSwitchDataRequest harvestDataRequest = (AjaxRefreshSwitchDataRequest)messageRequest.Request;
+            AjaxRefreshSwitchDataRequest refreshRequest = (AjaxRefreshSwitchDataRequest)messageRequest.Request;
 
-            AjaxRefreshSwitchDataResponse harvestDataResponse = new AjaxRefreshSwitchDataResponse();
-            harvestDataResponse.RowId = harvestDataRequest.RowId; //hand off the unique row id to the client for ajax purposes
+            AjaxRefreshSwitchDataResponse refreshResponse = new AjaxRefreshSwitchDataResponse();
+            refreshResponse.RowId = refreshRequest.RowId; //hand off the unique row id to the client for ajax purposes
             // The whole typed request is passed on, so RefreshDataPoints decides from it which
             // switch and which data points to refresh.
-            harvestDataResponse.SwitchData = _eaWebsiteApp.RefreshDataPoints(harvestDataRequest);
+            refreshResponse.SwitchData = _eaWebsiteApp.RefreshDataPoints(refreshRequest);
 
-            messageResponse.Response = harvestDataResponse;
+            messageResponse.Response = refreshResponse;
         }
 
 
