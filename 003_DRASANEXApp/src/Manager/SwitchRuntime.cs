@@ -7,6 +7,7 @@
  */
 using System;
 using DRASANEX.Domain.ViewModels;
+using DRASANEX.Domain.ViewModels.Enums;
 using DRASANEX.Domain.ViewModels.Wrappers;
 using DRASANEX.Domain.ViewModels.Web.DTO;
 
@@ -80,29 +81,29 @@ namespace DRASANEX.App.Manager
                 Purge.Identification.SetNeuronPortId(purge.NeuronID, purge.Port);
                 updateScheduleNew(Purge, purge);
             }
-            int durtion = durtionSwitchPurge;
+            int duration = durationSwitchPurge;
             if (diverter != null)
             {
                 Diverter.Identification.SetNeuronPortId(diverter.NeuronID, diverter.Port);
 
-                Diverter.ChangeDuration(durtion);
+                Diverter.ChangeDuration(duration);
                 updateScheduleNew(Diverter, diverter);
             }
             if (pump != null)
             {
                 Pump.Identification.SetNeuronPortId(pump.NeuronID, pump.Port);
 
-                Pump.ChangeDuration(durtion);
+                Pump.ChangeDuration(duration);
                 updateScheduleNew(Pump, pump);
             }
 
             CalculateSwitchTotalDuration();
         }
-        private int durtionSwitchPurge { get { return Switch.Duration + Purge.Duration; } }
+        private int durationSwitchPurge { get { return Switch.Duration + Purge.Duration; } }
 
         public void CalculateSwitchTotalDuration()
         {            
-            SwitchRuntimeResult.ChangeDuration(durtionSwitchPurge);
+            SwitchRuntimeResult.ChangeDuration(durationSwitchPurge);
         }
 
         public void SetStartDateTime(DateTime value)
@@ -130,10 +131,10 @@ namespace DRASANEX.App.Manager
             DTOScheduleNew schedule = rt.ScheduleNew;
             schedule.SetNeuronPortId(rt.Identification.NeuronId, rt.Identification.PortId.ToString());
             schedule.OneTime = true;
-            schedule.EndDateSelected = 1;
+            schedule.EndDateSelected = (int)ScheduleEndType.EndAfterNumberOccurences;
             schedule.EndAfterNumberOccurences = 1;
             schedule.OverrideSwitchSettings = false;
-            schedule.StartCalculation = 0;
+            schedule.StartCalculation = (int)ScheduleStartType.SetStartTime;
         }
         #endregion
     }

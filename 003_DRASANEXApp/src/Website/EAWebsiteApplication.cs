@@ -738,7 +738,7 @@ namespace DRASANEX.App.Website
 			{
 				EasySwitchPortApplied portReply = _repository.OpenLnsServer.ReadOutDataPoints(request.NeuronId, request.PortId);
 				response.PortCurrent = portReply.Current;
-				response.BaseCurrent = (decimal)portReply.CurrentBase;
+				response.BaseCurrent = portReply.CurrentBase;
 			}
 			if (request.DurationAdjChanged)
 			{
@@ -846,15 +846,15 @@ namespace DRASANEX.App.Website
 			foreach (var swtch in switches)
 			{
 				int useage = swtch.PortUseValue;
-				if (useage == 4)
+				if (useage == (int)PortUseType.Pump)
 				{   // pump
 					response.Pumps.Add(new SelectOptionItem(swtch));
 				}
-				if (useage == 3)
+				if (useage == (int)PortUseType.Diverter)
 				{   // diverter
 					response.Diverters.Add(new SelectOptionItem(swtch));
 				}
-				if (useage == 6)
+				if (useage == (int)PortUseType.Purge)
 				{   // purge
 					response.Purges.Add(new SelectOptionItem(swtch));
 				}
@@ -930,10 +930,10 @@ namespace DRASANEX.App.Website
 					portData.SunEventDurationType = easyPortOnDisk.SunEvent_DurationType;
 					portData.SunEventType = easyPortOnDisk.SunEvent_Type;
 
-					DateTime dt = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOn));
-					DateTime dt2 = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOff));
-					string durationCal = DateTimeHelper.GetPlainEnglishTimePhrase(dt2.Subtract(dt));
-					string run = DateTimeHelper.GetDateDisplayUtcToLocal(dt);
+					DateTime turnedOn = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOn));
+					DateTime turnedOff = new DateTime(Convert.ToInt64(easyPortOnDisk.Applied.RunTimeTurnOff));
+					string durationCal = DateTimeHelper.GetPlainEnglishTimePhrase(turnedOff.Subtract(turnedOn));
+					string run = DateTimeHelper.GetDateDisplayUtcToLocal(turnedOn);
 					portData.LastOnRunFor = FormatingHelper.LastOnRunForFormat(run, durationCal);
 					return portData;
 				}
@@ -1483,7 +1483,7 @@ namespace DRASANEX.App.Website
             // fix for group containers blank to run
 			foreach (var swtch in groupSwitchList)
 			{
-				if (swtch.PortUseValue == 100 && swtch.PortId == port)
+				if (swtch.PortUseValue == (int)PortUseType.Group && swtch.PortId == port)
 				{
 					DTOGroupItem item = new DTOGroupItem();
 					try
